@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class ShowAccident : MonoBehaviour {
+
+    private bool canShow;
+    public GameObject listcmd;
+
+    public void ShoworClose()
+    {
+        canShow = !canShow;
+        listcmd.SetActive(canShow);
+        if (canShow)
+        {
+            listcmd.GetComponent<AllAccident>().ShowAllButton();
+        }
+    }
+
+
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class WarnBtn : MonoBehaviour {
+
+    public Transform oldWarn;
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        if (oldWarn.gameObject.activeInHierarchy == true)
+        {
+            this.gameObject.SetActive(true);
+        }
+        else
+        {
+            this.gameObject.SetActive(false);
+        }
+	}
+}
