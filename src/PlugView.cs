@@ -510,11 +510,11 @@ public class PlugView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
                     }
                     else if (cp.devices == Devices.devices)
                     {
-                        if (lastData.type != DCType.NONE)
+                        if (cp.dctype != DCType.NONE)
                         {
                             if (data.title.Contains("PWR_DC_P"))
                             {
-                                if (lastData.type != DCType.NONE)
+                                if (cp.dctype != DCType.NONE)
                                 {
                                     canPlugin = true;
                                 }
@@ -526,7 +526,7 @@ public class PlugView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
                             }
                             else if (data.title.Contains("PWR_DC_N"))
                             {
-                                if (lastData.type != DCType.NONE)
+                                if (cp.dctype != DCType.NONE)
                                 {
                                     canPlugin = true;
                                 }
@@ -537,7 +537,7 @@ public class PlugView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 
                             }
                         }
-                        else if (lastData.type == DCType.NONE && data.type == DCType.NONE)
+                        else if (cp.dctype == DCType.NONE && plug.dctype == DCType.NONE)
                         {
                             canPlugin = true;
                         }
@@ -565,11 +565,11 @@ public class PlugView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
                     }
                     else if (plug.devices == Devices.devices)
                     {
-                        if (lastData.type != DCType.NONE)
+                        if (cp.dctype != DCType.NONE)
                         {
                             if (lastData.title.Contains("PWR_DC_P"))
                             {
-                                if (data.type != DCType.NONE)
+                                if (plug.dctype != DCType.NONE)
                                 {
                                     canPlugin = true;
                                 }
@@ -580,7 +580,7 @@ public class PlugView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
                             }
                             else if (lastData.title.Contains("PWR_DC_N"))
                             {
-                                if (data.type != DCType.NONE)
+                                if (plug.dctype != DCType.NONE)
                                 {
                                     canPlugin = true;
                                 }
@@ -590,7 +590,7 @@ public class PlugView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
                                 }
                             }
                         }
-                        else if (lastData.type == DCType.NONE && data.type == DCType.NONE)
+                        else if (cp.dctype == DCType.NONE && plug.dctype == DCType.NONE)
                         {
                             canPlugin = true;
                         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using VRStandardAssets.Utils;
 
 public class TrainCabinetView : AttachBase {
 
@@ -8,7 +7,7 @@ public class TrainCabinetView : AttachBase {
     public override void OnFocused()
     {
         base.OnFocused();
-        UIController.Instance.ShowDevicesPanelWith(DevicesType.TrainCabinet);
+        UIController.Instance.ShowDevicesPanelWith(1);
         DrawHelper.Instance.SetWorkPlaneTo(GetComponent<SetupRenderer>());
         DrawHelper.Instance.devicesParent = transform;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using VRStandardAssets.Utils;
 public class TrainDoor : MonoBehaviour{
     private Animator ani;
     private bool close = true;

@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum securityAccident
-{
-	spark,
-	fallDown,
-	fireOn,
-}
-
 public class MySoundManager : SingletonMonoBehaviour<MySoundManager> 
 {
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using FrameWork;
 using System.Collections.Generic;
-using obnoRex;
 
 /// <summary>
 /// 电源模块

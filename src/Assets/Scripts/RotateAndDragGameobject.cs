@@ -1,5 +1,4 @@
 using DG.Tweening;
-using FrameWork;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -9,7 +9,7 @@ public class CameraTran : MonoBehaviour
     void Start()
     {
         CameraFollow.Instance.tranSpeed = tranCamera;
-        if (tranCamera == tranSpeed.slow)
+        if (tranCamera == tranSpeed.slowly)
         {
             CameraFollow.Instance.moveSpeed = 0.03F;
         }

@@ -11,7 +11,7 @@ public class ShowAccident : MonoBehaviour {
         listcmd.SetActive(canShow);
         if (canShow)
         {
-            listcmd.GetComponent<AllAccident>().ShowAllButton();
+            listcmd.GetComponent<AccidentAll>().ShowAllButton();
         }
     }
 

@@ -53,7 +53,7 @@ public class DevicesDataVo : IVo
     {
         AttachData data = new AttachData();
         data.InitData(ab, this);
-        if (data.type == ComType.Rack)
+        if (data.type == ComType.Cabinet)
         {
             cabinets.Add(data);
         }

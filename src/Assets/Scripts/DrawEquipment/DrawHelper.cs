@@ -1,13 +1,11 @@
 using DG.Tweening;
 using LitJson;
-using SimpleJSON;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using VRTCP.SocketComent;
 using static UIController;
 using static VRController;
 

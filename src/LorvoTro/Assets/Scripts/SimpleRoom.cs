@@ -167,7 +167,7 @@ public class SimpleRoom : MonoBehaviour {
         });
 
         plugs.ForEach(plug => {
-            VRController.CreateJTs(plug);
+            VRController.CreateJTs(plug, null);
         });
         if (listLans.Count > 0 && plugs.Count == 0) {
             Debug.LogWarning("没有找到端口来安装接头,端口应该在场景机房里！");

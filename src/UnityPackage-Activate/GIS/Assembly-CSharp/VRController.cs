@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using LitJson;
 using System;
 using UnityEngine.UI;
-using AssemblyCSharp;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using System.IO;
@@ -146,6 +145,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		UIController.LoadInfo = "加载中.";
 
 		LoadCFGs(delegate {
+			licensed = true;
 
 			SingletonMonoBehaviour<HomeMapViewer>.Instance.GetCommonUserProjectId(delegate {
 
@@ -185,6 +185,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 	public Transform userCfg;
 	public Transform loading;
 	bool otherDataLoaded = false;
+	public bool licensed = false;
 	public bool loadFinish;
 	public bool isLoad = true;
 
@@ -592,7 +593,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 		DevicesChanged = true;
 
-		SingletonMonoBehaviour<UIController>.Instance.ShowPanelProper();
+		SingletonMonoBehaviour<UIController>.Instance.ShowPanelProper(null);
 
 		if(point != null)
 		{
@@ -671,7 +672,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 			DevicesChanged = true;
 
-			SingletonMonoBehaviour<UIController>.Instance.ShowPanelProper();
+			SingletonMonoBehaviour<UIController>.Instance.ShowPanelProper(null);
 
 			if(point != null)
 			{
@@ -1685,7 +1686,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 				currMatLan = lanMat [16];
 				return lanMat [16];	
 			}
-			else if(c1.data.type == BuildItemType.UPS)
+			else if(c1.devices == Devices.ups)
 			{
 				currMatLan = lanMat [4];
 				return lanMat [4];	
@@ -1717,7 +1718,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 	{
 		currLanType = lanType;
 		if (lanType == LanType.PWR) {
-			if (c1.devices == Devices.power && c2.devices == Devices.battery || c2.devices == Devices.power && c1.devices == Devices.battery) {
+			if (c1.devices == Devices.powerC && c2.devices == Devices.battery || c2.devices == Devices.powerC && c1.devices == Devices.battery) {
 				currMatLan = lanMat [4];
 				return lanMat [4];
 			}
@@ -1873,7 +1874,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 	private void ShowPanelMap()
 	{
-		SingletonMonoBehaviour<UIController>.Instance.ShowPanelMap ();
+		SingletonMonoBehaviour<UIController>.Instance.ShowPanelMap (true);
 	}
 
 
@@ -2029,7 +2030,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 			}
 			string endl = "\0\n";
 
-			if(MessageHelper.IsUserInfo(messages) && !otherDataLoaded)
+			if(MessageHelper.IsUserInfo(messages) && !otherDataLoaded && licensed)
 			{
 				SingletonMonoBehaviour<HomeMapViewer>.Instance.GetCommonUserProjectId(delegate {
 

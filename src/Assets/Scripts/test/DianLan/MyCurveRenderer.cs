@@ -572,7 +572,7 @@ public class MyCurveRenderer : MonoBehaviour
                 if (tranTo.GetComponent<PlugView>().pwrtype == PwrType.PWRA && tranFrom.GetComponent<PlugView>().pwrtype == PwrType.PWRA)
                 {
 
-                    if ((tranTo.GetComponent<PlugView>().devicesCategory == DevicesCategory.Power) && (tranFrom.GetComponent<PlugView>().devicesCategory == DevicesCategory.FirstPower))
+                    if ((tranTo.GetComponent<PlugView>().devicesCategory == DevicesCategory.Power) && (tranFrom.GetComponent<PlugView>().devicesCategory == DevicesCategory.Devices))
                     {
                         if (tranFrom.parent.GetComponent<DeviceAC>() != null && !tranFrom.parent.GetComponent<DeviceAC>().curveLines.Contains(this))
                         {
@@ -580,7 +580,7 @@ public class MyCurveRenderer : MonoBehaviour
                             tranPower = tranTo;
                         }
                     }
-                    else if ((tranTo.GetComponent<PlugView>().devicesCategory == DevicesCategory.FirstPower) && (tranFrom.GetComponent<PlugView>().devicesCategory == DevicesCategory.Power))
+                    else if ((tranTo.GetComponent<PlugView>().devicesCategory == DevicesCategory.Devices) && (tranFrom.GetComponent<PlugView>().devicesCategory == DevicesCategory.Power))
                     {
                         if (tranTo.parent.GetComponent<DeviceAC>() != null && !tranTo.parent.GetComponent<DeviceAC>().curveLines.Contains(this))
                         {

@@ -59,7 +59,8 @@ public enum ComType
 public enum DCType
 {
     devices,
-    battery
+    battery,
+    NONE
 }
 
 public enum Devices
@@ -75,7 +76,8 @@ public enum DevicesCC
 {
     devices,
     battery,
-    power
+    power,
+    DeviceCCP
 }
 
 public enum DevicesCategory
@@ -90,7 +92,8 @@ public enum DevicesType
     power,
     ups,
     powerSource,
-    devices
+    devices,
+    architecture
 }
 
 public enum ECheckLanFrom

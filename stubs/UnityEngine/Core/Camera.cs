@@ -1,0 +1,71 @@
+// Stand-in for Unity's UnityEngine.Camera (engine not available here): a plain perspective camera from its transform.
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float depth { get; set; }
+        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        public RenderTexture targetTexture { get; set; }
+        public int cullingMask { get; set; } = -1;
+
+        public static Camera main
+        {
+            get
+            {
+                return EngineLoop.s_Components.OfType<Camera>().FirstOrDefault(c => !c.m_Destroyed && c.m_Enabled && c.gameObject.CompareTag("MainCamera") && c.gameObject.activeInHierarchy);
+            }
+        }
+        public static Camera[] allCameras { get { return EngineLoop.s_Components.OfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray(); } }
+
+        public Rect pixelRect
+        {
+            get
+            {
+                float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height;
+                return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h);
+            }
+        }
+        public float aspect { get { Rect r = pixelRect; return r.height > 0f ? r.width / r.height : 1f; } }
+        float TanHalf { get { return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
+
+        public void Render() { }
+
+        Vector3 CameraDir(Vector3 screen)
+        {
+            Rect r = pixelRect;
+            float nx = (screen.x - r.x) / r.width * 2f - 1f, ny = (screen.y - r.y) / r.height * 2f - 1f;
+            return new Vector3(nx * TanHalf * aspect, ny * TanHalf, 1f);
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Transform t = transform;
+            Vector3 d = t.rotation * CameraDir(position);
+            return new Ray(t.position + d * nearClipPlane, d);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            Transform t = transform;
+            return t.position + t.rotation * (CameraDir(position) * position.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Transform t = transform;
+            Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
+            Rect r = pixelRect;
+            float z = Mathf.Abs(local.z) < 1E-6f ? 1E-6f : local.z;
+            float nx = local.x / (z * TanHalf * aspect), ny = local.y / (z * TanHalf);
+            return new Vector3(r.x + (nx + 1f) * 0.5f * r.width, r.y + (ny + 1f) * 0.5f * r.height, local.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 v) { Rect r = pixelRect; return ScreenToWorldPoint(new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z)); }
+        public Vector3 WorldToViewportPoint(Vector3 p) { Rect r = pixelRect; Vector3 s = WorldToScreenPoint(p); return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
+    }
+}

@@ -1,0 +1,77 @@
+// Stand-in for Unity's UnityEngine.EventSystems (EventSystem, UIBehaviour, event data, handler interfaces) (engine not available here); EngineLoop.Pointer delivers the events.
+using UnityEngine;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        internal static GameObject s_Hovered;
+        GameObject m_Selected;
+
+        public static EventSystem current { get; set; }
+        public GameObject currentSelectedGameObject { get { return m_Selected; } }
+        public void SetSelectedGameObject(GameObject selected) { m_Selected = selected; }
+        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
+        public bool IsPointerOverGameObject(int pointerId) { return s_Hovered && s_Hovered.activeInHierarchy && s_Hovered.transform is RectTransform; }
+
+        protected override void OnEnable() { if (current == null) current = this; }
+        protected override void OnDisable() { if (current == this) current = null; }
+    }
+
+    public abstract class AbstractEventData
+    {
+        protected bool m_Used;
+        public virtual bool used { get { return m_Used; } }
+        public virtual void Use() { m_Used = true; }
+        public virtual void Reset() { m_Used = false; }
+    }
+
+    public class BaseEventData : AbstractEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
+        internal EventSystem currentInputModule;
+        public GameObject selectedObject { get; set; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public GameObject pointerEnter { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public GameObject lastPress { get; set; }
+        public int pointerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public int clickCount { get; set; }
+        public float clickTime { get; set; }
+        public bool dragging { get; set; }
+        public bool eligibleForClick { get; set; }
+        public InputButton button { get; set; }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+}
