@@ -180,17 +180,25 @@ public static class Program
             methods.AddRange(t.GetMethods(All | BindingFlags.DeclaredOnly).Where(x => x.Name == name && !x.IsGenericMethodDefinition));
         MethodInfo m = methods.FirstOrDefault(x => x.GetParameters().Length == args.Length)
             ?? methods.FirstOrDefault(x => x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(string) && args.Length > 0)
-            ?? methods.FirstOrDefault(x => x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)
+            ?? methods.FirstOrDefault(x => x.GetParameters().Count(p => !p.IsOptional && !typeof(Delegate).IsAssignableFrom(p.ParameterType)) <= args.Length && x.GetParameters().Length >= args.Length)
             ?? throw new Exception("no method " + name + " taking " + args.Length + " argument(s)");
         ParameterInfo[] ps = m.GetParameters();
         object[] values = new object[ps.Length];
         for (int i = 0; i < ps.Length; i++)
             values[i] = ps.Length == 1 && ps[0].ParameterType == typeof(string) ? argLine
-                : i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+                : i < args.Length ? Convert(args[i], ps[i].ParameterType)
+                : !ps[i].IsOptional && typeof(Delegate).IsAssignableFrom(ps[i].ParameterType) ? NoOp(ps[i].ParameterType) : ps[i].DefaultValue;
         object r;
         try { r = m.Invoke(m.IsStatic ? null : c, values); }
         catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return; }
         if (m.ReturnType != typeof(void)) Print("=> " + Short(r));
+    }
+
+    // a callback the caller wires in code: does nothing here
+    static Delegate NoOp(Type t)
+    {
+        var ps = t.GetMethod("Invoke").GetParameters().Select(p => System.Linq.Expressions.Expression.Parameter(p.ParameterType)).ToArray();
+        return System.Linq.Expressions.Expression.Lambda(t, System.Linq.Expressions.Expression.Empty(), ps).Compile();
     }
 
     static object Convert(string s, Type t)

@@ -1,15 +1,79 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
-// The start scene (scenes are not written): one object per controller of the first scene.
+// The start scene "Start" (scenes are not written): one object per controller of the first scene,
+// their serialized fields filled by the placeholder rule, the prefabs whose instances the code asks
+// for project components set up here.
 public static class StartScene
 {
     public static void Build()
     {
-        new GameObject("EventSystem").AddComponent<EventSystem>();
-        var cam = new GameObject("Main Camera");
+        var objects = new List<GameObject>();
+        Func<string, Type[], GameObject> add = (path, types) =>
+        {
+            var go = Make(path);
+            go.SetActive(false);
+            foreach (var t in types) go.AddComponent(t);
+            objects.Add(go);
+            return go;
+        };
+        add("EventSystem", new[] { typeof(EventSystem) });
+        var cam = add("Main Camera", new[] { typeof(Camera), typeof(CameraFollow) });
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0f, 1f, -10f);
-        cam.AddComponent<Camera>();
+        var rig = add("CameraRig", new[] { typeof(CameraHelper), typeof(CameraControll) });
+        var fps = add("CameraRig/FPSController", new[] { typeof(FirstPersonController), typeof(Camera) });
+        rig.GetComponent<CameraControll>().FPSCharactor = fps;
+
+        add("Controllers/UIRoot/MapTitle/Text", new[] { typeof(Text) });
+        var ui = add("Controllers/UIRoot", new[] { typeof(UIController), typeof(LanguageController), typeof(Toaster) });
+        Set(ui.GetComponent<UIController>(), "mapTitle", Make("Controllers/UIRoot/MapTitle/Text").GetComponent<Text>());
+        var map = add("Controllers/UIRoot/PanelMap", new[] { typeof(HomeMapViewer), typeof(RectTransform) });
+        var viewer = map.GetComponent<HomeMapViewer>();
+        viewer.markPrefab = EngineLoop.Prefab("Mark", typeof(RectTransform), typeof(UIAreaElement));
+        viewer.lan2DPrefab = EngineLoop.Prefab("Lan2D", typeof(RectTransform), typeof(Image), typeof(LanView2D));
+        foreach (var t in new[] { typeof(LinksPanel), typeof(AlertPanel), typeof(LanLinkPanel), typeof(DebugPanel) })
+            add("Controllers/UIRoot/" + t.Name, new[] { t });
+
+        var vr = add("Controllers/VRController", new[] { typeof(VRController) }).GetComponent<VRController>();
+        vr.cameraHelper = rig.GetComponent<CameraHelper>();
+        vr.curveRenderer = EngineLoop.Prefab("CurveRenderer", typeof(LanView), typeof(MyCurveRenderer));
+        vr.lanMat = new List<Material>();
+        for (int i = 0; i < 17; i++) vr.lanMat.Add(new Material { name = "lanMat" + i });
+        vr.udpSend0 = add("Controllers/UdpSend0", new[] { typeof(UDPSend) }).GetComponent<UDPSend>();
+        vr.udpSend1 = add("Controllers/UdpSend1", new[] { typeof(UDPSend) }).GetComponent<UDPSend>();
+        vr.udpReceive = add("Controllers/UdpReceive", new[] { typeof(UDPReceive) }).GetComponent<UDPReceive>();
+        foreach (var t in new[] { typeof(HttpHelper), typeof(MenusConfig), typeof(DrawHelper), typeof(Line), typeof(MySoundManager),
+            typeof(PrefabHash), typeof(Accident), typeof(HighLightRenderer) })
+            add("Controllers/" + t.Name, new[] { t });
+
+        foreach (var go in objects) EngineLoop.Populate(go);
+        foreach (var go in objects) go.SetActive(true);
+    }
+
+    static GameObject Make(string path)
+    {
+        Transform parent = null;
+        foreach (var part in path.Split('/'))
+        {
+            Transform t = parent == null ? null : parent.Find(part);
+            if (parent == null)
+                foreach (var root in EngineLoop.Roots()) if (root.name == part) t = root.transform;
+            if (t == null)
+            {
+                t = new GameObject(part).transform;
+                t.SetParent(parent, false);
+            }
+            parent = t;
+        }
+        return parent.gameObject;
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
     }
 }

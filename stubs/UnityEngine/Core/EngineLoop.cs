@@ -377,6 +377,16 @@ namespace UnityEngine
             go.m_Placeholder = true;
         }
 
+        /// <summary>Stand-in driver: a prefab asset (not in the scene, no lifecycle) with those components, filled by the placeholder rule.</summary>
+        public static GameObject Prefab(string name, params Type[] components)
+        {
+            var go = new GameObject(name, false, false) { m_ActiveSelf = false };
+            foreach (var t in components) go.AddComponent(t);
+            Populate(go);
+            go.m_ActiveSelf = true;
+            return go;
+        }
+
         static bool IsSerialized(FieldInfo f)
         {
             return !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
@@ -392,9 +402,11 @@ namespace UnityEngine
                     if (!IsSerialized(f) || c.m_Destroyed) continue;
                     Type ft = f.FieldType;
                     object v = f.GetValue(c);
+                    if (v == null && ft == typeof(string)) { f.SetValue(c, ""); continue; }
+                    if (v == null && ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                     if (ft.IsArray) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
                     if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (v == null) f.SetValue(c, Activator.CreateInstance(ft)); continue; }
-                    if (v is Object o && o) continue;
+                    if (v is Object o && o || f.IsDefined(typeof(HideInInspector), false)) continue;
                     if (ft == typeof(GameObject)) { f.SetValue(c, MakePlaceholder(c.transform, f.Name).gameObject); continue; }
                     if (!typeof(Component).IsAssignableFrom(ft)) continue;
                     if (typeof(Transform).IsAssignableFrom(ft))
