@@ -535,7 +535,7 @@ public class HomeMapViewer : SingletonMonoBehaviour<HomeMapViewer>, IDropHandler
         //获取地图
         StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.GetHomeMapList(rolerUser.UserId, ProjectId, (HttpResult_HomeMap result) =>
         {
-            if (result != null && result.IsOK())
+            if (result != null && result.IsOK() && result.Data.Count > 0)
             {
                 HRHomeMapData mapdata = new HRHomeMapData();
                 result.Data.ForEach((ele) => {
