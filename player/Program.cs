@@ -19,7 +19,7 @@ public static class Program
     public static int Main(string[] args)
     {
         string root = FindRoot(Directory.GetCurrentDirectory()) ?? FindRoot(AppContext.BaseDirectory) ?? Directory.GetCurrentDirectory();
-        Application.dataPath = Path.Combine(root, "src", "Assets").Replace('\\', '/');
+        Application.dataPath = args.Length > 0 ? args[0] : Path.Combine(root, "src", "Assets").Replace('\\', '/');
         assemblies = new[] { "Assembly-CSharp", "Plugins" }.Select(Load).Where(a => a != null).Append(typeof(Object).Assembly).ToArray();
         SceneManager.sceneBuilder = name => StartScene.Build();
         StartScene.Build();
