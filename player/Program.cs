@@ -66,10 +66,11 @@ public static class Program
             case "set": Set(w, Tail(rest, 2)); break;
             case "call": Call(w, Tail(rest, 2)); break;
             case "click": case "down": case "up": case "enter": case "exit": case "drag":
-                EngineLoop.Pointer(Need(Arg(w, 1)), cmd, w.Length > 2 && w[2] == "right" ? -2 : -1); break;
+                EngineLoop.Pointer(Need(Arg(w, 1)), cmd, w.Contains("right") ? -2 : -1, cmd == "drag" && w.Length > 2 && w[w.Length - 1] != "right" ? ScreenPoint(Need(w[w.Length - 1])) : (Vector3?)null); break; // drag PATH [right] [TOPATH]
             case "point": Input.mousePosition = ScreenPoint(Need(Arg(w, 1))); break;
             case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Arg(w, 1), true)); EngineLoop.Frame(); break;
             case "mouse": Input.SetMouseButton(int.Parse(Arg(w, 1)), Arg(w, 2) == "down"); break;
+            case "axis": Input.SetAxis(string.Join(" ", w.Skip(1).Take(w.Length - 2)), float.Parse(w[w.Length - 1], Inv)); break; // axis "Mouse X"|"Mouse Y"|"Mouse ScrollWheel" VALUE: for the next frame
             case "type": TypeText(Need(Arg(w, 1)), Tail(rest, 1)); break;
             case "tick": EngineLoop.Run(float.Parse(Arg(w, 1), Inv)); return;
             case "show": Show(Need(Arg(w, 1))); break;
@@ -123,15 +124,15 @@ public static class Program
         string[] parts = Arg(w, 1).Trim('/').Split('/');
         Transform parent = null;
         GameObject go = null;
-        bool created = false;
+        bool created = false, asset = parts[0].StartsWith("Resources:"); // Resources:NAME/...: the prefab Resources.Load(NAME) gives, and its children
         for (int i = 0; i < parts.Length; i++)
         {
-            Transform t = parent == null ? EngineLoop.Roots().Where(g => g.name == parts[i]).Select(g => g.transform).FirstOrDefault() : Child(parent, parts[i]);
+            Transform t = parent == null ? (asset ? ((GameObject)Resources.Load(parts[0].Substring(10))).transform : EngineLoop.Roots().Where(g => g.name == parts[i]).Select(g => g.transform).FirstOrDefault()) : Child(parent, parts[i]);
             created = t == null;
             if (created)
             {
-                var n = new GameObject(parts[i]);
-                if (i == parts.Length - 1) n.SetActive(false);
+                var n = asset ? EngineLoop.Prefab(parts[i]) : new GameObject(parts[i]);
+                if (i == parts.Length - 1 && !asset) n.SetActive(false);
                 n.transform.SetParent(parent, false);
                 t = n.transform;
             }
@@ -140,7 +141,7 @@ public static class Program
         }
         foreach (var name in w.Skip(2)) go.AddComponent(FindType(name));
         EngineLoop.Populate(go);
-        if (created) go.SetActive(true);
+        if (created && !asset) go.SetActive(true);
         Print("new " + w[1]);
     }
 
@@ -159,12 +160,17 @@ public static class Program
         string spec = Arg(w, 2);
         int dot = spec.LastIndexOf('.');
         if (dot < 0) throw new Exception("expected COMPONENT.MEMBER");
+        for (int d = spec.IndexOf('.'); d < dot; d = spec.IndexOf('.', d + 1)) // COMPONENT.FIELD.FIELD: a field of a serialized class
+            if (assemblies.Any(a => a.GetTypes().Any(x => x.Name == spec.Substring(0, d)))) { dot = d; break; }
         return (FindComponent(Need(Arg(w, 1)), spec.Substring(0, dot)), spec.Substring(dot + 1));
     }
 
     static void Set(string[] w, string value)
     {
-        var (c, name) = Target(w);
+        var (comp, name) = Target(w);
+        object c = comp;
+        for (int d; (d = name.IndexOf('.')) > 0; name = name.Substring(d + 1))
+            c = ((FieldInfo)FindMember(c.GetType(), name.Substring(0, d)) ?? throw new Exception("no field " + name)).GetValue(c);
         MemberInfo m = FindMember(c.GetType(), name) ?? throw new Exception("no field " + name);
         if (m is FieldInfo f) f.SetValue(f.IsStatic ? null : c, Convert(value, f.FieldType));
         else ((PropertyInfo)m).SetValue(c, Convert(value, ((PropertyInfo)m).PropertyType));
@@ -214,6 +220,9 @@ public static class Program
             if (t == typeof(GameObject) || t == typeof(Object)) return go;
             return go.GetComponent(t) ?? throw new Exception("no " + t.Name + " on " + go.name);
         }
+        if (s.StartsWith("+") && typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) // +NAME: a new asset (Sprite, Texture...) named NAME
+        { var a = (Object)Activator.CreateInstance(t); a.name = s.Substring(1); return a; }
+        if ((s.StartsWith("[{") || s.StartsWith("{")) && !typeof(Object).IsAssignableFrom(t)) return Newtonsoft.Json.JsonConvert.DeserializeObject(s, t); // serialized classes as the Inspector fills them
         if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
         {
             Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];

@@ -51,6 +51,10 @@ public static class StartScene
             add("Controllers/" + t.Name, new[] { t });
 
         foreach (var go in objects) EngineLoop.Populate(go);
+        viewer.sceneMenus.menuItemPrefab = EngineLoop.Prefab("MenuItem", typeof(RectTransform), typeof(ItemRenderBase));
+        var dh = Make("Controllers/DrawHelper").GetComponent<DrawHelper>();
+        foreach (var icons in new[] { "iconsCircle", "iconsSquare", "iconsPentagon" }) // one area icon per AreaIconColorType
+            Set(dh, icons, new List<Sprite> { new Sprite { name = icons + "0" }, new Sprite { name = icons + "1" }, new Sprite { name = icons + "2" }, new Sprite { name = icons + "3" } });
         foreach (var go in objects) go.SetActive(true);
     }
 

@@ -596,7 +596,7 @@ public class CallofMeeting : MonoBehaviour
             caller = g.gameObject;
             if (caller.GetComponent<CallofMeeting>() != null)
             {
-                caller.GetComponent<CallofMeeting>().caller = gameObject;
+                if (!caller.GetComponent<CallofMeeting>().isCalling) caller.GetComponent<CallofMeeting>().caller = gameObject;
 
                 if (caller.GetComponent<CallofMeeting>().isCalling)
                 {
@@ -830,7 +830,7 @@ public class CallofMeeting : MonoBehaviour
             {
                 if (ele.sNumber == this.GetComponent<AttachBase>().sNumber)
                 {
-                    ele.callNumber = number;
+                    ele.ip = number;
                     GameObject map_Name =  GameObject.Find("Controllers/UIRoot/MapTitle/Text");
                     string text = map_Name.GetComponentInChildren<Text>().text;
                     if (text != null) 
@@ -843,6 +843,7 @@ public class CallofMeeting : MonoBehaviour
             });
         }
         ExitSetMode();
+        SingletonMonoBehaviour<UIController>.Instance.SaveRoomData();
         VRController.DevicesChanged = true;
     }
 

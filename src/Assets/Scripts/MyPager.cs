@@ -23,7 +23,10 @@ public class MyPager : MonoBehaviour {
     public void SetCount(int count,int numPerPage){
         mCount = count;
         mNumPerPage = numPerPage;
+        currPageIndex = 0;
         UpdateStatus ();
+        btnPrev.interactable = false;
+        btnNext.interactable = totalPageCount > 1;
     }
 
     public void PrevPage(){

@@ -74,7 +74,9 @@ public class MySoundManager : SingletonMonoBehaviour<MySoundManager>
 
 	public void PlaySoundLoop(AudioClip clip)
 	{
-		audioLoop.PlayOneShot (clip);
+		audioLoop.clip = clip;
+		audioLoop.loop = true;
+		audioLoop.Play ();
 	}
 
 	public void StopPlayLoop()

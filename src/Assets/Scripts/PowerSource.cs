@@ -158,6 +158,7 @@ public class PowerSource : MonoBehaviour
     {
         isShort = false;
         ModuleBattery.GetComponent<monitorView>().isPage = true;
+        Accident.Instance.listAccident.Clear();
         Accident.Instance.currBuild.Clear();
         if (close)
         {
@@ -203,7 +204,7 @@ public class PowerSource : MonoBehaviour
                     if (num == portNum)
                     {
                         powerSourceLine = true;
-                        powerSource = line[0].tranSou.parent.parent;
+                        powerSource = lineTrue[i].tranSou.parent.parent;
                         powerSource.GetComponent<lightOff>().powerCabinet = transform.parent;
                     }
                 }

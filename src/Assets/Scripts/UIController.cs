@@ -550,6 +550,12 @@ public class UIController : SingletonMonoBehaviour<UIController>, IPointerEnterH
     public void CheckSaveData(bool isDirectExit)
     {
         bool flag = true;
+        if (!SingletonMonoBehaviour<VRController>.Instance.loadFinish)
+        {
+            closeConfirm = true;
+            SingletonMonoBehaviour<VRController>.Instance.DoExit();
+            return;
+        }
 
         //****************************场景图***********************************
         DevicesDataVo sceneVo = SingletonMonoBehaviour<VRController>.Instance.listDevices_scenes.Find(ele =>

@@ -162,7 +162,6 @@ public class UnderVoltageDev : MonoBehaviour
                                         SingletonMonoBehaviour<MySoundManager>.Instance.PlaySecuritySound(SingletonMonoBehaviour<MySoundManager>.Instance.accident);
                                         Transform fireOnClone = Instantiate(fireOn);
                                         fireOnClone.parent = effectFireParent.transform;
-                                        isDeviceShort = false;
                                         fireOnClone.localPosition = new Vector3(0, 0, 0);
                                     }
                                     else
@@ -170,7 +169,6 @@ public class UnderVoltageDev : MonoBehaviour
                                         SingletonMonoBehaviour<MySoundManager>.Instance.accident = securityAccident.fireOn;
                                         SingletonMonoBehaviour<MySoundManager>.Instance.PlaySecuritySound(SingletonMonoBehaviour<MySoundManager>.Instance.accident);
                                         effectFireParent.GetChild(0).gameObject.SetActive(true);
-                                        isDeviceShort = false;
                                     }
                                 }
                             }

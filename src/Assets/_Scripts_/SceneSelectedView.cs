@@ -194,7 +194,7 @@ public class HomeMapViewer : SingletonMonoBehaviour<HomeMapViewer>, IDropHandler
                 this.ClearLan2DViews();
                 this.ClearMarks();
                 SingletonMonoBehaviour<VRController>.Instance.SaveLocalData();
-                StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.DeleteHomeMaps(SingletonMonoBehaviour<VRController>.Instance.currUser.UserId, ProjectId, (HttpResult result) =>
+                StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.DeleteHomeMap(currMapId, SingletonMonoBehaviour<VRController>.Instance.currUser.UserId, ProjectId, (HttpResult result) =>
                 {
                     SingletonMonoBehaviour<VRController>.Instance.isLoad = false;
                     if (result != null && result.IsOK())
@@ -219,6 +219,7 @@ public class HomeMapViewer : SingletonMonoBehaviour<HomeMapViewer>, IDropHandler
     private void ClearFileInfos()
     {
         currMapTitle = string.Empty;
+        currMapFileName = string.Empty;
         currMapId = -1;
     }
 
@@ -272,6 +273,7 @@ public class HomeMapViewer : SingletonMonoBehaviour<HomeMapViewer>, IDropHandler
                     return;
                 }
                 currMapTitle = value;
+                currMapFileName = System.Guid.NewGuid().ToString();
                 SaveMarksData();
             },
             () =>
@@ -555,7 +557,7 @@ public class HomeMapViewer : SingletonMonoBehaviour<HomeMapViewer>, IDropHandler
                     VisualMarks(listWorldMaps[0]);
                 }
             }
-            LoadHomeMapAt(0);
+            LoadHomeMapAt(currMapIndex);
             if (loadedFn != null)
             {
                 loadedFn();

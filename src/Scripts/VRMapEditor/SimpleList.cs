@@ -64,7 +64,9 @@ public class SimpleList : MonoBehaviour, IMyList
 
     public void SetDatas(HomeMenusCfg config)
     {
-
+        List<IVo> vos = new List<IVo>();
+        config.menus.ForEach((menu) => menu.subMenus.ForEach((sub) => { sub.iconType = menu.subMenuIconType; vos.Add(sub); }));
+        SetDatas(vos);
     }
 
     public void SetDatas(List<IVo> vos)

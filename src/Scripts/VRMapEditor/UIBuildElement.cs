@@ -98,7 +98,7 @@ public class UIBuildElement : PreciseClickMonoBehaviour, IVo, IPointerEnterHandl
 
         Toaster.TipOff();
         BuildName = GetLabel();
-        DrawHelper.BuildSN = sn;
+        DrawHelper.BuildSN = VRController.BuildSN = sn;
         VRController.BuildName = title;
     }
 

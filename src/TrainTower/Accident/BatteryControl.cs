@@ -284,7 +284,7 @@ public class BatteryControl : MonoBehaviour
     /// </summary>
     public void CheckLine()
     {
-        batteryEle.ForEach(delegate (BatteryElectrode ele)
+        batteryEle.ToList().ForEach(delegate (BatteryElectrode ele)
         {
             if (ele.batterys.Count <= 1)
             {
@@ -294,7 +294,7 @@ public class BatteryControl : MonoBehaviour
         }
         );
 
-        batteryEle.ForEach(delegate (BatteryElectrode ele)
+        batteryEle.ToList().ForEach(delegate (BatteryElectrode ele)
         {
             for (int i = 0; i < ele.batterys.Count; i++)
             {

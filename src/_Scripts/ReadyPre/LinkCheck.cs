@@ -59,9 +59,9 @@ public class LinkCheck : MonoBehaviour
             isShort = true;
             isCircuit = true;
 
-            if (!Accident.Instance.listAccident.Contains("短路"))
+            if (!Accident.Instance.listAccident.Contains("短路" + transform.name))
             {
-                Accident.Instance.listAccident.Add("短路");
+                Accident.Instance.listAccident.Add("短路" + transform.name);
                 Accident.Instance.currBuild.Add(transform);
                 Accident.Instance.accident = "短路";
 

@@ -55,8 +55,7 @@ public class PowerAC : MonoBehaviour
                 if (DrawHelper.Instance.personParent.childCount == 0)
                 {
                     DrawHelper.Instance.people = Instantiate(DrawHelper.Instance.person.transform, DrawHelper.Instance.personParent);
-                    Instantiate(DrawHelper.Instance.spark, DrawHelper.Instance.fallDownEffect);
-                    DrawHelper.Instance.spark.GetComponent<ParticleSystem>().Play();
+                    Instantiate(DrawHelper.Instance.spark, DrawHelper.Instance.fallDownEffect).GetComponent<ParticleSystem>().Play();
                     FallDown();
                 }
                 else

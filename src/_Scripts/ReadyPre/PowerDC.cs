@@ -158,6 +158,7 @@ public class PowerDC : MonoBehaviour
     {
         //DCBAT变量归位
         InitData();
+        System.Array.Clear(voltages, 0, voltages.Length);
         for (int j = 0; j < powDC.Count; j++)
         {
             if (powDC[j].layout != null)

@@ -12,11 +12,11 @@ public class WarnBtn : MonoBehaviour {
 	void Update () {
         if (oldWarn.gameObject.activeInHierarchy == true)
         {
-            this.gameObject.SetActive(true);
+            transform.localScale = Vector3.one;
         }
         else
         {
-            this.gameObject.SetActive(false);
+            transform.localScale = Vector3.zero;
         }
 	}
 }

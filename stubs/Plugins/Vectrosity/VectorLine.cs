@@ -1,4 +1,4 @@
-// Stand-in for Vectrosity 5's VectorLine and VectorManager (asset not available here): lines keep their points, nothing is drawn.
+// Stand-in for Vectrosity 5's VectorLine, VectorObject2D and VectorManager (asset not available here): lines keep their points, nothing is drawn.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -39,6 +39,7 @@ namespace Vectrosity
             this.lineType = lineType;
             this.texture = texture;
             gameObject = new GameObject(name);
+            gameObject.AddComponent<VectorObject2D>().vectorLine = this;
         }
 
         public VectorLine(string name, List<Vector2> points, float width) : this(name, width, LineType.Discrete, null) { points2 = points; }
@@ -76,6 +77,12 @@ namespace Vectrosity
                 list.Add(new Vector3(BinaryPrimitives.ReadSingleLittleEndian(span.Slice(i)), BinaryPrimitives.ReadSingleLittleEndian(span.Slice(i + 4)), BinaryPrimitives.ReadSingleLittleEndian(span.Slice(i + 8))));
             return list;
         }
+    }
+
+    // As in Vectrosity, the line's GameObject carries the VectorObject2D that holds it.
+    public class VectorObject2D : MonoBehaviour
+    {
+        public VectorLine vectorLine;
     }
 
     public static class VectorManager

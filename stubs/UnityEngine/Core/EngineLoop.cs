@@ -462,7 +462,7 @@ namespace UnityEngine
             return cam != null ? cam.WorldToScreenPoint(target.m_Transform.position) : Input.mousePosition;
         }
 
-        public static void Pointer(GameObject target, string kind, int pointerId = -1)
+        public static void Pointer(GameObject target, string kind, int pointerId = -1, Vector3? dragTo = null) // dragTo: screen point the drag moves to
         {
             if (!target) return;
             Vector3 pos = ScreenPointOf(target);
@@ -487,6 +487,7 @@ namespace UnityEngine
                 case "drag":
                     ed.pointerDrag = target; ed.dragging = true;
                     Execute<IBeginDragHandler>(target, h => h.OnBeginDrag(ed));
+                    if (dragTo.HasValue) Input.mousePosition = ed.position = pos = dragTo.Value;
                     Execute<IDragHandler>(target, h => h.OnDrag(ed));
                     Execute<IEndDragHandler>(target, h => h.OnEndDrag(ed));
                     ed.dragging = false;
@@ -507,7 +508,7 @@ namespace UnityEngine
 
         static void Down(GameObject target, PointerEventData ed)
         {
-            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(target);
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(target.GetComponentInParent<UnityEngine.UI.Selectable>()?.gameObject); // Unity selects only selectables
             Execute<IPointerDownHandler>(target, h => h.OnPointerDown(ed));
         }
     }

@@ -53,14 +53,14 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        Vector3[] points = new Vector3[0];
+        Vector3[] points = { Vector3.zero, Vector3.forward };
 
         public float startWidth = 1f, endWidth = 1f;
         public bool useWorldSpace = true;
         public int positionCount { get { return points.Length; } set { Array.Resize(ref points, Math.Max(0, value)); } }
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
         public Vector3 GetPosition(int index) => points[index];
-        public void SetPositions(Vector3[] positions) { points = (Vector3[])positions.Clone(); }
+        public void SetPositions(Vector3[] positions) { Array.Copy(positions, points, Math.Min(positions.Length, points.Length)); }
         [Obsolete("Use startWidth, endWidth or widthCurve instead.")]
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }

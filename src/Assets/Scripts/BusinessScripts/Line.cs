@@ -43,6 +43,7 @@ public class DrawSinLine : MonoBehaviour
         lineStand = new List<Vector2>() { new Vector2(initX, Mathf.Sin(jiaoInit) * lineHeight + initY) };
         standBobby = new VectorLine("StandBobby", lineStand, 0.2f, LineType.Continuous);
         standBobby.canvasLine = standbodyParent.transform;
+        energyLine = new VectorLine("Energy", linePoints, lineWeight, LineType.Continuous);
         index = 0;
         standObj = GameObject.Find("StandBobby");
         standObj.transform.parent = standbodyParent.transform;

@@ -1066,7 +1066,7 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
             {
                 if (combase.data.type != ComType.Power)
                 {
-                    CanBuildCom = IsAbovePlaneValidSpecial(cursor3D.transform.GetChild(0).position, cursor3D.transform.GetChild(0));
+                    CanBuildCom = CanBuildCom && IsAbovePlaneValidSpecial(cursor3D.transform.GetChild(0).position, cursor3D.transform.GetChild(0));
                 }
 
                 if (cursor3D.transform.GetChild(0).name.Contains("device_periphery_Power_board"))

@@ -47,7 +47,7 @@ public class UDPReceive : MonoBehaviour
 			{
 				return;
 			}
-			catch (ObjectDisposedException)
+			catch (Exception e) when (e is ObjectDisposedException || e is NullReferenceException) // closed while receiving
 			{
 				return;
 			}

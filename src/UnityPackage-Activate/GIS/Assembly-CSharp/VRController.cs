@@ -788,6 +788,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		}
 
 		otherDataLoaded = true;
+		SingletonMonoBehaviour<UIController>.Instance.InitHomeMenu(menusConfig.homeMenusCfg);
 
 		UIController.LoadInfo = "加载中..";
 		string path = localPath + currUser.UserId + ".db";

@@ -540,7 +540,7 @@ public class CallOfDD : MonoBehaviour
             caller = g.gameObject;
             if (caller.GetComponent<CallOfDD>() != null)
             {
-                caller.GetComponent<CallOfDD>().caller = gameObject;
+                if (!caller.GetComponent<CallOfDD>().isCalling) caller.GetComponent<CallOfDD>().caller = gameObject;
                 if (caller.GetComponent<CallOfDD>().isCalling)
                 {
                     CallFail("您拨打的号码正在通话中");
@@ -555,7 +555,7 @@ public class CallOfDD : MonoBehaviour
             }
             else if (caller.GetComponent<CallOfCIR>() != null)
             {
-                caller.GetComponent<CallOfCIR>().caller = gameObject;
+                if (!caller.GetComponent<CallOfCIR>().isCalling) caller.GetComponent<CallOfCIR>().caller = gameObject;
                 if (caller.GetComponent<CallOfCIR>().isCalling)
                 {
                     CallFail("您拨打的号码正在通话中");

@@ -33,6 +33,7 @@ public class drawLine : MonoBehaviour
             }
             if (path.Length != 0)
             {
+                line.positionCount = path.Length;
                 line.SetPositions(path);
             }
         }

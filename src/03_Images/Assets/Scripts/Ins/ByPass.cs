@@ -132,6 +132,7 @@ public class ByPass : MonoBehaviour
     public void SwitchOn()
     {
         data.text = System.DateTime.Now.Hour + ":" + System.DateTime.Now.Minute + ":" + System.DateTime.Now.Second;
+        StopAllCoroutines();
         StartCoroutine(TimeCalculateForCalling(time));
         isStart = true;
         if (port != null)

@@ -47,7 +47,7 @@ public class CameraMonitor : MonoBehaviour
                 }
             }
         }
-        if (cam.GetComponentInChildren<Camera>().targetTexture != null)
+        if (cam.gameObject.activeSelf && cam.GetComponentInChildren<Camera>().targetTexture != null)
         {
             isRepeat = true;
         }

@@ -1,0 +1,199 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class CablingTests
+{
+    // Two devices in one cabinet, one FE port each, as the room scene holds them.
+    static (PlugView, PlugView) TwoPorts(VRController vr, LanType type = LanType.FE)
+    {
+        var room = Engine.New<SimpleRoom>("Room");
+        DrawHelper.Instance.CurrRoom = room;
+        var cab = Engine.New<CabinetView>("Cab1", room.transform);
+        cab.title = "机柜A"; cab.sNumber = "CAB-A";
+        cab.gameObject.AddComponent<DeviceItemView_prefab>().data = new DeviceItemData { descrFile = "" };
+        var ports = new List<PlugView>();
+        foreach (var n in new[] { "A", "B" })
+        {
+            var dev = Engine.New<DeviceView>("Dev" + n, cab.transform);
+            dev.gameObject.AddComponent<DeviceItemView_prefab>().data = new DeviceItemData { descrFile = "" };
+            dev.title = "交换机" + n; dev.sNumber = "DEV-" + n;
+            var pv = Engine.New<PlugView>("PORT0", dev.transform);
+            pv.data.title = "PORT0"; pv.data.lanType = type; pv.data.parentSN = dev.sNumber;
+            ports.Add(pv);
+        }
+        vr.listCabinet = new List<AttachBase> { cab };
+        LanLinkPanel.Instance.linePanel.SetActive(false);
+        PlugView.StartPluging = false;
+        VRController.IsLanLinking = false;
+        Accident.Instance.isOpen = false;
+        return (ports[0], ports[1]);
+    }
+
+    static void Choose(LanType type)
+    {
+        var t = Engine.New<Toggle>("Lan" + type);
+        t.gameObject.AddComponent<LanTypeChooser>().lanType = type;
+        t.onValueChanged.AddListener(t.GetComponent<LanTypeChooser>().OnValueChanged);
+        t.isOn = true;
+    }
+
+    [Fact]
+    public void CableTypeToggleChoosesTheTypeOnlyWhenTurnedOn()
+    {
+        Engine.StartScene();
+        Choose(LanType.TEL);
+        Assert.Equal(LanType.TEL, DrawHelper.CurrLanTypeChoosed);
+        var fe = Engine.New<LanTypeChooser>("FE");
+        fe.lanType = LanType.FE;
+        fe.OnValueChanged(false);
+        Assert.Equal(LanType.TEL, DrawHelper.CurrLanTypeChoosed);
+    }
+
+    [Fact]
+    public void ClickingAPortStartsALinkAndTheSecondPortCompletesIt()
+    {
+        var vr = Engine.StartScene();
+        var (a, b) = TwoPorts(vr);
+        Choose(LanType.FE);
+        EngineLoop.Pointer(a.gameObject, "click");
+        Assert.True(VRController.IsLanLinking && VRController.LockMove);
+        Assert.Equal("设备连接中...", LanLinkPanel.Instance.title.text);
+        Assert.True(LanLinkPanel.Instance.innerPanel.activeSelf);
+        Assert.Equal(a, DrawHelper.Instance.c1Plug);
+        EngineLoop.Pointer(b.gameObject, "enter");
+        Assert.Equal(UIController.Instance.uiFollower.spOK, UIController.Instance.uiFollower.GetComponent<Image>().sprite);
+        EngineLoop.Pointer(b.gameObject, "click");
+        Assert.False(VRController.IsLanLinking);
+        Assert.Equal("连接成功", LanLinkPanel.Instance.title.text);
+        var lan = Assert.Single(vr.listLanData);
+        Assert.Equal(a.data.sNumber, lan.c1Number);
+        Assert.Equal(b.data.sNumber, lan.c2Number);
+        EngineLoop.Run(1.1f);
+        Assert.False(LanLinkPanel.Instance.innerPanel.activeSelf);
+    }
+
+    [Fact]
+    public void APortOfAnotherTypeOrAlreadyPluggedIsRefused()
+    {
+        var vr = Engine.StartScene();
+        var (a, b) = TwoPorts(vr);
+        Choose(LanType.TEL);
+        EngineLoop.Pointer(a.gameObject, "click");
+        Assert.True(Engine.Logged("Toast: 不能连接，接口不匹配"));
+        Choose(LanType.FE);
+        a.plugIn = true;
+        EngineLoop.Pointer(a.gameObject, "click");
+        Assert.True(Engine.Logged("Toast: 端口已经存在于其他连接"));
+        Assert.False(VRController.IsLanLinking);
+        Assert.Empty(vr.listLanData);
+    }
+
+    [Fact]
+    public void HoveringAPortOfAnotherTypeShowsTheErrorCursorAndCancelReleasesTheFirstPort()
+    {
+        var vr = Engine.StartScene();
+        var (a, _) = TwoPorts(vr);
+        var tel = Engine.New<PlugView>("TEL0", a.transform.parent.parent.Find("DevB"));
+        tel.data.lanType = LanType.TEL; tel.data.parentSN = "DEV-B";
+        Choose(LanType.FE);
+        EngineLoop.Pointer(a.gameObject, "click");
+        EngineLoop.Pointer(tel.gameObject, "enter");
+        Assert.Equal(UIController.Instance.uiFollower.spError, UIController.Instance.uiFollower.GetComponent<Image>().sprite);
+        LanLinkPanel.Instance.CancelLink();
+        Assert.False(VRController.IsLanLinking || PlugView.StartPluging);
+        Assert.False(a.isPlugin);
+        Assert.False(LanLinkPanel.Instance.innerPanel.activeSelf);
+        Assert.Null(vr.lanC1MetaData);
+    }
+
+    static void Link(PlugView a, PlugView b)
+    {
+        EngineLoop.Pointer(a.gameObject, "click");
+        EngineLoop.Pointer(b.gameObject, "enter");
+        EngineLoop.Pointer(b.gameObject, "click");
+    }
+
+    [Fact]
+    public void ATargetPortNamedUuMakesAWirelessLinkWithoutACable()
+    {
+        var vr = Engine.StartScene();
+        var (a, b) = TwoPorts(vr);
+        b.name = "PORT_UU0";
+        Choose(LanType.FE);
+        Link(a, b);
+        var lan = Assert.Single(vr.listLanData);
+        Assert.Equal(b.data.sNumber, lan.c2Number);
+        Assert.Empty(vr.listLanView);
+        Assert.False(VRController.IsLanLinking);
+        Assert.True(VRController.ConnectionsChanged);
+    }
+
+    [Fact]
+    public void RemovingACableTakesItsViewAndFreesBothPorts()
+    {
+        var vr = Engine.StartScene();
+        var (a, b) = TwoPorts(vr);
+        Choose(LanType.FE);
+        Link(a, b);
+        var view = Assert.Single(vr.listLanView);
+        Assert.True(a.plugIn && b.plugIn);
+        VRController.ConnectionsChanged = false;
+        vr.RemoveLanData(vr.listLanData[0]);
+        EngineLoop.Frame();
+        Assert.Empty(vr.listLanData);
+        Assert.Empty(vr.listLanView);
+        Assert.True(view == null);
+        Assert.False(a.plugIn || b.plugIn);
+        Assert.True(VRController.ConnectionsChanged);
+    }
+
+    [Fact]
+    public void HoveringAPortShowsItsNameBesideTheMouse()
+    {
+        var vr = Engine.StartScene();
+        var (a, _) = TwoPorts(vr);
+        a.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
+        a.transform.position = new Vector3(2f, 1f, 0f);
+        var tip = Engine.New<ShowPortTitle>("Tip");
+        EngineLoop.Frame();
+        Assert.False(tip.portTitle.gameObject.activeSelf);
+        EngineLoop.Pointer(a.gameObject, "enter");
+        EngineLoop.Frame();
+        Assert.True(tip.portTitle.gameObject.activeSelf);
+        Assert.Equal("PORT0", tip.portTitle.GetComponent<Text>().text);
+        Assert.Equal(Input.mousePosition + new Vector3(5f, 10f, 0f), tip.portTitle.position);
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(0f, 0f, 50f));
+        new GameObject("Wall").AddComponent<BoxCollider>().transform.position = new Vector3(0f, 0f, 50f);
+        EngineLoop.Frame();
+        Assert.False(tip.portTitle.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheCablePanelButtonOpensTheListAndClosingCancelsTheLink()
+    {
+        var vr = Engine.StartScene();
+        var (a, _) = TwoPorts(vr);
+        var panel = LanLinkPanel.Instance;
+        var btn = panel.gameObject.AddComponent<LineOpenOrClose>();
+        btn.linePanel = panel.linePanel.transform;
+        btn.lineLink = Engine.New<RectTransform>("lineLink", panel.transform);
+        btn.lineDescri = Engine.New<RectTransform>("lineDescri", panel.transform);
+        var pages = Engine.New<LineChange>("Pages");
+        pages.scroll.gameObject.AddComponent<Scrollbar>().value = 0.5f;
+        btn.OpenOrCloseLine();
+        Assert.True(panel.linePanel.activeSelf && btn.lineLink.gameObject.activeSelf);
+        Assert.False(btn.lineDescri.gameObject.activeSelf);
+        pages.NextLinePage();
+        Assert.Equal(1f, pages.scroll.GetComponent<Scrollbar>().value);
+        pages.LastLinePage();
+        Assert.Equal(0f, pages.scroll.GetComponent<Scrollbar>().value);
+        Choose(LanType.FE);
+        EngineLoop.Pointer(a.gameObject, "click");
+        Assert.True(VRController.IsLanLinking);
+        btn.OpenOrCloseLine();
+        Assert.False(panel.linePanel.activeSelf || btn.lineLink.gameObject.activeSelf);
+        Assert.False(VRController.IsLanLinking);
+    }
+}
