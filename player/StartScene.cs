@@ -35,12 +35,15 @@ public static class StartScene
         var viewer = map.GetComponent<HomeMapViewer>();
         viewer.markPrefab = EngineLoop.Prefab("Mark", typeof(RectTransform), typeof(UIAreaElement));
         viewer.lan2DPrefab = EngineLoop.Prefab("Lan2D", typeof(RectTransform), typeof(Image), typeof(LanView2D));
-        foreach (var t in new[] { typeof(LinksPanel), typeof(AlertPanel), typeof(LanLinkPanel), typeof(DebugPanel) })
+        foreach (var t in new[] { typeof(LinksPanel), typeof(AlertPanel), typeof(LanLinkPanel), typeof(DebugPanel), typeof(LanguagePoint) })
             add("Controllers/UIRoot/" + t.Name, new[] { t });
 
         var vr = add("Controllers/VRController", new[] { typeof(VRController) }).GetComponent<VRController>();
         vr.cameraHelper = rig.GetComponent<CameraHelper>();
-        vr.curveRenderer = EngineLoop.Prefab("CurveRenderer", typeof(LanView), typeof(MyCurveRenderer));
+        vr.curveRenderer = EngineLoop.Prefab("CurveRenderer", typeof(MyCurveRenderer)); // LanView finds its own curve (Awake), its plugs and the cable's ends are set at run time
+        vr.curveRenderer.AddComponent<LanView>().data = new LanData();
+        var curve = vr.curveRenderer.GetComponent<MyCurveRenderer>();
+        curve.tranPow = curve.tranSou = curve.tranPower = curve.tranDevices = null;
         vr.lanMat = new List<Material>();
         for (int i = 0; i < 17; i++) vr.lanMat.Add(new Material { name = "lanMat" + i });
         vr.udpSend0 = add("Controllers/UdpSend0", new[] { typeof(UDPSend) }).GetComponent<UDPSend>();

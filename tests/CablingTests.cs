@@ -9,6 +9,7 @@ public class CablingTests
     static (PlugView, PlugView) TwoPorts(VRController vr, LanType type = LanType.FE)
     {
         var room = Engine.New<SimpleRoom>("Room");
+        room.alignType = LanViewAlignType.Normal;
         DrawHelper.Instance.CurrRoom = room;
         var cab = Engine.New<CabinetView>("Cab1", room.transform);
         cab.title = "机柜A"; cab.sNumber = "CAB-A";
@@ -195,5 +196,122 @@ public class CablingTests
         btn.OpenOrCloseLine();
         Assert.False(panel.linePanel.activeSelf || btn.lineLink.gameObject.activeSelf);
         Assert.False(VRController.IsLanLinking);
+    }
+
+    [Fact]
+    public void InACenterRoomASavedCableShowsTheInstallPointsPreMadeMeshNotACurve()
+    {
+        var vr = Engine.StartScene();
+        DeviceTests.Saved(vr);
+        DeviceTests.Room(LanViewAlignType.Center);
+        var ip = DeviceTests.Marker(null);
+        ip.transform.position = new Vector3(1, 1, 2);
+        EngineLoop.Run(1.3f);
+        var a = vr.listCabinet.Find(x => x.sNumber == "A");
+        Assert.Equal(ip.transform, a.transform.parent);
+        Assert.True(ip.lan1.activeSelf);
+        Assert.False(ip.lan2.activeSelf || ip.boxCol.enabled);
+        Assert.True(a.GetComponentInChildren<PlugView>().plugIn);
+        Assert.Empty(vr.listLanView);
+        a.GetComponentInChildren<PlugView>().plugIn = false;
+        DrawHelper.Instance.CurrRoom.UpdateLanViews();
+        Assert.False(ip.lan1.activeSelf);
+    }
+
+    // The route of the last cable, drawn again (as when devices move).
+    static List<Vector3> Curve(VRController vr)
+    {
+        vr.UpdateLanViews();
+        return vr.listLanView[vr.listLanView.Count - 1].curveRender.line0.vertices;
+    }
+
+    [Fact]
+    public void AnAntennaCableTakesTheAntennaRouteFromEitherEndAndACameraCableStartsAtItsPort()
+    {
+        var vr = Engine.StartScene();
+        var (a, b) = TwoPorts(vr);
+        b.transform.parent.position = new Vector3(0.5f, 0f, 0f);
+        Choose(LanType.FE);
+        Link(a, b);
+        a.data.lanType = b.data.lanType = LanType.PWR;
+        a.pwrtype = PwrType.ANTC; b.pwrtype = PwrType.ANTT;
+        Assert.Contains(Curve(vr), v => v.x == a.transform.position.x - 1.5f);
+        a.pwrtype = PwrType.ANTT; b.pwrtype = PwrType.ANTC;
+        Assert.Contains(Curve(vr), v => v.x == b.transform.position.x - 1.5f);
+        vr.RemoveLanData(vr.listLanData[0]);
+        a.data.lanType = b.data.lanType = LanType.FE;
+        a.line = lineType.cam;
+        Link(a, b);
+        Assert.Equal(a.transform.position, Curve(vr)[0]);
+        Assert.True(!EngineLoop.Log.Exists(l => l.Contains("Exception")), string.Join("\n", EngineLoop.Log));
+    }
+
+    static Color Glow(LanView lv) { return lv.transform.GetChild(0).GetComponent<MeshRenderer>().material.GetColor("_EmissionColor"); }
+
+    [Fact]
+    public void RightClickOnAPortLightsItsCablesGreenShowsItsLinkAndDeletingItFreesThePorts()
+    {
+        var vr = Engine.StartScene();
+        var (a, b) = TwoPorts(vr);
+        var c = Engine.New<PlugView>("PORT1", a.transform.parent);
+        var d = Engine.New<PlugView>("PORT1", b.transform.parent);
+        c.data.lanType = d.data.lanType = LanType.FE;
+        Choose(LanType.FE);
+        Link(a, b);
+        Link(c, d);
+        Assert.NotEmpty(vr.listLanView[0].curveRender.line0.vertices);
+        EngineLoop.Pointer(a.gameObject, "up", -2);
+        Assert.Equal(Color.green, Glow(vr.listLanView[0]));
+        Assert.Equal(Color.white, Glow(vr.listLanView[1]));
+        var reset = Engine.New<Reset>("Reset");
+        reset.ResetM();
+        Assert.Equal(Color.white, Glow(vr.listLanView[0]));
+        Assert.False(reset.gameObject.activeSelf);
+        var panel = Object.FindObjectOfType<PropertyPanel>();
+        Assert.True(panel.gameObject.activeSelf);
+        panel.DelLan();
+        Assert.Equal("确定删除连接？", AlertPanel.Instance.txtConfirm.text);
+        AlertPanel.Instance.DoOKConfirmAction();
+        EngineLoop.Frame();
+        Assert.Equal(c, Assert.Single(vr.listLanView).c1);
+        Assert.False(a.plugIn || b.plugIn);
+        Assert.False(panel.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ALiveLinkInACenterRoomShowsTheInstallPointsPreMadeMesh()
+    {
+        var vr = Engine.StartScene();
+        var (a, b) = TwoPorts(vr);
+        var room = DrawHelper.Instance.CurrRoom;
+        room.alignType = LanViewAlignType.Center;
+        var ip = DeviceTests.Marker(null);
+        a.transform.parent.SetParent(ip.transform);
+        ip.UpdateStatus();
+        room.ips = new List<InstallPoint> { ip };
+        Choose(LanType.FE);
+        Link(a, b);
+        Assert.Single(vr.listLanData);
+        Assert.Empty(vr.listLanView);
+        Assert.True(ip.lan1.activeSelf && a.plugIn && b.plugIn);
+    }
+
+    [Fact]
+    public void ARoomLaysLineFramesBetweenItsPointsAndShowsTheRowsInLineWithCabinets()
+    {
+        var vr = Engine.StartScene();
+        var sr = DeviceTests.Room(LanViewAlignType.Normal);
+        sr.isLineFramesExist = false;
+        sr.leftPoint.position = Vector3.zero; sr.rightPoint.position = new Vector3(4f, 0f, 0f); sr.leftForwardPoint.position = new Vector3(0f, 0f, 3f);
+        EngineLoop.Frame();
+        Assert.Equal(4 * 2, vr.lineFrames.Count);
+        Assert.Equal(new Vector3(3f, 0f, 1.8f), vr.lineFrames[7].position);
+        Assert.Equal(4, vr.lineVFrames.Count);
+        Assert.DoesNotContain(vr.lineFrames, f => f.gameObject.activeSelf);
+        var cab = Engine.New<CabinetView>("Cab");
+        cab.transform.position = new Vector3(2f, 0f, 1.85f);
+        vr.listCabinet = new List<AttachBase> { cab };
+        vr.UpdateLineFrameStatus();
+        Assert.Equal(new[] { 4, 5, 6, 7 }, vr.lineFrames.FindAll(f => f.gameObject.activeSelf).ConvertAll(f => vr.lineFrames.IndexOf(f)));
     }
 }

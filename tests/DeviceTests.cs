@@ -14,7 +14,6 @@ public class DeviceTests
         panel.numPerPage = 2;
         panel.pager.indexChangedEvent.AddListener(panel.OnPageIndexChange);
         panel.container.menuItemPrefab = Engine.New<ItemRenderBase>("Item").gameObject;
-        Engine.New<LanguagePoint>("LanguagePoint");
         ui.panelDevices = panel;
         ui.devicesConfig.devices = new List<DeviceItemView_prefab>();
         foreach (var it in items)
@@ -302,5 +301,281 @@ public class DeviceTests
         Input.SetMouseButton(0, false);
         EngineLoop.Frame();
         Assert.Null(DrawHelper.Instance.CurrBuildComSelected);
+    }
+
+    // A room level as it loads: SimpleRoom with the person's start point; prefabs the device list names.
+    internal static SimpleRoom Room(LanViewAlignType align, string sn = "R1")
+    {
+        new GameObject("personPositon");
+        var go = new GameObject("Room");
+        go.SetActive(false);
+        var sr = go.AddComponent<SimpleRoom>();
+        EngineLoop.Populate(go);
+        sr.alignType = align;
+        VRController.WorldMapSN = "W"; VRController.AreaMapSN = sn; VRController.BuildSN = ""; VRController.RoomSecondSN = "";
+        VRController.Instance.currMapMode = MapMode.Scene3D;
+        go.SetActive(true);
+        return sr;
+    }
+
+    internal static GameObject Prefab(string name, ComType type, params string[] ports)
+    {
+        var p = EngineLoop.Prefab(name, typeof(DeviceItemView_prefab), typeof(BoxCollider));
+        var d = p.GetComponent<DeviceItemView_prefab>();
+        d.data = new DeviceItemData { title = name, type = type, descrFile = "" };
+        d.pvs = new List<PlugView>();
+        foreach (var n in ports)
+        {
+            var pv = EngineLoop.Prefab(n, typeof(PlugView)).GetComponent<PlugView>();
+            pv.transform.SetParent(p.transform, false);
+            pv.data.title = n; pv.data.lanType = LanType.FE;
+            d.pvs.Add(pv);
+        }
+        var objs = UIController.Instance.devicesConfig.objects ?? (UIController.Instance.devicesConfig.objects = new List<GameObject>());
+        objs.Add(p);
+        return p;
+    }
+
+    // Saved room data: a cabinet with two switches, their PORT0s linked by one FE cable.
+    internal static DevicesDataVo Saved(VRController vr, string room = "R1")
+    {
+        Prefab("cab", ComType.Cabinet); Prefab("sw", ComType.Device, "PORT0", "PORT1");
+        var vo = new DevicesDataVo { worldMapSN = "W", areaMapSN = room, buildSN = "", roomFirstSN = room, roomSecondSN = "", devicesId = 7 };
+        vo.cabinets.Add(new AttachData { title = "机柜A", prefabName = "cab", sNumber = "C", parentSN = "", type = ComType.Cabinet, position = new Vector3(1, 0, 2), euler = new Vector3(0, 90, 0) });
+        foreach (var n in new[] { "A", "B" })
+        {
+            vo.devices.Add(new AttachData { title = "交换机" + n, prefabName = "sw", sNumber = n, parentSN = "C", type = ComType.Device, layoutNumber = 3, callNumber = "60" + n, position = new Vector3(1, n == "A" ? 1 : 1.5f, 2) });
+            vo.plugs.Add(new PlugData { sNumber = "P" + n, title = "PORT0", parentSN = n, lanType = LanType.FE });
+        }
+        vr.listDevices_scenes.Add(vo);
+        var meta = new LanCornerMetaData { RoomFirstSN = room };
+        vr.listLanData.Add(new LanData { sNumber = "L1", lanType = LanType.FE, c1Number = "PA", c2Number = "PB", c1Meta = meta, c2Meta = meta });
+        return vo;
+    }
+
+    [Fact]
+    public void ARoomLevelRestoresItsSavedDevicesPortsAndCables()
+    {
+        var vr = Engine.StartScene();
+        Saved(vr);
+        var sr = Room(LanViewAlignType.Normal);
+        EngineLoop.Run(1.3f);
+        Assert.Equal(MapMode.Room, vr.currMapMode);
+        Assert.Equal(new[] { "机柜A", "交换机A", "交换机B" }, vr.listCabinet.ConvertAll(a => a.title));
+        var cab = vr.listCabinet[0]; var a = vr.listCabinet[1];
+        Assert.Equal(cab.transform, a.transform.parent);
+        Assert.Equal(new Vector3(1, 0, 2), cab.transform.position);
+        Assert.Equal(90f, cab.transform.eulerAngles.y, 1);
+        Assert.Equal(3, a.slotNumber);
+        Assert.Equal("60A", a.callNumber);
+        var ports = a.GetComponentsInChildren<PlugView>();
+        Assert.True(ports[0].isPlugin && ports[0].data.sNumber == "PA");
+        Assert.False(ports[1].isPlugin);
+        var lan = Assert.Single(vr.listLanView);
+        Assert.Equal(ports[0], lan.c1);
+        var route = lan.curveRender.line0.vertices;   // up from each port to the cable top over the cabinets, down to the other
+        Assert.Equal(ports[0].transform.position, route[0]);
+        Assert.Equal(lan.c2.transform.position, route[route.Count - 1]);
+        Assert.Contains(route, v => v.y == sr.leftPoint.position.y + 0.03f);
+        Assert.True(!EngineLoop.Log.Exists(l => l.Contains("Exception")), string.Join("\n", EngineLoop.Log));
+    }
+
+    internal static InstallPoint Marker(GameObject prefab)
+    {
+        var ip = Engine.New<InstallPoint>("IP");
+        ip.gameObject.AddComponent<BoxCollider>(); ip.gameObject.AddComponent<MeshRenderer>(); ip.gameObject.AddComponent<UITipHost>();
+        ip.prefab = prefab; ip.externLinkObject = null;
+        EngineLoop.Frame();
+        return ip;
+    }
+
+    [Fact]
+    public void ARoomWithoutSavedDataSaysSoAndLoadRoomDataRedrawsIt()
+    {
+        var vr = Engine.StartScene();
+        Room(LanViewAlignType.Normal, "R2");
+        EngineLoop.Run(1.3f);
+        Assert.Contains("此场景没有设备数据", Object.FindObjectOfType<DebugPanel>().txtDebug.text);
+        Saved(vr, "R2");
+        UIController.Instance.LoadRoomData();
+        EngineLoop.Run(1f);
+        Assert.Equal(3, vr.listCabinet.Count);
+        Assert.Single(vr.listLanView);
+    }
+
+    [Fact]
+    public void ALeftClickOnAnInstallPointInstallsItsDeviceThereOnce()
+    {
+        var vr = Engine.StartScene();
+        DrawHelper.Instance.CurrRoom = Engine.New<SimpleRoom>("Room");
+        var ip = Marker(Prefab("cab", ComType.Cabinet, "PORT0"));
+        ip.transform.position = new Vector3(2, 0, 3);
+        Assert.False(ip.lan1.activeSelf || ip.lan2.activeSelf);
+        VRController.DevicesChanged = false;
+        EngineLoop.Pointer(ip.gameObject, "click", -2);
+        Assert.Empty(vr.listCabinet);
+        EngineLoop.Pointer(ip.gameObject, "click");
+        var cab = Assert.Single(vr.listCabinet);
+        Assert.Equal(ip.transform, cab.transform.parent);
+        Assert.Equal(ip.transform.position, cab.transform.position);
+        Assert.Matches("^cab_[0-9]+$", cab.title);
+        Assert.Equal("cab", cab.prefabName);
+        Assert.True(VRController.DevicesChanged && !string.IsNullOrEmpty(cab.sNumber));
+        Assert.False(ip.boxCol.enabled || ip.meshRd.enabled || ip.GetComponent<UITipHost>().tipEnable);
+        Assert.Equal("PORT0", Assert.Single(ip.plugs).data.title);
+        EngineLoop.Pointer(ip.gameObject, "click");
+        Assert.Single(vr.listCabinet);
+    }
+
+    static void Press(int button, GameObject at, bool down)
+    {
+        if (at) Input.mousePosition = Camera.main.WorldToScreenPoint(at.transform.position);
+        Input.SetMouseButton(button, down);
+        EngineLoop.Run(0.04f);
+    }
+
+    // An instrument as its prefab holds it (collider, rigidbody, child 1 its popup) left of the origin, and a snap point near it.
+    static (RotateAndDragGameobject, GameObject, BoxCollider) Instrument()
+    {
+        Engine.StartScene();
+        var m = Engine.New<RotateAndDragGameobject>("Meter");
+        m.gameObject.AddComponent<BoxCollider>(); m.gameObject.AddComponent<Rigidbody>();
+        var popup = new GameObject("Popup");
+        popup.transform.SetParent(m.transform, false);
+        m.transform.position = new Vector3(-3f, 0f, 5f);
+        var snap = new GameObject("Snap").AddComponent<BoxCollider>();
+        snap.transform.position = new Vector3(-1f, 0.3f, 5f);
+        return (m, popup, snap);
+    }
+
+    static void DragTo(Vector3 to)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(to);
+        EngineLoop.Run(0.04f);
+    }
+
+    [Fact]
+    public void AClickedInstrumentShowsItsPopupFollowsTheDragAndSnapsToAnUntaggedPointOnRelease()
+    {
+        var (m, popup, snap) = Instrument();
+        Press(0, m.gameObject, true);
+        Assert.True(Accident.Instance.isOpen && popup.activeSelf);
+        Assert.Equal(m.transform, m.model);
+        Assert.Equal(m.gameObject, DrawHelper.Instance.CurrBuildComSelected);
+        DragTo(new Vector3(-1.2f, 0.2f, 5f));
+        Near(new Vector3(-1.2f, 0.2f, 5f), m.transform.position);
+        Press(0, null, false);
+        Near(snap.transform.position, m.transform.position);
+        Press(1, m.gameObject, true);
+        Assert.False(popup.activeSelf);
+    }
+
+    [Fact]
+    public void AnInstrumentDroppedOnATaggedObjectStaysAndACabinetInstrumentGoesBack()
+    {
+        var (m, _, snap) = Instrument();
+        snap.tag = "ins";
+        Press(0, m.gameObject, true);
+        DragTo(new Vector3(-1.2f, 0.2f, 5f));
+        Press(0, null, false);
+        Near(new Vector3(-1.2f, 0.2f, 5f), m.transform.position);
+        snap.tag = "Untagged";
+        m.isCab = true;
+        Press(0, m.gameObject, true);
+        DragTo(new Vector3(-1.1f, 0.2f, 5f));
+        Press(0, null, false);
+        Near(new Vector3(-1.2f, 0.2f, 5f), m.transform.position);
+    }
+
+    // The move gizmo as its prefab holds it on a device: arrows Y, X, Z (children 0, 1, 2), each a small collider.
+    static Transform Gizmo()
+    {
+        Engine.StartScene();
+        var dev = new GameObject("Dev").transform;
+        dev.position = new Vector3(3f, 0f, 5f);
+        var g = new GameObject("Gizmo").transform;
+        g.SetParent(dev, false);
+        foreach (var (n, at) in new[] { ("Y", Vector3.up), ("X", Vector3.right), ("Z", Vector3.back) })
+        {
+            var a = Engine.New<TranslateGameobject>(n, g);
+            a.transform.localPosition = at * 0.6f;
+            a.gameObject.AddComponent<MeshRenderer>();
+            a.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+        }
+        return g;
+    }
+
+    static Color Tint(Transform gizmo, int i) { return gizmo.GetChild(i).GetComponent<MeshRenderer>().materials[0].color; }
+
+    [Fact]
+    public void PressingAGizmoArrowTurnsItYellowAndDraggingMovesTheDeviceAlongThatAxisOnly()
+    {
+        var g = Gizmo();
+        var y = g.Find("Y").gameObject;
+        EngineLoop.Pointer(y, "enter");
+        Press(0, y, true);
+        Assert.Equal(Color.yellow, Tint(g, 0));
+        Assert.True(CameraFollow.Instance.isDrag);
+        Input.SetAxis("Mouse Y", 2f); Input.SetAxis("Mouse X", 2f);
+        EngineLoop.Frame();
+        Near(new Vector3(3f, 0.06f, 5f), g.parent.position);
+        Press(0, null, false);
+        Assert.Equal(Color.green, Tint(g, 0));
+        Assert.False(CameraFollow.Instance.isDrag);
+        var x = g.Find("X").gameObject;
+        EngineLoop.Pointer(x, "enter");
+        Press(0, x, true);
+        Assert.Equal(Color.yellow, Tint(g, 1));
+        Input.SetAxis("Mouse X", -2f);
+        EngineLoop.Frame();
+        Near(new Vector3(2.94f, 0.06f, 5f), g.parent.position);
+    }
+
+    [Fact]
+    public void AGizmoPressNotOverTheArrowMovesNothing()
+    {
+        var g = Gizmo();
+        var z = g.Find("Z").gameObject;
+        Press(0, z, true);
+        Input.SetAxis("Mouse X", 2f);
+        EngineLoop.Frame();
+        Assert.Equal(new Vector3(3f, 0f, 5f), g.parent.position);
+        Assert.Equal(Color.white, Tint(g, 2));
+    }
+
+    [Fact]
+    public void ACameraOnAWallFacingEitherWayIsDraggedAlongTheWallAndOnASideWallAlongIt()
+    {
+        Engine.StartScene();
+        DrawHelper.Instance.cameraPole = null;
+        var cam = Placed<CabinetView>("Cam1");
+        cam.attachType = ComType.Cam;
+        foreach (float yaw in new[] { 0f, 180f, 90f })
+        {
+            cam.transform.position = new Vector3(3f, 1f, 5f);
+            cam.transform.eulerAngles = new Vector3(0f, yaw, 0f);
+            EngineLoop.Pointer(cam.gameObject, "drag", -1, Camera.main.WorldToScreenPoint(new Vector3(4f, 1.5f, 5f)));
+            Near(yaw == 90f ? new Vector3(3f, 1.5f, 5f) : new Vector3(4f, 1.5f, 5f), cam.transform.position);
+        }
+    }
+
+    [Fact]
+    public void ACameraFromTheLibraryGoesOnAMachineRoomWallFacingBackwardsAtTheWall()
+    {
+        var vr = Engine.StartScene();
+        var item = LibraryItem(vr, ComType.Cam, "cam");
+        var wall = new GameObject("machineRoom_wall").transform;
+        wall.eulerAngles = new Vector3(0f, 180f, 0f);
+        var face = new GameObject("face").transform;
+        face.SetParent(wall, false);
+        new GameObject("point").transform.SetParent(face, false);
+        wall.position = new Vector3(9f, 0f, 6f);
+        DrawHelper.Instance.cameraPole = wall;
+        Hold(item, 1f, 2f);
+        EngineLoop.Pointer(item, "up");
+        var cam = Assert.Single(vr.listCabinet).transform;
+        Assert.Equal(6f, cam.position.z, 3);
+        Assert.NotEqual(9f, cam.position.x, 3);
+        Assert.Equal(wall.rotation, cam.rotation);
     }
 }

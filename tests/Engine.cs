@@ -61,7 +61,7 @@ public static class Engine
         global::StartScene.Build();
         var vr = SingletonMonoBehaviour<VRController>.Instance;
         vr.udpReceive.port = FreePort(true);
-        vr.udpSend0.port = vr.udpSend1.port = FreePort(true);
+        do vr.udpSend0.port = vr.udpSend1.port = FreePort(true); while (vr.udpSend1.port == vr.udpReceive.port);
         if (run) EngineLoop.Run(0.1f);
         return vr;
     }

@@ -164,6 +164,7 @@ public class UdpTests
     {
         J.Up(peer: true);
         J.Recv();
+        VRController.Linking = true;
         var pc = Engine.New<DeviceView>("PC");
         pc.sNumber = "PC1";
         var cmd = Engine.New<WindowCMD>("cmd", Go("c", Go("b", Go("a", pc.transform))));

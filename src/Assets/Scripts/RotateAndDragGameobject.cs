@@ -136,11 +136,11 @@ public class RotateAndDragGameobject : MonoBehaviour
             {
                 if (sorptionPoint != null && !isCab)
                 {
-                    currentModel.Peek().transform.position = sorptionPoint.transform.position;
+                    transform.position = sorptionPoint.transform.position;
                 }
                 else if (sorptionPoint != null && isCab)
                 {
-                    model.transform.position = startPos;  //拖到其他设备区域，还是原来位置
+                    model.transform.position = dragPos;  //拖到其他设备区域，还是原来位置
                 }
             }
 
@@ -212,7 +212,7 @@ public class RotateAndDragGameobject : MonoBehaviour
     /// <param name="collision"></param>
     public void OnCollisionStay(Collision collision)
     {
-        if (collision.gameObject.tag == string.Empty)
+        if (collision.gameObject.tag == "Untagged")
         {
             upMousePos = true;
             sorptionPoint = collision.gameObject;
@@ -220,7 +220,7 @@ public class RotateAndDragGameobject : MonoBehaviour
     }
     public void OnCollisionExit(Collision collision)
     {
-        if (collision.gameObject.tag == string.Empty)
+        if (collision.gameObject.tag == "Untagged")
         {
             upMousePos = false;
             sorptionPoint = null;

@@ -23,6 +23,7 @@ namespace UnityEngine
         internal static string s_PendingScene;
         static bool s_InFrame, s_EndPhase;
         static GameObject s_MouseOver, s_MouseDown;
+        static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal sealed class Invocation
@@ -282,6 +283,7 @@ namespace UnityEngine
                 foreach (var c in s_Components.ToArray())
                     if (Runnable(c) && !c.m_Started) { c.m_Started = true; Send(c, "Start"); }
                 Message("FixedUpdate", true);
+                Collisions();
                 MouseEvents();
                 Message("Update", true);
                 StepRoutines();
@@ -310,6 +312,28 @@ namespace UnityEngine
             float end = Time.time + seconds - dt * 0.5f;
             do Frame(dt); while (Time.time < end);
             Flush();
+        }
+
+        // OnCollisionEnter/Stay/Exit between solid colliders whose bounds touch, one of them on a non-kinematic Rigidbody.
+        static void Collisions()
+        {
+            var cols = s_Components.OfType<Collider>().Where(c => c.m_Enabled && !c.m_Destroyed && !c.isTrigger && c.gameObject.activeInHierarchy).ToArray();
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (var a in cols.Where(c => c.m_GameObject.m_Components.OfType<Rigidbody>().Any(r => !r.isKinematic)))
+                foreach (var b in cols)
+                    if (b.m_GameObject != a.m_GameObject && !now.Contains((b, a)) && a.bounds.Intersects(b.bounds)) now.Add((a, b));
+            foreach (var p in now.ToArray())
+            {
+                string m = s_Touching.Contains(p) ? "OnCollisionStay" : "OnCollisionEnter";
+                SendTo(p.Item1.m_GameObject, m, new Collision { collider = p.Item2 });
+                SendTo(p.Item2.m_GameObject, m, new Collision { collider = p.Item1 });
+            }
+            foreach (var p in s_Touching.Where(p => !now.Contains(p)).ToArray())
+            {
+                if (!p.Item1.m_Destroyed) SendTo(p.Item1.m_GameObject, "OnCollisionExit", new Collision { collider = p.Item2 });
+                if (!p.Item2.m_Destroyed) SendTo(p.Item2.m_GameObject, "OnCollisionExit", new Collision { collider = p.Item1 });
+            }
+            s_Touching = now;
         }
 
         static void MouseEvents()
@@ -342,7 +366,7 @@ namespace UnityEngine
         {
             foreach (var go in s_Objects.Where(g => (object)g.m_Transform.m_Parent == null).ToArray()) DestroyNow(go);
             s_Objects.Clear(); s_Components.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_AsyncOps.Clear();
-            s_PendingScene = null; s_MouseOver = null; s_MouseDown = null;
+            s_PendingScene = null; s_MouseOver = null; s_MouseDown = null; s_Touching.Clear();
             Time.ResetAll();
             Input.ResetAll();
             Resources.s_Cache.Clear();

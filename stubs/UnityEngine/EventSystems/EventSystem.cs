@@ -22,7 +22,7 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject { get { return m_Selected; } }
         public void SetSelectedGameObject(GameObject selected) { m_Selected = selected; }
         public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
-        public bool IsPointerOverGameObject(int pointerId) { return s_Hovered && s_Hovered.activeInHierarchy && s_Hovered.transform is RectTransform; }
+        public bool IsPointerOverGameObject(int pointerId) { return s_Hovered && s_Hovered.activeInHierarchy && (s_Hovered.transform is RectTransform || s_Hovered.m_Components.Exists(c => c is Collider)); } // 3-D: the scene's PhysicsRaycaster
 
         protected override void OnEnable() { if (current == null) current = this; }
         protected override void OnDisable() { if (current == this) current = null; }

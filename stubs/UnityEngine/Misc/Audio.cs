@@ -12,12 +12,10 @@ namespace UnityEngine
         public bool loop;
         public float volume = 1f;
         public bool isPlaying { get; private set; }
-        // the clip of the last PlayOneShot (stand-in only: lets a test see what was played)
-        public AudioClip lastOneShot { get; private set; }
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class Animator : Behaviour

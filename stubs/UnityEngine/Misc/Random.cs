@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         static System.Random rnd = new System.Random();
 
-        public static void InitState(int seed) { rnd = new System.Random(seed); }
 
         public static float value => (float)(rnd.Next(0, 16777217) / 16777216.0);
 

@@ -37,7 +37,7 @@ namespace UnityEngine
         public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); instancedFor = 0; } }
 
         // like Unity: the first access gives this renderer its own copies of its shared materials
-        public Material material { get { Instance(); return sharedMaterial; } set { sharedMaterial = value; instancedFor = GetInstanceID(); } }
+        public Material material { get { Instance(); return sharedMaterial; } set { sharedMaterial = value; } } // an assigned material is copied again on the next get
         public Material[] materials { get { Instance(); return sharedMaterials; } set { sharedMaterials = value; instancedFor = GetInstanceID(); } }
 
         void Instance()

@@ -1136,7 +1136,7 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
                     {
                         currPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y, currPosition.z);
                         newPosition = Camera.main.ScreenToWorldPoint(currPosition);
-                        if(cameraPole.transform.rotation.y == 0 || cameraPole.transform.rotation.y == 180)
+                        if(Mathf.RoundToInt(cameraPole.transform.eulerAngles.y) % 180 == 0)
                         {
                             ins.transform.position = new Vector3(newPosition.x, newPosition.y, cameraPole.GetChild(0).GetChild(0).transform.position.z);
                             ins.transform.rotation = cameraPole.transform.rotation;
@@ -2051,7 +2051,7 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
 
             var alignType = CurrRoom.alignType;
 
-            if (alignType == LanViewAlignType.Center)
+            if (alignType == LanViewAlignType.Normal)
             {
                 if (tranTo.parent.name.Contains("ODF") || tranTo.parent.name.Contains("DDF")
                      || tranTo.parent.name.Contains("MDF") || tranTo.parent.name.Contains("AMP"))
@@ -2168,7 +2168,7 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
 
             var alignType = CurrRoom.alignType;
 
-            if (alignType == LanViewAlignType.Center)
+            if (alignType == LanViewAlignType.Normal)
             {
                 if (tranTo.parent.name.Contains("ODF") || tranTo.parent.name.Contains("DDF")
                        || tranTo.parent.name.Contains("MDF") || tranTo.parent.name.Contains("AMP"))

@@ -385,7 +385,7 @@ public class AttachBase : MonoBehaviour, ITray, IHighLight, IDragHandler, IBegin
                     if (SingletonMonoBehaviour<DrawHelper>.Instance.cameraPole.name.Contains("machineRoom"))
                     {
                         //角度仅限机柜内部移动可用
-                        if (this.transform.rotation.y == 0 || this.transform.rotation.y == 180)
+                        if (Mathf.RoundToInt(this.transform.eulerAngles.y) % 180 == 0)
                         {
                             this.transform.position = new Vector3(newPosition.x, newPosition.y, this.transform.position.z);
                             canMove = SingletonMonoBehaviour<DrawHelper>.Instance.IsAbovePlaneValidSpecial(this.transform.position, this.transform);
@@ -401,7 +401,7 @@ public class AttachBase : MonoBehaviour, ITray, IHighLight, IDragHandler, IBegin
                 }
                 else
                 {
-                    if (this.transform.rotation.y == 0 || this.transform.rotation.y == 180)
+                    if (Mathf.RoundToInt(this.transform.eulerAngles.y) % 180 == 0)
                     {
                         this.transform.position = new Vector3(newPosition.x, newPosition.y, this.transform.position.z);
                         canMove = SingletonMonoBehaviour<DrawHelper>.Instance.IsAbovePlaneValidSpecial(this.transform.position, this.transform);

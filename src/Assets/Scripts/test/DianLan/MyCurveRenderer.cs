@@ -697,9 +697,7 @@ public class MyCurveRenderer : MonoBehaviour
                 }
                 else if (tranTo.GetComponent<PlugView>().pwrtype == PwrType.ANTC && tranFrom.GetComponent<PlugView>().pwrtype == PwrType.ANTT)
                 {
-
-
-
+                    DrawCIRLine(line, tranTo, tranFrom, dp1, da1, dp0, da0);
                 }
 
             }
