@@ -72,11 +72,24 @@ public static class Program
             case "mouse": Input.SetMouseButton(int.Parse(Arg(w, 1)), Arg(w, 2) == "down"); break;
             case "axis": Input.SetAxis(string.Join(" ", w.Skip(1).Take(w.Length - 2)), float.Parse(w[w.Length - 1], Inv)); break; // axis "Mouse X"|"Mouse Y"|"Mouse ScrollWheel" VALUE: for the next frame
             case "type": TypeText(Need(Arg(w, 1)), Tail(rest, 1)); break;
-            case "tick": EngineLoop.Run(float.Parse(Arg(w, 1), Inv)); return;
+            case "tick": Tick(float.Parse(Arg(w, 1), Inv)); return;
             case "show": Show(Need(Arg(w, 1))); break;
             default: throw new Exception("unknown command " + cmd);
         }
         EngineLoop.Frame();
+    }
+
+    // frames for that much engine time; while an HTTP request is under way each frame also waits real time for its reply
+    static void Tick(float seconds)
+    {
+        float end = Time.time + seconds - 0.01f;
+        do
+        {
+            if (EngineLoop.NetworkPending) System.Threading.Thread.Sleep(20);
+            EngineLoop.Frame();
+        }
+        while (Time.time < end);
+        EngineLoop.Flush();
     }
 
     static string Arg(string[] w, int i) { if (i >= w.Length) throw new Exception("missing argument " + i); return w[i]; }
@@ -92,6 +105,7 @@ public static class Program
         GameObject go = GameObject.Find(path);
         if (go != null) return go;
         string[] parts = path.Trim('/').Split('/');
+        if (parts[0].StartsWith("Resources:")) { Transform r = ((GameObject)Resources.Load(parts[0].Substring(10))).transform; for (int i = 1; i < parts.Length && r != null; i++) r = Child(r, parts[i]); return r != null ? r.gameObject : null; } // a prefab's object (as `new Resources:...` builds)
         Transform t = EngineLoop.Roots().Where(g => g.name == parts[0]).Select(g => g.transform).FirstOrDefault();
         for (int i = 1; i < parts.Length && t != null; i++) t = Child(t, parts[i]);
         return t != null ? t.gameObject : null;
@@ -101,7 +115,7 @@ public static class Program
         for (int i = 0; i < t.childCount; i++) if (t.GetChild(i).name == name) return t.GetChild(i);
         return null;
     }
-    static GameObject Need(string path) { return FindPath(path) ?? throw new Exception("no object " + path); }
+    static GameObject Need(string path) { return FindPath(path) ?? FindPath(path.Replace('_', ' ')) ?? throw new Exception("no object " + path); } // Main_Camera: a name with spaces
 
     static Type FindType(string name)
     {
@@ -170,7 +184,7 @@ public static class Program
         var (comp, name) = Target(w);
         object c = comp;
         for (int d; (d = name.IndexOf('.')) > 0; name = name.Substring(d + 1))
-            c = ((FieldInfo)FindMember(c.GetType(), name.Substring(0, d)) ?? throw new Exception("no field " + name)).GetValue(c);
+            c = FindMember(c.GetType(), name.Substring(0, d)) is PropertyInfo pi ? pi.GetValue(c) : ((FieldInfo)FindMember(c.GetType(), name.Substring(0, d)) ?? throw new Exception("no field " + name)).GetValue(c); // FIELD or property (Transform.gameObject.layer)
         MemberInfo m = FindMember(c.GetType(), name) ?? throw new Exception("no field " + name);
         if (m is FieldInfo f) f.SetValue(f.IsStatic ? null : c, Convert(value, f.FieldType));
         else ((PropertyInfo)m).SetValue(c, Convert(value, ((PropertyInfo)m).PropertyType));
@@ -218,7 +232,8 @@ public static class Program
         {
             GameObject go = Need(s.Substring(1));
             if (t == typeof(GameObject) || t == typeof(Object)) return go;
-            return go.GetComponent(t) ?? throw new Exception("no " + t.Name + " on " + go.name);
+            return (object)go.GetComponent(t) ?? (t.IsInterface ? go.GetComponents<Component>().Select(c => c.GetType().GetMethod("GetData", Type.EmptyTypes)?.Invoke(c, null) ?? c.GetType().GetField("data")?.GetValue(c)).FirstOrDefault(t.IsInstanceOfType) : null) // an item: the data it holds (what its list's event passes)
+                ?? throw new Exception("no " + t.Name + " on " + go.name);
         }
         if (s.StartsWith("+") && typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) // +NAME: a new asset (Sprite, Texture...) named NAME
         { var a = (Object)Activator.CreateInstance(t); a.name = s.Substring(1); return a; }
@@ -275,10 +290,11 @@ public static class Program
             for (Type t = type; t != null && (t.Assembly != engine || t == type) && t != typeof(Transform) && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly;
-                foreach (var f in t.GetFields(flags)) Print("    " + f.Name + " = " + Short(f.GetValue(c)));
+                foreach (var f in t.GetFields(flags)) { object v = f.GetValue(c); Print("    " + f.Name + " = " + Short(v));
+                    if (v != null && !(v is Object) && !(v is IEnumerable) && v.GetType().IsClass && v.GetType().Assembly != engine) foreach (var g in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) Print("      ." + g.Name + " = " + Short(g.GetValue(v))); } // a serialized class: its fields
                 foreach (var p in t.GetProperties(flags).Where(p => p.CanRead && p.GetIndexParameters().Length == 0))
                 {
-                    if (t.Assembly == engine && !(p.PropertyType.IsPrimitive || p.PropertyType == typeof(string) || p.PropertyType.IsEnum || p.PropertyType.IsValueType)) continue;
+                    if (t.Assembly == engine && !(p.PropertyType.IsPrimitive || p.PropertyType == typeof(string) || p.PropertyType.IsEnum || p.PropertyType.IsValueType || typeof(Object).IsAssignableFrom(p.PropertyType))) continue;
                     string v;
                     try { v = Short(p.GetValue(c)); } catch (Exception e) { v = "<" + (e.InnerException ?? e).GetType().Name + ">"; }
                     Print("    " + p.Name + " = " + v);
@@ -290,7 +306,7 @@ public static class Program
     static string Short(object v)
     {
         if (v == null) return "null";
-        if (v is Object o) return o ? o.name : "null";
+        if (v is Object o) return o ? (o.name.Length > 0 ? o.name : "<" + o.GetType().Name + ">") : "null";
         if (v is string s) return "\"" + (s.Length > 60 ? s.Substring(0, 60) + "..." : s) + "\"";
         if (v is float f) return f.ToString("0.###", Inv);
         if (v is double d) return d.ToString("0.###", Inv);

@@ -7,6 +7,7 @@ using System.Threading;
 
 static class Program
 {
+    static volatile bool done;
     static void Main(string[] args)
     {
         int listenPort = args.Length > 0 ? int.Parse(args[0]) : 8888;
@@ -22,6 +23,7 @@ static class Program
             {
                 byte[] data;
                 try { data = receiver.Receive(ref from); } catch (SocketException) { return; }
+                if (done) return; // closed at the end of input
                 string text = Encoding.UTF8.GetString(data).Replace("\0", "\\0").Replace("\n", "\\n");
                 Console.WriteLine("recv: " + text);
             }
@@ -33,6 +35,7 @@ static class Program
             sender.Send(bytes, bytes.Length, target);
         }
         Thread.Sleep(200);
+        done = true;
         receiver.Close();
         sender.Close();
     }

@@ -307,6 +307,9 @@ namespace UnityEngine
             finally { s_InFrame = false; s_EndPhase = false; }
         }
 
+        /// <summary>Stand-in driver: an HTTP request (WWW) is under way; its reply comes in real time.</summary>
+        public static bool NetworkPending { get { return WWW.s_InFlight > 0; } }
+
         public static void Run(float seconds, float dt = 0.02f)
         {
             float end = Time.time + seconds - dt * 0.5f;
@@ -411,6 +414,25 @@ namespace UnityEngine
             return go;
         }
 
+        static bool IsPlainSerializable(Type t)
+        {
+            return t.IsClass && t != typeof(string) && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null;
+        }
+
+        // like Unity's serializer: a [Serializable] class field is never null, nor are its own strings and nested classes
+        static object NewSerializable(Type t, int depth)
+        {
+            object o = Activator.CreateInstance(t);
+            if (depth < 7)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (IsSerialized(f) && f.GetValue(o) == null)
+                    {
+                        if (f.FieldType == typeof(string)) f.SetValue(o, "");
+                        else if (IsPlainSerializable(f.FieldType) && !(f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() != typeof(List<>))) f.SetValue(o, NewSerializable(f.FieldType, depth + 1));
+                    }
+            return o;
+        }
+
         static bool IsSerialized(FieldInfo f)
         {
             return !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
@@ -427,7 +449,7 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     object v = f.GetValue(c);
                     if (v == null && ft == typeof(string)) { f.SetValue(c, ""); continue; }
-                    if (v == null && ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
+                    if (v == null && IsPlainSerializable(ft)) { f.SetValue(c, NewSerializable(ft, 0)); continue; }
                     if (ft.IsArray) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
                     if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (v == null) f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                     if (v is Object o && o || f.IsDefined(typeof(HideInInspector), false)) continue;

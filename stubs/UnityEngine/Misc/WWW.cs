@@ -31,6 +31,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient();
+        internal static int s_InFlight; // requests under way (the player's tick gives them real time)
 
         volatile bool done;
         byte[] result;
@@ -42,7 +43,10 @@ namespace UnityEngine
         WWW(string url, byte[] postData)
         {
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+            {
+                System.Threading.Interlocked.Increment(ref s_InFlight);
                 Task.Run(() => Send(url, postData));
+            }
             else
                 ReadFile(url);
         }
@@ -104,6 +108,7 @@ namespace UnityEngine
             finally
             {
                 done = true;
+                System.Threading.Interlocked.Decrement(ref s_InFlight);
             }
         }
 

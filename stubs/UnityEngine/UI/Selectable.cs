@@ -7,9 +7,12 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler // a press on a control stops at it, as in Unity
     {
         bool m_Interactable = true;
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public virtual bool IsInteractable() => m_Interactable;
