@@ -183,8 +183,11 @@ public static class Program
     {
         var (comp, name) = Target(w);
         object c = comp;
-        for (int d; (d = name.IndexOf('.')) > 0; name = name.Substring(d + 1))
-            c = FindMember(c.GetType(), name.Substring(0, d)) is PropertyInfo pi ? pi.GetValue(c) : ((FieldInfo)FindMember(c.GetType(), name.Substring(0, d)) ?? throw new Exception("no field " + name)).GetValue(c); // FIELD or property (Transform.gameObject.layer)
+        for (int d; (d = name.IndexOf('.')) > 0; name = name.Substring(d + 1)) // FIELD or property (Transform.gameObject.layer)
+        {
+            MemberInfo on = FindMember(c.GetType(), name.Substring(0, d)) ?? throw new Exception("no field " + name);
+            c = on is PropertyInfo pi ? pi.GetValue(c) : ((FieldInfo)on).GetValue(c);
+        }
         MemberInfo m = FindMember(c.GetType(), name) ?? throw new Exception("no field " + name);
         if (m is FieldInfo f) f.SetValue(f.IsStatic ? null : c, Convert(value, f.FieldType));
         else ((PropertyInfo)m).SetValue(c, Convert(value, ((PropertyInfo)m).PropertyType));
@@ -270,11 +273,9 @@ public static class Program
 
     static void TypeText(GameObject go, string text)
     {
-        Component field = FindComponent(go, "InputField");
-        Type t = field.GetType();
-        t.GetProperty("text").SetValue(field, text);
-        object endEdit = t.GetField("onEndEdit")?.GetValue(field);
-        endEdit?.GetType().GetMethod("Invoke", new[] { typeof(string) })?.Invoke(endEdit, new object[] { text });
+        var field = (UnityEngine.UI.InputField)FindComponent(go, "InputField");
+        field.text = text;
+        field.onEndEdit.Invoke(text);
         Print("type " + go.name + " " + text);
     }
 

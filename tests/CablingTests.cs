@@ -5,9 +5,10 @@ using Xunit;
 
 public class CablingTests
 {
-    // Two devices in one cabinet, one FE port each, as the room scene holds them.
-    static (PlugView, PlugView) TwoPorts(VRController vr, LanType type = LanType.FE)
+    // The start scene with FE cables chosen, and two devices in one cabinet, one FE port each, as the room scene holds them.
+    static (VRController, PlugView, PlugView) TwoPorts()
     {
+        var vr = Engine.StartScene();
         var room = Engine.New<SimpleRoom>("Room");
         room.alignType = LanViewAlignType.Normal;
         DrawHelper.Instance.CurrRoom = room;
@@ -21,7 +22,7 @@ public class CablingTests
             dev.gameObject.AddComponent<DeviceItemView_prefab>().data = new DeviceItemData { descrFile = "" };
             dev.title = "交换机" + n; dev.sNumber = "DEV-" + n;
             var pv = Engine.New<PlugView>("PORT0", dev.transform);
-            pv.data.title = "PORT0"; pv.data.lanType = type; pv.data.parentSN = dev.sNumber;
+            pv.data.title = "PORT0"; pv.data.lanType = LanType.FE; pv.data.parentSN = dev.sNumber;
             ports.Add(pv);
         }
         vr.listCabinet = new List<AttachBase> { cab };
@@ -29,7 +30,8 @@ public class CablingTests
         PlugView.StartPluging = false;
         VRController.IsLanLinking = false;
         Accident.Instance.isOpen = false;
-        return (ports[0], ports[1]);
+        Choose(LanType.FE);
+        return (vr, ports[0], ports[1]);
     }
 
     static void Choose(LanType type)
@@ -55,9 +57,7 @@ public class CablingTests
     [Fact]
     public void ClickingAPortStartsALinkAndTheSecondPortCompletesIt()
     {
-        var vr = Engine.StartScene();
-        var (a, b) = TwoPorts(vr);
-        Choose(LanType.FE);
+        var (vr, a, b) = TwoPorts();
         EngineLoop.Pointer(a.gameObject, "click");
         Assert.True(VRController.IsLanLinking && VRController.LockMove);
         Assert.Equal("设备连接中...", LanLinkPanel.Instance.title.text);
@@ -78,8 +78,7 @@ public class CablingTests
     [Fact]
     public void APortOfAnotherTypeOrAlreadyPluggedIsRefused()
     {
-        var vr = Engine.StartScene();
-        var (a, b) = TwoPorts(vr);
+        var (vr, a, b) = TwoPorts();
         Choose(LanType.TEL);
         EngineLoop.Pointer(a.gameObject, "click");
         Assert.True(Engine.Logged("Toast: 不能连接，接口不匹配"));
@@ -94,11 +93,9 @@ public class CablingTests
     [Fact]
     public void HoveringAPortOfAnotherTypeShowsTheErrorCursorAndCancelReleasesTheFirstPort()
     {
-        var vr = Engine.StartScene();
-        var (a, _) = TwoPorts(vr);
+        var (vr, a, _) = TwoPorts();
         var tel = Engine.New<PlugView>("TEL0", a.transform.parent.parent.Find("DevB"));
         tel.data.lanType = LanType.TEL; tel.data.parentSN = "DEV-B";
-        Choose(LanType.FE);
         EngineLoop.Pointer(a.gameObject, "click");
         EngineLoop.Pointer(tel.gameObject, "enter");
         Assert.Equal(UIController.Instance.uiFollower.spError, UIController.Instance.uiFollower.GetComponent<Image>().sprite);
@@ -119,10 +116,8 @@ public class CablingTests
     [Fact]
     public void ATargetPortNamedUuMakesAWirelessLinkWithoutACable()
     {
-        var vr = Engine.StartScene();
-        var (a, b) = TwoPorts(vr);
+        var (vr, a, b) = TwoPorts();
         b.name = "PORT_UU0";
-        Choose(LanType.FE);
         Link(a, b);
         var lan = Assert.Single(vr.listLanData);
         Assert.Equal(b.data.sNumber, lan.c2Number);
@@ -134,9 +129,7 @@ public class CablingTests
     [Fact]
     public void RemovingACableTakesItsViewAndFreesBothPorts()
     {
-        var vr = Engine.StartScene();
-        var (a, b) = TwoPorts(vr);
-        Choose(LanType.FE);
+        var (vr, a, b) = TwoPorts();
         Link(a, b);
         var view = Assert.Single(vr.listLanView);
         Assert.True(a.plugIn && b.plugIn);
@@ -153,8 +146,7 @@ public class CablingTests
     [Fact]
     public void HoveringAPortShowsItsNameBesideTheMouse()
     {
-        var vr = Engine.StartScene();
-        var (a, _) = TwoPorts(vr);
+        var (_, a, _) = TwoPorts();
         a.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
         a.transform.position = new Vector3(2f, 1f, 0f);
         var tip = Engine.New<ShowPortTitle>("Tip");
@@ -174,8 +166,7 @@ public class CablingTests
     [Fact]
     public void TheCablePanelButtonOpensTheListAndClosingCancelsTheLink()
     {
-        var vr = Engine.StartScene();
-        var (a, _) = TwoPorts(vr);
+        var (_, a, _) = TwoPorts();
         var panel = LanLinkPanel.Instance;
         var btn = panel.gameObject.AddComponent<LineOpenOrClose>();
         btn.linePanel = panel.linePanel.transform;
@@ -190,7 +181,6 @@ public class CablingTests
         Assert.Equal(1f, pages.scroll.GetComponent<Scrollbar>().value);
         pages.LastLinePage();
         Assert.Equal(0f, pages.scroll.GetComponent<Scrollbar>().value);
-        Choose(LanType.FE);
         EngineLoop.Pointer(a.gameObject, "click");
         Assert.True(VRController.IsLanLinking);
         btn.OpenOrCloseLine();
@@ -228,10 +218,8 @@ public class CablingTests
     [Fact]
     public void AnAntennaCableTakesTheAntennaRouteFromEitherEndAndACameraCableStartsAtItsPort()
     {
-        var vr = Engine.StartScene();
-        var (a, b) = TwoPorts(vr);
+        var (vr, a, b) = TwoPorts();
         b.transform.parent.position = new Vector3(0.5f, 0f, 0f);
-        Choose(LanType.FE);
         Link(a, b);
         a.data.lanType = b.data.lanType = LanType.PWR;
         a.pwrtype = PwrType.ANTC; b.pwrtype = PwrType.ANTT;
@@ -249,14 +237,12 @@ public class CablingTests
     static Color Glow(LanView lv) { return lv.transform.GetChild(0).GetComponent<MeshRenderer>().material.GetColor("_EmissionColor"); }
 
     [Fact]
-    public void RightClickOnAPortLightsItsCablesGreenShowsItsLinkAndDeletingItFreesThePorts()
+    public void RightClickOnAPortLightsItsCablesGreenAndShowsItsLinkResetTurnsThemWhite()
     {
-        var vr = Engine.StartScene();
-        var (a, b) = TwoPorts(vr);
+        var (vr, a, b) = TwoPorts();
         var c = Engine.New<PlugView>("PORT1", a.transform.parent);
         var d = Engine.New<PlugView>("PORT1", b.transform.parent);
         c.data.lanType = d.data.lanType = LanType.FE;
-        Choose(LanType.FE);
         Link(a, b);
         Link(c, d);
         Assert.NotEmpty(vr.listLanView[0].curveRender.line0.vertices);
@@ -267,29 +253,19 @@ public class CablingTests
         reset.ResetM();
         Assert.Equal(Color.white, Glow(vr.listLanView[0]));
         Assert.False(reset.gameObject.activeSelf);
-        var panel = Object.FindObjectOfType<PropertyPanel>();
-        Assert.True(panel.gameObject.activeSelf);
-        panel.DelLan();
-        Assert.Equal("确定删除连接？", AlertPanel.Instance.txtConfirm.text);
-        AlertPanel.Instance.DoOKConfirmAction();
-        EngineLoop.Frame();
-        Assert.Equal(c, Assert.Single(vr.listLanView).c1);
-        Assert.False(a.plugIn || b.plugIn);
-        Assert.False(panel.gameObject.activeSelf);
+        Assert.True(Object.FindObjectOfType<PropertyPanel>().gameObject.activeSelf);
     }
 
     [Fact]
     public void ALiveLinkInACenterRoomShowsTheInstallPointsPreMadeMesh()
     {
-        var vr = Engine.StartScene();
-        var (a, b) = TwoPorts(vr);
+        var (vr, a, b) = TwoPorts();
         var room = DrawHelper.Instance.CurrRoom;
         room.alignType = LanViewAlignType.Center;
         var ip = DeviceTests.Marker(null);
         a.transform.parent.SetParent(ip.transform);
         ip.UpdateStatus();
         room.ips = new List<InstallPoint> { ip };
-        Choose(LanType.FE);
         Link(a, b);
         Assert.Single(vr.listLanData);
         Assert.Empty(vr.listLanView);

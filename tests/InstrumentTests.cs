@@ -16,6 +16,14 @@ public class InstrumentTests
         return go;
     }
 
+    // a port with the given tag 2 m right of the view centre, where an instrument clips on
+    static GameObject Port(string name, string tag)
+    {
+        var port = At(name, null, 2, typeof(BoxCollider), typeof(PlugView));
+        port.tag = tag;
+        return port;
+    }
+
     static void Click(GameObject go)
     {
         Input.mousePosition = Camera.main.WorldToScreenPoint(go.transform.position);
@@ -76,8 +84,7 @@ public class InstrumentTests
     {
         Engine.StartScene();
         var bp = At("ByPass", null, -2, typeof(BoxCollider), typeof(ByPass)).GetComponent<ByPass>();
-        var port = At("middleport", null, 2, typeof(BoxCollider), typeof(PlugView));
-        port.tag = "middleport";
+        var port = Port("middleport", "middleport");
         bp.byPass = bp.port = null;
         bp.OpenBtn();                                   // not placed yet: nothing opens
         Assert.False(bp.isOpen);
@@ -200,8 +207,7 @@ public class InstrumentTests
     {
         Engine.StartScene();
         var g = At("接地电阻表", null, -2, typeof(BoxCollider), typeof(Grounding)).GetComponent<Grounding>();
-        var port = At("floor", null, 2, typeof(BoxCollider), typeof(PlugView));
-        port.tag = "powerfloor";
+        var port = Port("floor", "powerfloor");
         var mesh = Lan(port.GetComponent<PlugView>());
         g.clampMeter = null;
         Click(port);                                                    // not picked up: stays
@@ -259,8 +265,7 @@ public class InstrumentTests
         var op = At("光功率计", null, -2, typeof(BoxCollider), typeof(OperticalPower)).GetComponent<OperticalPower>();
         var cam = PowerTests.Chain(op.transform, "Camera").gameObject;
         var screen = PowerTests.Chain(op.transform, "UIScreen/Image/Text").gameObject.AddComponent<Text>();
-        var port = At("LAN1", null, 2, typeof(BoxCollider), typeof(PlugView));
-        port.tag = "port";
+        var port = Port("LAN1", "port");
         var mesh = Lan(port.GetComponent<PlugView>());
         op.port = null;
         EngineLoop.Frame();

@@ -46,14 +46,17 @@ public class NavigationTests
         return bd;
     }
 
-    // the room list the scene's Toaster holds, its items wired to OptionMenuRoomLinks.OnItemClicked
-    static OptionMenuRoomLinks RoomList()
+    // inside the area with its building, and the room list the scene's Toaster holds (items wired to OptionMenuRoomLinks.OnItemClicked)
+    static (OptionMenuRoomLinks, UIBuildElement) RoomList()
     {
+        EnterArea();
         var links = Engine.New<OptionMenuRoomLinks>("RoomLinks", UI.transform);
         links.list.menuItemPrefab = EngineLoop.Prefab("RoomItem", typeof(RectTransform), typeof(ItemRenderBase));
         links.list.OnItemClickedHandler.AddListener(links.OnItemClicked);
         Toaster.Instance.roomLinks = links;
-        return links;
+        var bd = Building();
+        EngineLoop.Frame();
+        return (links, bd);
     }
 
     [Fact]
@@ -109,10 +112,7 @@ public class NavigationTests
     [Fact]
     public void ClickingABuildingListsItsRoomsOrItsLinks()
     {
-        EnterArea();
-        var list = RoomList();
-        var bd = Building();
-        EngineLoop.Frame();
+        var (list, bd) = RoomList();
         EngineLoop.Pointer(bd.gameObject, "enter");
         Assert.Equal("通信楼", Toaster.Instance.tip.txt.text);
         EngineLoop.Pointer(bd.gameObject, "click");
@@ -131,10 +131,7 @@ public class NavigationTests
     [Fact]
     public void PickingARoomSavesAndOpensIt()
     {
-        EnterArea();
-        var list = RoomList();
-        var bd = Building();
-        EngineLoop.Frame();
+        var (list, bd) = RoomList();
         EngineLoop.Pointer(bd.gameObject, "click");
         EngineLoop.Pointer(list.GetComponentsInChildren<ItemRenderBase>()[1].gameObject, "click");
         EngineLoop.Run(0.1f);

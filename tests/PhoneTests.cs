@@ -59,6 +59,14 @@ public class PhoneTests
 
     static void SetOwn(CallOfCIR p, string number) { p.EnterSetMode(); Dial(p, number); p.UpdateSelfNumber(); }
 
+    // a linked room with the outside simulator listening on udpSend1
+    static UdpClient Peer()
+    {
+        var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, Room(true).udpSend1.port));
+        peer.Client.ReceiveTimeout = 3000;
+        return peer;
+    }
+
     static string Datagram(UdpClient peer, string mark)
     {
         var from = new IPEndPoint(IPAddress.Any, 0);
@@ -73,10 +81,8 @@ public class PhoneTests
     [Fact]
     public void CirDialSendsTheLinkedCallToThePeerAndTimesOut()
     {
-        var vr = Room(true);
-        using (var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, vr.udpSend1.port)))
+        using (var peer = Peer())
         {
-            peer.Client.ReceiveTimeout = 3000;
             var cir = Phone<CallOfCIR>("CIR1", "CIR-A", "terminal_01_cir");
             cir.CallNumberAndWait();
             Assert.Equal("", T(cir.showText));
@@ -94,10 +100,8 @@ public class PhoneTests
     [Fact]
     public void DispatcherAndPadLinkedCallsCarryTheirOwnTypes()
     {
-        var vr = Room(true);
-        using (var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, vr.udpSend1.port)))
+        using (var peer = Peer())
         {
-            peer.Client.ReceiveTimeout = 3000;
             var dd = Phone<CallOfDD>("DD1", "DD-A", "terminal_02_dd");
             var pad = Phone<CallofMeeting>("PAD1", "PAD-A", "terminal_05_pad");
             EngineLoop.Frame();

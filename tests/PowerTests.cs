@@ -30,6 +30,14 @@ public class PowerTests
         return t;
     }
 
+    // the start scene in learning-power mode (accidents on)
+    static VRController Learning()
+    {
+        var vr = Engine.StartScene();
+        vr.learningPower = true;
+        return vr;
+    }
+
     [Fact]
     public void PowerModeButtonAndLinkLockSwitchLearningPower()
     {
@@ -146,8 +154,7 @@ public class PowerTests
     [Fact]
     public void DcDeviceWiredToAWrongTerminalCatchesFireAndCannotBeSwitchedOn()
     {
-        var vr = Engine.StartScene();
-        vr.learningPower = true;
+        Learning();
         var room = Obj("Room", null).transform;
         var dc = Obj("DC", room, typeof(PowerDC));
         dc.GetComponent<PowerDC>().enabled = false;
@@ -226,8 +233,7 @@ public class PowerTests
     [Fact]
     public void PowerModuleRunsOnlyOnAFullCablingFromAnOpenSourceCabinet()
     {
-        var vr = Engine.StartScene();
-        vr.learningPower = true;
+        var vr = Learning();
         var src = Source("电源柜A", 3, "PWR_A");
         var cab = Obj("一体化柜", null).transform;
         var m = Module(cab, 3);
@@ -262,8 +268,7 @@ public class PowerTests
     [Fact]
     public void WrongTitleShortsTheSourceAndTheCablingOfAnotherCabinetDoesNotCount()
     {
-        var vr = Engine.StartScene();
-        vr.learningPower = true;
+        Learning();
         var other = Source("电源柜B", 1, "PWR_B");
         var src = Source("电源柜A", 2, "PWR_A");
         var m = Module(Obj("一体化柜", null).transform, 2);
@@ -289,8 +294,7 @@ public class PowerTests
     [Fact]
     public void PlugingIntoALiveSourceShocksAndTripsItPartialCablingSparks()
     {
-        var vr = Engine.StartScene();
-        vr.learningPower = true;
+        Learning();
         var dh = SingletonMonoBehaviour<DrawHelper>.Instance;
         Obj("spark", dh.person, typeof(ParticleSystem));
         var src = Source("电源柜A", 3, "PWR_A");
@@ -329,8 +333,7 @@ public class PowerTests
     [Fact]
     public void DcSwitchGivesFortyEightVoltsFromTheRectifierElseTwoVoltsPerCabledCell()
     {
-        var vr = Engine.StartScene();
-        vr.learningPower = false;
+        Engine.StartScene();
         var cab = Obj("一体化柜", null).transform;
         var m = Module(cab, 1);
         var open = Obj("PowerOpen", cab, typeof(PowerOpen)).GetComponent<PowerOpen>();
@@ -399,7 +402,6 @@ public class PowerTests
     public void AcBreakerFeedsItsDevicesFromTheMainOrUpsAndALiveCableShocksAndTripsIt()
     {
         var vr = Engine.StartScene();
-        vr.learningPower = false;
         var cab = Obj("一体化柜", null).transform;
         var m = Module(cab, 1);
         var ups = Obj("UPSModule", cab, typeof(PowerSource)).GetComponent<PowerSource>();

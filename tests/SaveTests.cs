@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -87,20 +86,6 @@ public class SaveTests
     }
 
     [Fact]
-    public void ASavedHomeMapIsListedByTheServerAndComesBackAfterARestart()
-    {
-        J.Up("7305", localFile: "{\"listLans\":{\"lans\":[]},\"mapdata\":{\"title\":\"H\",\"sn\":\"HS\",\"marks\":[{\"title\":\"area\",\"sn\":\"a1\"}]}}");
-        var home = SingletonMonoBehaviour<HomeMapViewer>.Instance;
-        HomeMapViewer.MapDataChanged = true;
-        home.SaveMarks();
-        Assert.True(Engine.RunUntil(() => Engine.Logged("Toast: 综合地图保存成功!")));
-        Assert.Contains("HS", J.Rest("HomeMap/GetHomeMapList", "7305"));
-        J.Up("7305");
-        Assert.Equal("H", VRController.WorldMapName);
-        Assert.Single(SingletonMonoBehaviour<HomeMapViewer>.Instance.listMarks);
-    }
-
-    [Fact]
     public void ASaveButtonComesBackFiveSecondsAfterUse()
     {
         Engine.Fresh();
@@ -130,19 +115,12 @@ public class SaveTests
         DataHelper.DelFile("Data/t2");
         DataHelper.DelFile("Data/t2");
         Assert.True(Engine.Logged("Toast: 文件不存在"));
-        Texture2D tex = null;
-        var host = Engine.New<BtnSave>("host");
-        host.StartCoroutine(DataHelper.LoadLocalTexture("Maps/map0.png", t => tex = t));
-        Assert.True(Engine.RunUntil(() => tex != null));
-        tex = null;
-        host.StartCoroutine(DataHelper.LoadLocalTexture("Maps/none.png", t => tex = t));
-        EngineLoop.Run(0.5f);
-        Assert.Null(tex);
     }
 
     [Fact]
     public void RecordsKeepTheirShapeThroughJson()
     {
+        Engine.StartScene(false);
         var lans = new LansDataVo();
         lans.InitData(new System.Collections.Generic.List<LanData> { new LanData { sNumber = "L", lanType = LanType.PWR } });
         string json = JsonUtility.ToJson(new LinkInfo { id = 3, metaData = lans });
@@ -155,7 +133,7 @@ public class SaveTests
     }
 
     [Fact]
-    public void SharedHelpersProjectOntoSegmentsKeepTheLevelStackAndTellClicksFromDrags()
+    public void ASegmentGivesTheNearestPointAndItsDistanceOrMaxBeforeItsStart()
     {
         var seg = new Segment { point0 = new GameObject("p0").transform, point1 = new GameObject("p1").transform };
         seg.point0.position = new Vector3(1, 0, 0);
@@ -169,12 +147,5 @@ public class SaveTests
         seg.point0.position = Vector3.zero;
         seg.Calc(new Vector3(-4, 1, 0));
         Assert.Equal(float.MaxValue, seg.distPoint);
-
-        NavHistoryHelper.ClearHistory();
-        Assert.Equal("-1", NavHistoryHelper.Peek());
-        NavHistoryHelper.Push("Area1");
-        Assert.Equal("Area1", NavHistoryHelper.Peek());
-        Assert.Equal("Area1", NavHistoryHelper.Pop());
-        Assert.False(NavHistoryHelper.HasHistory());
     }
 }

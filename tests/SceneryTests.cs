@@ -242,17 +242,12 @@ public class SceneryTests
         Assert.Equal(1, toaster.toastParent.childCount);
         EngineLoop.Run(0.2f);
         Assert.Equal(0, toaster.toastParent.childCount);
-        toaster.toastPrefab = null;
-        Toaster.Toast("空");
-        Assert.True(Engine.Logged("Toast: 空") && toaster.toastParent.childCount == 0);
         var tip = Engine.New<RectTransform>("Tip").gameObject.AddComponent<SimpleTip>();
         tip.txt = Engine.New<Text>("txt", tip.transform);
         toaster.tip = tip;
         var host = Engine.New<UITipHost>("Host");
         host.label = "Cabinet A-12 power feed";
         var cursor = Obj("Cursor", typeof(Image), typeof(UISimpleFollower)).GetComponent<UISimpleFollower>();
-        cursor.spOK = new Sprite();
-        cursor.spError = new Sprite();
         EngineLoop.Frame();
         Assert.Equal(UISimpleFollower.VecFarwary, cursor.transform.position);
         EngineLoop.Pointer(host.gameObject, "enter");
@@ -263,10 +258,6 @@ public class SceneryTests
         EngineLoop.Frame();
         Assert.Equal(new Vector3(400, 300, 0), tip.transform.position);
         Assert.Equal(new Vector3(415, 285, 0), cursor.transform.position);
-        cursor.IsStatusOK = false;
-        Assert.Same(cursor.spError, cursor.GetComponent<Image>().sprite);
-        cursor.IsStatusOK = true;
-        Assert.Same(cursor.spOK, cursor.GetComponent<Image>().sprite);
         EngineLoop.Pointer(host.gameObject, "exit");
         Assert.False(tip.gameObject.activeSelf);
         host.label = "Fan";

@@ -59,9 +59,15 @@ public static class J
 public class StartupTests
 {
     [Fact]
-    public void StartShowsTheHomeMapUnderTheLoginPanelWithTheWorkPanelsHidden()
+    public void StartStopsAtTheLicenceCheckWithTheLoginPanelOverTheHomeMap()
     {
-        Engine.StartScene();
+        var vr = Engine.StartScene();
+        EngineLoop.Run(1f);
+        Assert.True(Engine.Logged("bananabanana"));
+        Assert.True(J.UI("panelLogin").activeSelf);
+        Assert.False(J.UI("btnEnter").activeSelf);
+        Assert.Equal("加载中.", J.UI("txtLoginWarning").GetComponent<Text>().text);
+        Assert.False(vr.loadFinish);
         Assert.True(J.UI("PanelMap").activeSelf);
         Assert.False(J.UI("panelDevices").activeSelf);
         Assert.False(J.UI("toolControls").activeSelf);
@@ -139,23 +145,20 @@ public class StartupTests
     }
 
     [Fact]
-    public void FromTheServerTheNewestMapIsShown()
+    public void FromTheServerTheNewestMapIsShownTheLoginPanelHidesAndTheSceneStateGoesOutOnUdp()
     {
         J.Rest("HomeMap/AddOrUpdateHomeMapData", "7107", "{\"title\":\"old\",\"sn\":\"S1\",\"marks\":[]}");
         J.Rest("HomeMap/AddOrUpdateHomeMapData", "7107", "{\"title\":\"new\",\"sn\":\"S2\",\"marks\":[]}");
-        var vr = J.Up("7107");
+        var vr = J.Up("7107", peer: true);
+        Assert.Equal("default_projecId_0001", SingletonMonoBehaviour<HomeMapViewer>.Instance.ProjectId);
+        Assert.Equal("user7107", vr.currUser.UserName);
         Assert.Equal("new", VRController.WorldMapName);
         Assert.Equal("S2", VRController.WorldMapSN);
         Assert.True(vr.isLoad);
-    }
-
-    [Fact]
-    public void OnceLoadedTheEnterButtonShowsAndTheSceneStateGoesOutOnUdp()
-    {
-        J.Up("7108", peer: true);
         Assert.Contains("resetCountId", J.Recv());
         Assert.True(J.UI("btnEnter").activeSelf);
         Assert.False(J.UI("txtLoginWarning").activeSelf);
+        Assert.False(J.UI("panelLogin").activeSelf);
         Assert.Contains("\"dataType\":\"deviceInfo\"", J.Recv());
         Assert.Contains("\"dataType\":\"lineInfo\"", J.Recv());
     }

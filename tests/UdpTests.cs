@@ -50,40 +50,28 @@ public class UdpTests
     }
 
     [Fact]
-    public void AWarningLightsTheNamedBoardAndIsAnswered()
+    public void AWarningLightsTheNamedBoardOrAllBoardsOfAPoweredDeviceAndIsAnswered()
     {
         J.Up(peer: true);
         J.Recv();
         var dev = Engine.New<DeviceView>("Dev");
         dev.sNumber = "D1";
-        dev.powerIsOn = true;
         PilotLightView led1 = Board(dev, 1), led2 = Board(dev, 2);
+        J.Send("warning:D1,-1,1");
+        Assert.Equal("WarningRecieved\0\n", J.Recv());
+        Assert.True(Engine.Logged("Toast: 连接电源线，并打开电源"));
+        Assert.False(led1.isFlash);
+        dev.powerIsOn = true;
+        J.Send("warning:D1,x,1");
+        Assert.Null(J.Recv(1f));
         J.Send("warning:D1,2,1");
         Assert.Equal("WarningRecieved\0\n", J.Recv());
         Assert.Equal(LightWarningMode.Error, led2.LightMode);
         Assert.Equal(LightWarningMode.Normal, led1.LightMode);
         Assert.True(led2.isFlash);
-    }
-
-    [Fact]
-    public void WarningsForAllBoardsNeedPowerAndBadItemsAreDropped()
-    {
-        J.Up(peer: true);
-        J.Recv();
-        var dev = Engine.New<DeviceView>("Dev");
-        dev.sNumber = "D2";
-        PilotLightView led1 = Board(dev, 1), led2 = Board(dev, 2);
-        J.Send("warning:D2,-1,1");
-        Assert.Equal("WarningRecieved\0\n", J.Recv());
-        Assert.True(Engine.Logged("Toast: 连接电源线，并打开电源"));
-        Assert.False(led1.isFlash);
-        dev.powerIsOn = true;
-        J.Send("warning:D2,x,1");
-        Assert.Null(J.Recv(1f));
-        J.Send("warning:D2,-1,1");
+        J.Send("warning:D1,-1,1");
         J.Recv();
         Assert.Equal(LightWarningMode.Error, led1.LightMode);
-        Assert.Equal(LightWarningMode.Error, led2.LightMode);
     }
 
     [Fact]

@@ -10,36 +10,23 @@ using System.Text.Json;
 
 class Rec
 {
-    public int Id { get; set; }
-    public string UserId { get; set; } = "";
-    public string ProjectId { get; set; } = "";
-    public string Data { get; set; } = "";
-    public Dictionary<string, string> Fields { get; set; }
-}
-
-class Db
-{
-    public Dictionary<string, List<Rec>> Tables { get; set; } = new Dictionary<string, List<Rec>>();
-    public Dictionary<string, int> NextId { get; set; } = new Dictionary<string, int>();
+    public int Id;
+    public string UserId = "", ProjectId = "", Data = "";
 }
 
 static class Program
 {
-    public const int DefaultPort = 18080;
-    static Db db = new Db();
-    static string storeFile;
+    static readonly Dictionary<string, List<Rec>> tables = new Dictionary<string, List<Rec>>();
+    static readonly Dictionary<string, int> nextId = new Dictionary<string, int>();
     static readonly JsonSerializerOptions jsonOpt = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
     static void Main(string[] args)
     {
-        int port = args.Length > 0 ? int.Parse(args[0]) : DefaultPort;
-        storeFile = args.Length > 1 ? args[1] : null;
-        if (storeFile != null && File.Exists(storeFile))
-            db = JsonSerializer.Deserialize<Db>(File.ReadAllText(storeFile)) ?? new Db();
+        int port = args.Length > 0 ? int.Parse(args[0]) : 18080;
         var listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
-        Console.WriteLine("RestServer listening on http://127.0.0.1:" + port + "/" + (storeFile != null ? " store " + storeFile : ""));
+        Console.WriteLine("RestServer listening on http://127.0.0.1:" + port + "/");
         while (true)
         {
             var ctx = listener.GetContext();
@@ -87,7 +74,7 @@ static class Program
 
     static List<Rec> Table(string name)
     {
-        if (!db.Tables.TryGetValue(name, out var t)) db.Tables[name] = t = new List<Rec>();
+        if (!tables.TryGetValue(name, out var t)) tables[name] = t = new List<Rec>();
         return t;
     }
 
@@ -105,28 +92,18 @@ static class Program
                     return Reply(new Dictionary<string, object> { ["MenuId"] = last?.Id ?? 0, ["MetaData"] = last?.Data ?? "" }, Table("HomeMenu").Count);
                 }
             case "HomeMenu/ClearHomeMenus": return Delete("HomeMenu", r => true);
-            case "HomeMenu/AddOrUpdateHomeMenu": return Upsert("HomeMenu", GetInt(f, "id", -1), "", "", Get(f, "metadata"), null);
+            case "HomeMenu/AddOrUpdateHomeMenu": return Upsert("HomeMenu", GetInt(f, "id", -1), "", "", Get(f, "metadata"));
             case "HomeMap/GetHomeMapList": return List("HomeMap", "MapId", f);
             case "HomeMap/AddOrUpdateHomeMapData": return Upsert("HomeMap", f);
             case "HomeMap/DeleteHomeMap": return DeleteId("HomeMap", f);
-            case "HomeMap/DeleteHomeMaps": return DeleteKey("HomeMap", f);
             case "connection/GetConnectionList": return List("connection", "ConnectionId", f);
             case "connection/AddOrUpdateConnection": return Upsert("connection", f);
-            case "connection/DeleteConnection": return DeleteId("connection", f);
-            case "connection/DeleteConnectionByIds": return DeleteIds("connection", f);
             case "SceneDevice/GetSceneDeviceList": return List("SceneDevice", "DeviceId", f);
             case "SceneDevice/AddOrUpdateSceneDevices": return Upsert("SceneDevice", f);
             case "SceneDevice/DeleteSceneDevices": return DeleteId("SceneDevice", f);
             case "SceneDevice/DeleteSceneDevice": return DeleteKey("SceneDevice", f);
             case "SceneDevice/DeleteSceneDevicesByIds": return DeleteIds("SceneDevice", f);
             case "CommonUser/GetCommonUser": return GetUser(Get(f, "userId"));
-            case "CommonUser/AddOrUpdateCommonUser":
-                return Upsert("CommonUser", GetInt(f, "id", -1), Get(f, "user_id"), Get(f, "user_projectid"), Get(f, "user_name"), new Dictionary<string, string>(f));
-            case "CommonUser/DeleteCommonUser":
-                {
-                    int id = GetInt(f, "id", -1); string uid = Get(f, "userId");
-                    return Delete("CommonUser", r => r.Id == id || (uid != "" && r.UserId == uid));
-                }
         }
         return null;
     }
@@ -140,24 +117,23 @@ static class Program
 
     static string List(string table, string idName, Dictionary<string, string> f)
     {
-        var all = Table(table).Where(r => SameKey(r, f)).OrderBy(r => r.Id).ToList();
-        int size = Math.Max(1, GetInt(f, "pageSize", int.MaxValue)), index = Math.Max(1, GetInt(f, "pageIndex", 1));
-        var page = all.Skip((int)Math.Min(int.MaxValue, (long)(index - 1) * size)).Take(size).Select(r => new Dictionary<string, object>
+        // the program always asks for page 1 of 1000000: every record of that user and project
+        var all = Table(table).Where(r => SameKey(r, f)).OrderBy(r => r.Id).Select(r => new Dictionary<string, object>
         {
             [idName] = r.Id, ["MetaData"] = r.Data, ["UserId"] = r.UserId, ["ProjectId"] = r.ProjectId
         }).ToList();
-        return Reply(page, all.Count);
+        return Reply(all, all.Count);
     }
 
     static string Upsert(string table, Dictionary<string, string> f)
     {
-        return Upsert(table, GetInt(f, "id", -1), Get(f, "userId"), Get(f, "projectId"), Get(f, "jsonData"), null);
+        return Upsert(table, GetInt(f, "id", -1), Get(f, "userId"), Get(f, "projectId"), Get(f, "jsonData"));
     }
 
-    static string Upsert(string table, int id, string userId, string projectId, string data, Dictionary<string, string> fields)
+    static string Upsert(string table, int id, string userId, string projectId, string data)
     {
         var t = Table(table);
-        db.NextId.TryGetValue(table, out int next);
+        nextId.TryGetValue(table, out int next);
         next = Math.Max(next, 1);
         var rec = id > 0 ? t.Find(r => r.Id == id) : null;
         if (rec == null)
@@ -165,9 +141,8 @@ static class Program
             rec = new Rec { Id = id > 0 ? id : next };
             t.Add(rec);
         }
-        db.NextId[table] = Math.Max(next, rec.Id + 1);
-        rec.UserId = userId; rec.ProjectId = projectId; rec.Data = data; rec.Fields = fields;
-        Save();
+        nextId[table] = Math.Max(next, rec.Id + 1);
+        rec.UserId = userId; rec.ProjectId = projectId; rec.Data = data;
         return Reply(rec.Id, t.Count);
     }
 
@@ -187,35 +162,13 @@ static class Program
 
     static string Delete(string table, Predicate<Rec> match)
     {
-        int n = Table(table).RemoveAll(match);
-        if (n > 0) Save();
-        return Reply(n, Table(table).Count);
+        return Reply(Table(table).RemoveAll(match), Table(table).Count);
     }
 
+    // Every user exists, with no project of its own (the program then uses its default project).
     static string GetUser(string userId)
     {
-        var rec = Table("CommonUser").Find(r => r.UserId == userId);
-        var f = rec?.Fields ?? new Dictionary<string, string>();
-        int.TryParse(userId, out int numericId);
-        var user = new Dictionary<string, object>
-        {
-            ["id"] = rec?.Id ?? numericId,
-            ["user_id"] = userId,
-            ["user_name"] = rec != null && rec.Data != "" ? rec.Data : "user" + userId,
-            ["user_password"] = Get(f, "user_password"),
-            ["user_type"] = GetInt(f, "user_type", 0),
-            ["user_online"] = Get(f, "user_online") == "true" || Get(f, "user_online") == "1",
-            ["user_projectid"] = rec?.ProjectId ?? "",
-            ["reserve1"] = GetInt(f, "reserve1", 0),
-            ["reserve2"] = GetInt(f, "reserve2", 0),
-            ["reserve3"] = Get(f, "reserve3"),
-            ["reserve4"] = Get(f, "reserve4"),
-        };
-        return Reply(new List<object> { user }, 1);
-    }
-
-    static void Save()
-    {
-        if (storeFile != null) File.WriteAllText(storeFile, JsonSerializer.Serialize(db, jsonOpt));
+        int.TryParse(userId, out int id);
+        return Reply(new[] { new Dictionary<string, object> { ["id"] = id, ["user_id"] = userId, ["user_name"] = "user" + userId, ["user_projectid"] = "" } }, 1);
     }
 }

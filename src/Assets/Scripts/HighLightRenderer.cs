@@ -13,11 +13,6 @@ public class HighLightRenderer : MonoBehaviour
 
     private List<GameObject> lighted = new List<GameObject>();
 
-    void Awake()
-    {
-        Instance = this;
-    }
-
     void OnEnable()
     {
         Instance = this;
@@ -46,20 +41,15 @@ public class HighLightRenderer : MonoBehaviour
                 go.GetComponent<HighlightableObject>().ConstantOff();
             }
         }
-        lighted.Clear();
-        foreach (GameObject go in list)
+        lighted = list.FindAll((go) => { return go != null; });
+        foreach (GameObject go in lighted)
         {
-            if (go == null)
-            {
-                continue;
-            }
             HighlightableObject ho = go.GetComponent<HighlightableObject>();
             if (ho == null)
             {
                 ho = go.AddComponent<HighlightableObject>();
             }
             ho.ConstantOn(colorHigh);
-            lighted.Add(go);
         }
     }
 }

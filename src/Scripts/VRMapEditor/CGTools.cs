@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
@@ -61,19 +62,13 @@ public static class CGTools
         using (MD5 md5 = MD5.Create())
         {
             byte[] bytes = md5.ComputeHash(Encoding.UTF8.GetBytes(str ?? string.Empty));
-            StringBuilder sb = new StringBuilder();
-            foreach (byte b in bytes)
-            {
-                sb.Append(b.ToString("x2"));
-            }
-            return sb.ToString();
+            return System.BitConverter.ToString(bytes).Replace("-", "").ToLower();
         }
     }
 
     public static Bounds GetBounds(GameObject[] gos)
     {
-        Bounds bounds = new Bounds();
-        bool first = true;
+        List<Bounds> list = new List<Bounds>();
         foreach (GameObject go in gos)
         {
             if (go == null)
@@ -83,27 +78,19 @@ public static class CGTools
             Collider[] cols = go.GetComponentsInChildren<Collider>();
             if (cols.Length == 0)
             {
-                Encapsulate(ref bounds, ref first, new Bounds(go.transform.position, Vector3.zero));
+                list.Add(new Bounds(go.transform.position, Vector3.zero));
             }
             foreach (Collider col in cols)
             {
-                Encapsulate(ref bounds, ref first, col.bounds);
+                list.Add(col.bounds);
             }
         }
-        return bounds;
-    }
-
-    static void Encapsulate(ref Bounds bounds, ref bool first, Bounds b)
-    {
-        if (first)
-        {
-            bounds = b;
-            first = false;
-        }
-        else
+        Bounds bounds = list.Count > 0 ? list[0] : new Bounds();
+        foreach (Bounds b in list)
         {
             bounds.Encapsulate(b);
         }
+        return bounds;
     }
 
     public static float GetCameraDistance(Bounds bounds, float fov)

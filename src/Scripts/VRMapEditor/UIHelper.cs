@@ -2,36 +2,36 @@ using UnityEngine;
 
 public static class UIHelper
 {
-    public static void SetUIWidth(RectTransform rt, float width)
+    public static void SetUIWidth(Component target, float width)
     {
-        if (rt == null)
+        RectTransform rt = GetRect(target);
+        if (rt != null)
         {
-            return;
+            rt.sizeDelta = new Vector2(width, rt.sizeDelta.y);
         }
-        Vector2 size = rt.sizeDelta;
-        size.x = width;
-        rt.sizeDelta = size;
     }
 
     public static void SetUIHeight(Component target, float height)
     {
-        RectTransform rt = target == null ? null : target.transform as RectTransform;
-        if (rt == null)
+        RectTransform rt = GetRect(target);
+        if (rt != null)
         {
-            return;
+            rt.sizeDelta = new Vector2(rt.sizeDelta.x, height);
         }
-        Vector2 size = rt.sizeDelta;
-        size.y = height;
-        rt.sizeDelta = size;
     }
 
-    public static void SetUISize(Transform target, Vector2 size)
+    public static void SetUISize(Component target, Vector2 size)
     {
-        RectTransform rt = target as RectTransform;
+        RectTransform rt = GetRect(target);
         if (rt != null)
         {
             rt.sizeDelta = size;
         }
+    }
+
+    static RectTransform GetRect(Component target)
+    {
+        return target == null ? null : target.transform as RectTransform;
     }
 
     public static void SetEulerAngles(Transform target, Vector2 from, Vector2 to)

@@ -8,12 +8,6 @@ public class CurveLineRenderer : MonoBehaviour
 {
     public List<Vector3> vertices = new List<Vector3>();
 
-    void Awake()
-    {
-        if (GetComponent<MeshFilter>() == null) gameObject.AddComponent<MeshFilter>();
-        if (GetComponent<MeshRenderer>() == null) gameObject.AddComponent<MeshRenderer>();
-    }
-
     public void ClearVertices()
     {
         vertices.Clear();
@@ -28,8 +22,6 @@ public class CurveLineRenderer : MonoBehaviour
 
     void Rebuild()
     {
-        MeshFilter mf = GetComponent<MeshFilter>();
-        if (mf == null) mf = gameObject.AddComponent<MeshFilter>();
-        if (mf.mesh != null) mf.mesh.vertices = vertices.ToArray();
+        GetComponent<MeshFilter>().mesh.vertices = vertices.ToArray();
     }
 }

@@ -10,9 +10,8 @@ namespace DG.Tweening
     {
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            var t = new TweenerCore<Vector3, Vector3, VectorOptions>(() => target.position, x => target.position = x, endValue, duration);
+            var t = new TweenerCore<Vector3, Vector3, VectorOptions>(duration);
             t.target = target;
-            t.plugOptions.snapping = snapping;
             Vector3 start = Vector3.zero;
             t.startup = () => start = target.position;
             t.apply = p =>
@@ -26,9 +25,8 @@ namespace DG.Tweening
 
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            var t = new TweenerCore<Quaternion, Vector3, QuaternionOptions>(() => target.localRotation, x => target.localRotation = x, endValue, duration);
+            var t = new TweenerCore<Quaternion, Vector3, QuaternionOptions>(duration);
             t.target = target;
-            t.plugOptions.rotateMode = mode;
             Vector3 start = Vector3.zero, change = Vector3.zero;
             t.startup = () =>
             {
@@ -50,7 +48,7 @@ namespace DG.Tweening
         public static TweenerCore<Vector3, Path, PathOptions> DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear)
         {
             var p0 = new Path(pathType, path);
-            var t = new TweenerCore<Vector3, Path, PathOptions>(() => target.position, x => target.position = x, p0, duration);
+            var t = new TweenerCore<Vector3, Path, PathOptions>(duration);
             t.target = target;
             t.startup = () => p0.Build(target.position, t.plugOptions.isClosedPath);
             t.apply = p =>
@@ -98,10 +96,9 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
             t.loops = loops == 0 ? 1 : loops;
-            t.loopType = loopType;
             return t;
         }
 
@@ -121,9 +118,9 @@ namespace DG.Tweening
 
 namespace DG.Tweening.Plugins.Options
 {
-    public struct FloatOptions { public bool snapping; }
-    public struct VectorOptions { public bool snapping; }
-    public struct QuaternionOptions { public RotateMode rotateMode; }
+    public struct FloatOptions { }
+    public struct VectorOptions { }
+    public struct QuaternionOptions { }
     public struct PathOptions { public bool isClosedPath; public float lookAhead; }
 }
 

@@ -10,7 +10,6 @@ namespace DG.Tweening
     public delegate void TweenCallback();
 
     public enum Ease { Linear, OutQuad }
-    public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast }
     public enum PathType { Linear, CatmullRom }
 
@@ -19,7 +18,6 @@ namespace DG.Tweening
         public object target;
         public float duration;
         public int loops = 1;
-        public LoopType loopType;
         public Ease easeType = Ease.OutQuad;
         public bool isPlaying = true;
         public TweenCallback onUpdate, onComplete;
@@ -50,9 +48,7 @@ namespace DG.Tweening
             {
                 int loop = (int)(time / duration);
                 p = time / duration - loop;
-                if (loops >= 0 && loop >= loops) { loop = loops - 1; p = 1; }
-                else if (p == 0 && loop > 0) { loop--; p = 1; }
-                if (loopType == LoopType.Yoyo && loop % 2 == 1) p = 1 - p;
+                if ((loops >= 0 && loop >= loops) || (p == 0 && loop > 0)) p = 1;
             }
             if (apply != null) apply(easeType == Ease.Linear ? p : -p * (p - 2));
             if (mode == UpdateMode.Update && onUpdate != null) onUpdate();
@@ -83,7 +79,7 @@ namespace DG.Tweening
 
         public static TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            var t = new TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions>(getter, setter, endValue, duration);
+            var t = new TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions>(duration);
             float start = 0;
             t.startup = () => start = getter();
             t.apply = p => setter(start + (endValue - start) * p);
@@ -132,18 +128,9 @@ namespace DG.Tweening.Core
 
     public class TweenerCore<T1, T2, TPlugOptions> : Tweener where TPlugOptions : struct
     {
-        public DOGetter<T1> getter;
-        public DOSetter<T1> setter;
-        public T2 endValue;
         public TPlugOptions plugOptions;
 
-        public TweenerCore(DOGetter<T1> getter, DOSetter<T1> setter, T2 endValue, float duration)
-        {
-            this.getter = getter;
-            this.setter = setter;
-            this.endValue = endValue;
-            this.duration = duration;
-        }
+        public TweenerCore(float duration) { this.duration = duration; }
     }
 
     // Steps every live tween once a frame by Time.deltaTime.

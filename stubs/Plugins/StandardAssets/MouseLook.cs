@@ -6,5 +6,4 @@ using UnityEngine;
 public class MouseLook
 {
     public Quaternion m_CharacterTargetRot = Quaternion.identity;
-    public Quaternion m_CameraTargetRot = Quaternion.identity;
 }

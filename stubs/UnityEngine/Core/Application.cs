@@ -20,9 +20,6 @@ namespace UnityEngine
             set { s_DataPath = value; }
         }
         public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
-        public static string persistentDataPath { get { return dataPath + "/../../persistent"; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         /// <summary>Stand-in state: set by Quit (unless an OnApplicationQuit called CancelQuit).</summary>
         public static bool isQuitting { get; internal set; }
 

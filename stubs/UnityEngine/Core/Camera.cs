@@ -6,12 +6,9 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
-        public int cullingMask { get; set; } = -1;
 
         public static Camera main
         {
@@ -20,9 +17,8 @@ namespace UnityEngine
                 return EngineLoop.s_Components.OfType<Camera>().FirstOrDefault(c => !c.m_Destroyed && c.m_Enabled && c.gameObject.CompareTag("MainCamera") && c.gameObject.activeInHierarchy);
             }
         }
-        public static Camera[] allCameras { get { return EngineLoop.s_Components.OfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray(); } }
 
-        public Rect pixelRect
+        Rect pixelRect
         {
             get
             {
@@ -30,7 +26,7 @@ namespace UnityEngine
                 return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h);
             }
         }
-        public float aspect { get { Rect r = pixelRect; return r.height > 0f ? r.width / r.height : 1f; } }
+        float aspect { get { Rect r = pixelRect; return r.height > 0f ? r.width / r.height : 1f; } }
         float TanHalf { get { return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
 
         public void Render() { }
@@ -46,7 +42,7 @@ namespace UnityEngine
         {
             Transform t = transform;
             Vector3 d = t.rotation * CameraDir(position);
-            return new Ray(t.position + d * nearClipPlane, d);
+            return new Ray(t.position + d * 0.3f, d); // from the near clip plane
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -64,8 +60,5 @@ namespace UnityEngine
             float nx = local.x / (z * TanHalf * aspect), ny = local.y / (z * TanHalf);
             return new Vector3(r.x + (nx + 1f) * 0.5f * r.width, r.y + (ny + 1f) * 0.5f * r.height, local.z);
         }
-
-        public Vector3 ViewportToWorldPoint(Vector3 v) { Rect r = pixelRect; return ScreenToWorldPoint(new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z)); }
-        public Vector3 WorldToViewportPoint(Vector3 p) { Rect r = pixelRect; Vector3 s = WorldToScreenPoint(p); return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
-        internal string m_Method;
         internal object m_Wait;
         internal int m_WaitFrame;
         internal float m_WaitUntil;
@@ -26,8 +25,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -42,7 +39,5 @@ namespace UnityEngine
         internal int m_DoneFrame = int.MaxValue;
         public bool isDone { get { return m_Progress >= 1f; } }
         public float progress { get { return m_Progress; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

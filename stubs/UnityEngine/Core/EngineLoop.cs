@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static readonly List<Component> s_Components = new List<Component>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> s_Invokes = new List<Invocation>();
-        internal static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
+        internal static readonly List<Object> s_Destroys = new List<Object>();
         internal static readonly List<KeyValuePair<AsyncOperation, Action>> s_AsyncOps = new List<KeyValuePair<AsyncOperation, Action>>();
         internal static string s_PendingScene;
         static bool s_InFrame, s_EndPhase;
@@ -30,7 +30,7 @@ namespace UnityEngine
         {
             public MonoBehaviour Owner;
             public string Method;
-            public float Time, Repeat;
+            public float Time;
         }
 
         static string s_LastLine;
@@ -76,8 +76,6 @@ namespace UnityEngine
 
         /// <summary>Stand-in driver: the scene's root objects, active or not.</summary>
         public static GameObject[] Roots() { return s_Objects.Where(g => (object)g.m_Transform.m_Parent == null && !g.m_Destroyed).ToArray(); }
-
-        internal static int RootIndex(Transform t) { return s_Objects.Where(g => (object)g.m_Transform.m_Parent == null).Select(g => g.m_Transform).ToList().IndexOf(t); }
 
         internal static MethodInfo FindMethod(Type type, string name, int args)
         {
@@ -148,8 +146,6 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void ScheduleDestroy(Object obj, float t) { s_Destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
-
         internal static void DestroyNow(Object obj)
         {
             if (obj.m_Destroyed) return;
@@ -246,17 +242,17 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            s_Invokes.Add(new Invocation { Owner = owner, Method = method, Time = Time.time + time, Repeat = repeat });
+            s_Invokes.Add(new Invocation { Owner = owner, Method = method, Time = Time.time + time });
         }
 
         static void RunInvokes()
         {
             foreach (var inv in s_Invokes.Where(i => Time.time >= i.Time - 1E-5f).ToArray())
             {
-                if (!Object.Alive(inv.Owner)) { s_Invokes.Remove(inv); continue; }
-                if (inv.Repeat > 0f) inv.Time += inv.Repeat; else s_Invokes.Remove(inv);
+                s_Invokes.Remove(inv);
+                if (!Object.Alive(inv.Owner)) continue;
                 MethodInfo m = FindMethod(inv.Owner.GetType(), inv.Method, 0);
                 if (m == null) { Write("ERROR: Trying to Invoke method: " + inv.Owner.GetType().Name + "." + inv.Method + " couldn't be called."); continue; }
                 try { m.Invoke(inv.Owner, null); } catch (Exception e) { LogException(e); }
@@ -297,11 +293,9 @@ namespace UnityEngine
                 Message("LateUpdate", true);
                 s_EndPhase = true;
                 StepRoutines();
-                foreach (var d in s_Destroys.Where(d => Time.time >= d.Value - 1E-5f).ToArray())
-                {
-                    s_Destroys.Remove(d);
-                    DestroyNow(d.Key);
-                }
+                var destroys = s_Destroys.ToArray();
+                s_Destroys.Clear();
+                foreach (var d in destroys) DestroyNow(d);
                 if (s_PendingScene != null) LoadSceneNow();
             }
             finally { s_InFrame = false; s_EndPhase = false; }
@@ -317,12 +311,12 @@ namespace UnityEngine
             Flush();
         }
 
-        // OnCollisionEnter/Stay/Exit between solid colliders whose bounds touch, one of them on a non-kinematic Rigidbody.
+        // OnCollisionEnter/Stay/Exit between colliders whose bounds touch, one of them on a Rigidbody.
         static void Collisions()
         {
-            var cols = s_Components.OfType<Collider>().Where(c => c.m_Enabled && !c.m_Destroyed && !c.isTrigger && c.gameObject.activeInHierarchy).ToArray();
+            var cols = s_Components.OfType<Collider>().Where(c => c.m_Enabled && !c.m_Destroyed && c.gameObject.activeInHierarchy).ToArray();
             var now = new HashSet<(Collider, Collider)>();
-            foreach (var a in cols.Where(c => c.m_GameObject.m_Components.OfType<Rigidbody>().Any(r => !r.isKinematic)))
+            foreach (var a in cols.Where(c => c.m_GameObject.m_Components.OfType<Rigidbody>().Any()))
                 foreach (var b in cols)
                     if (b.m_GameObject != a.m_GameObject && !now.Contains((b, a)) && a.bounds.Intersects(b.bounds)) now.Add((a, b));
             foreach (var p in now.ToArray())
@@ -433,10 +427,9 @@ namespace UnityEngine
             return o;
         }
 
-        static bool IsSerialized(FieldInfo f)
+        internal static bool IsSerialized(FieldInfo f)
         {
-            return !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
-                && (f.IsPublic || f.GetCustomAttributes(false).Any(a => a.GetType().Name == "SerializeField"));
+            return !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
         }
 
         static void PopulateFields(Component c, int depth)
@@ -515,7 +508,7 @@ namespace UnityEngine
             Input.mousePosition = pos;
             var ed = new PointerEventData(EventSystem.current)
             {
-                position = pos, pressPosition = pos, pointerId = pointerId, pointerEnter = target, pointerPress = target,
+                position = pos, pointerId = pointerId, pointerEnter = target,
                 button = pointerId == -2 ? PointerEventData.InputButton.Right : pointerId == -3 ? PointerEventData.InputButton.Middle : PointerEventData.InputButton.Left
             };
             switch (kind)
@@ -527,16 +520,14 @@ namespace UnityEngine
                 case "click":
                     Down(target, ed);
                     Execute<IPointerUpHandler>(target, h => h.OnPointerUp(ed));
-                    ed.clickCount = 1;
                     Execute<IPointerClickHandler>(target, h => h.OnPointerClick(ed));
                     break;
                 case "drag":
-                    ed.pointerDrag = target; ed.dragging = true;
+                    ed.pointerDrag = target;
                     Execute<IBeginDragHandler>(target, h => h.OnBeginDrag(ed));
                     if (dragTo.HasValue) Input.mousePosition = ed.position = pos = dragTo.Value;
                     Execute<IDragHandler>(target, h => h.OnDrag(ed));
                     Execute<IEndDragHandler>(target, h => h.OnEndDrag(ed));
-                    ed.dragging = false;
                     GameObject drop = EventSystem.s_Hovered;
                     if (!drop || drop == target)
                     {

@@ -20,10 +20,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true, false) { }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool inScene, bool rect)
         {
             m_Name = name;
@@ -51,7 +47,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
         public int layer { get { return m_Layer; } set { m_Layer = value; } }
         public bool CompareTag(string tag) { return m_Tag == tag; }
@@ -92,7 +87,6 @@ namespace UnityEngine
         {
             return EngineLoop.s_Objects.Where(g => g.activeInHierarchy && g.m_Tag == tag).ToArray();
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
@@ -108,10 +102,8 @@ namespace UnityEngine
                 Debug.LogError("AddComponent: " + type.Name + " cannot be added");
                 return null;
             }
-            foreach (var a in type.GetCustomAttributes(true))
-                if (a.GetType().Name == "RequireComponent")
-                    foreach (var f in a.GetType().GetFields().Where(f => f.FieldType == typeof(Type)))
-                        if (f.GetValue(a) is Type req && GetComponent(req) is null) AddComponent(req);
+            foreach (RequireComponent a in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(a.m_Type0) is null) AddComponent(a.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             AttachRaw(c);
             if (m_InScene) EngineLoop.Register(c);
@@ -158,11 +150,9 @@ namespace UnityEngine
             return c;
         }
         public T[] GetComponents<T>() { return m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray(); }
-        public Component[] GetComponents(Type type) { return m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             foreach (var go in Walk(includeInactive))
@@ -178,10 +168,6 @@ namespace UnityEngine
         {
             return Walk(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
         }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return Walk(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
-        }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
         public Component GetComponentInParent(Type type)
         {
@@ -193,13 +179,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-                if (includeInactive || !m_InScene || t.m_GameObject.activeInHierarchy) list.AddRange(t.m_GameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
         internal IEnumerable<GameObject> Walk(bool includeInactive)
         {
@@ -210,28 +189,14 @@ namespace UnityEngine
                     foreach (var g in ch.m_GameObject.Walk(includeInactive)) yield return g;
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!EngineLoop.SendTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
+        public void SendMessage(string methodName) { if (!EngineLoop.SendTo(this, methodName, null)) Debug.LogError("SendMessage " + methodName + " has no receiver!"); }
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
         {
             bool any = false;
             for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
                 any |= EngineLoop.SendTo(t.m_GameObject, methodName, value);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (var g in Walk(false).ToArray()) any |= EngineLoop.SendTo(g, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
     }
 }

@@ -21,11 +21,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -34,23 +31,20 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Pressed = new HashSet<KeyCode>(), s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
         static readonly bool[] s_Button = new bool[3], s_ButtonNext = new bool[3], s_ButtonDown = new bool[3], s_ButtonUp = new bool[3];
         static readonly Dictionary<string, float> s_AxisNext = new Dictionary<string, float>(), s_Axis = new Dictionary<string, float>();
-        static Touch[] s_Touches = new Touch[0];
 
         public static Vector3 mousePosition { get; set; }
 
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-        public static bool anyKey { get { return s_Held.Count > 0 || s_Button[0] || s_Button[1] || s_Button[2]; } }
-        public static bool anyKeyDown { get { return s_Down.Count > 0 || s_ButtonDown[0] || s_ButtonDown[1] || s_ButtonDown[2]; } }
         public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && s_Button[button]; }
         public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && s_ButtonDown[button]; }
         public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && s_ButtonUp[button]; }
         public static float GetAxis(string axisName) { return s_Axis.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-        public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
-        public static Touch GetTouch(int index) { return s_Touches[index]; }
+        // no touch screen here
+        public static int touchCount { get { return 0; } }
+        public static Touch[] touches { get { return new Touch[0]; } }
+        public static Touch GetTouch(int index) { return touches[index]; }
 
         /// <summary>Stand-in driver: the key is down during the next frame and up the frame after.</summary>
         public static void PressKey(KeyCode key) { s_Pressed.Add(key); }
@@ -58,8 +52,6 @@ namespace UnityEngine
         public static void SetMouseButton(int button, bool down) { s_ButtonNext[button] = down; }
         /// <summary>Stand-in driver: the axis has this value during the next frame.</summary>
         public static void SetAxis(string name, float value) { s_AxisNext[name] = value; }
-        /// <summary>Stand-in driver: the touches seen from the next frame on.</summary>
-        public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
 
         internal static void BeginFrame()
         {
@@ -84,7 +76,6 @@ namespace UnityEngine
         {
             s_Pressed.Clear(); s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Axis.Clear(); s_AxisNext.Clear();
             for (int i = 0; i < 3; i++) s_Button[i] = s_ButtonNext[i] = s_ButtonDown[i] = s_ButtonUp[i] = false;
-            s_Touches = new Touch[0];
             mousePosition = Vector3.zero;
         }
     }

@@ -37,8 +37,7 @@ namespace UnityEngine
 
         internal static bool Alive(Object o) { return !(o is null) && !o.m_Destroyed; }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (!Alive(obj)) return;
             if (obj is Transform)
@@ -46,7 +45,7 @@ namespace UnityEngine
                 Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
                 return;
             }
-            EngineLoop.ScheduleDestroy(obj, t);
+            EngineLoop.s_Destroys.Add(obj); // at the end of the frame
         }
         public static void DestroyImmediate(Object obj) { if (Alive(obj)) EngineLoop.DestroyNow(obj); }
 
@@ -56,8 +55,7 @@ namespace UnityEngine
             if (Alive(go)) go.transform.root.gameObject.m_DontDestroy = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectsOfType(typeof(T)).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -74,24 +72,16 @@ namespace UnityEngine
             return array;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return Clone(original, null, true); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Clone(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return Clone(original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Clone(original, null, true);
-            Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if ((object)t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
+        public static T Instantiate<T>(T original) where T : Object { return Clone(original, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Clone(original, parent); }
 
-        static T Clone<T>(T original, Transform parent, bool worldStays) where T : Object
+        static T Clone<T>(T original, Transform parent) where T : Object
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.m_GameObject;
             if ((object)src == null)
             {
-                var loose = (Object)Copier.CloneLoose(original);
+                var loose = (Object)((Object)original).MemberwiseClone();
                 loose.m_Name = original.m_Name + "(Clone)";
                 return (T)loose;
             }
@@ -102,12 +92,7 @@ namespace UnityEngine
                 else if (pair.Key is RectTransform srt) Copier.CopyFields(srt, (Component)pair.Value, map);
             copy.m_Name = src.m_Name + "(Clone)";
             Transform ct = copy.transform, st = src.transform;
-            if ((object)parent != null && worldStays)
-            {
-                ct.m_LocalPosition = st.position; ct.m_LocalRotation = st.rotation;
-                ct.SetParent(parent, true);
-            }
-            else if ((object)parent != null) ct.SetParentRaw(parent);
+            if ((object)parent != null) ct.SetParentRaw(parent);
             else { ct.m_LocalPosition = st.position; ct.m_LocalRotation = st.rotation; }
             bool inScene = (object)parent == null || parent.m_GameObject.m_InScene;
             if (inScene) EngineLoop.Register(copy);
@@ -148,10 +133,8 @@ namespace UnityEngine
 
         static bool Serialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
-            if (f.DeclaringType.Assembly == Engine) return true;
-            if (f.IsInitOnly) return false;
-            return f.IsPublic || f.GetCustomAttributes(false).Any(a => a.GetType().Name == "SerializeField");
+            if (f.DeclaringType.Assembly == Engine) return !f.IsStatic && !f.IsDefined(typeof(NonSerializedAttribute), false);
+            return EngineLoop.IsSerialized(f);
         }
 
         static bool Stop(Type t)
@@ -192,8 +175,7 @@ namespace UnityEngine
                     foreach (var e in (IList)v) { CopyValue(e, map, engine, depth + 1, out object ne); nl.Add(ne); }
                 result = nl; return true;
             }
-            for (Type b = type; b != null; b = b.BaseType)
-                if (b.Name == "UnityEventBase") { result = Activator.CreateInstance(type, true); return true; }
+            if (v is Events.UnityEventBase) { result = Activator.CreateInstance(type, true); return true; }
             if (type.IsDefined(typeof(SerializableAttribute), false) && type.Namespace?.StartsWith("System") != true && depth < 8)
             {
                 object n = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
@@ -202,12 +184,6 @@ namespace UnityEngine
                 result = n; return true;
             }
             return engine;
-        }
-
-        internal static object CloneLoose(Object o)
-        {
-            var m = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-            return m.Invoke(o, null);
         }
     }
 }

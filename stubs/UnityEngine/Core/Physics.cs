@@ -7,7 +7,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
     }
@@ -16,17 +15,14 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody>() : null; } }
     }
 
     public class Collider : Component
     {
         internal bool m_Enabled = true;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isTrigger { get; set; }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
         internal static Bounds WorldBox(Transform t, Vector3 center, Vector3 size)
@@ -49,7 +45,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
         public override Bounds bounds
         {
             get
@@ -67,22 +62,16 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public class Rigidbody : Component
     {
         public bool freezeRotation { get; set; }
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public Vector3 velocity { get; set; }
     }
 
     public class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
 
         static IEnumerable<Collider> Live(int layerMask)
         {
@@ -97,14 +86,7 @@ namespace UnityEngine
             {
                 Bounds b = c.bounds;
                 if (b.Contains(ray.origin) || !b.IntersectRay(ray, out float d) || d > maxDistance) continue;
-                Vector3 p = ray.GetPoint(d), n = Vector3.zero, rel = p - b.center;
-                float best = -1f;
-                for (int i = 0; i < 3; i++)
-                {
-                    float f = b.extents[i] > 0f ? Mathf.Abs(rel[i]) / b.extents[i] : 1f;
-                    if (f > best) { best = f; n = Vector3.zero; n[i] = Mathf.Sign(rel[i]); }
-                }
-                hits.Add(new RaycastHit { collider = c, point = p, distance = d, normal = n });
+                hits.Add(new RaycastHit { collider = c, point = ray.GetPoint(d), distance = d });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }
@@ -117,13 +99,8 @@ namespace UnityEngine
             hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
             return hits.Length > 0;
         }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(ray, maxDistance, layerMask).Length > 0; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
             return Live(layerMask).Select(c => new { c, d = c.bounds.SqrDistance(position) }).Where(x => x.d <= radius * radius)
                 .OrderBy(x => x.d).Select(x => x.c).ToArray();

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Resources and TextAsset (engine not available here): text files under Assets/Resources, blank placeholder prefabs otherwise.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -10,8 +9,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] m_Bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
         public byte[] bytes { get { return m_Bytes; } }
@@ -27,31 +24,12 @@ namespace UnityEngine
             if (s_Cache.TryGetValue(path, out Object o) && o) return o;
             string root = Path.Combine(Application.dataPath, "Resources", path);
             string file = new[] { ".txt", ".json", ".bytes", ".xml", ".csv" }.Select(e => root + e).FirstOrDefault(File.Exists);
-            if (file != null)
-            {
-                o = new TextAsset(File.ReadAllBytes(file));
-            }
-            else
-            {
-                var go = new GameObject(Path.GetFileName(path), false, false) { m_Placeholder = true };
-                o = go;
-            }
+            o = file != null ? new TextAsset(File.ReadAllBytes(file)) : (Object)new GameObject(path, false, false) { m_Placeholder = true };
             o.m_Name = Path.GetFileName(path);
             return s_Cache[path] = o;
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            Object o = Load(path);
-            if (o is T t) return t;
-            if (typeof(Component).IsAssignableFrom(typeof(T)) && o is GameObject go) return go.GetComponent<T>();
-            if (typeof(T) == typeof(GameObject) || typeof(T) == typeof(TextAsset)) return null;
-            var blank = (T)Activator.CreateInstance(typeof(T), true);
-            blank.m_Name = Path.GetFileName(path);
-            return blank;
-        }
-
-        public static Object Load(string path, Type systemTypeInstance) { Object o = Load(path); return systemTypeInstance.IsInstanceOfType(o) ? o : null; }
+        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Progress = 1f }; }
 

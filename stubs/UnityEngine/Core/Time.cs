@@ -6,11 +6,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeSinceLevelLoad { get; internal set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float unscaledTime { get { return time; } }
-        public static float realtimeSinceStartup { get { return time; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
 
         internal static void Advance(float dt)
@@ -20,6 +15,6 @@ namespace UnityEngine
             time += dt;
             timeSinceLevelLoad += dt;
         }
-        internal static void ResetAll() { deltaTime = 0f; time = 0f; timeSinceLevelLoad = 0f; frameCount = 0; timeScale = 1f; }
+        internal static void ResetAll() { deltaTime = 0f; time = 0f; timeSinceLevelLoad = 0f; frameCount = 0; }
     }
 }

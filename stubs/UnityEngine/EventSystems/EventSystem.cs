@@ -5,11 +5,8 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
         protected virtual void OnEnable() { }
-        protected virtual void Start() { }
         protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
@@ -28,19 +25,11 @@ namespace UnityEngine.EventSystems
         protected override void OnDisable() { if (current == this) current = null; }
     }
 
-    public abstract class AbstractEventData
-    {
-        protected bool m_Used;
-        public virtual bool used { get { return m_Used; } }
-        public virtual void Use() { m_Used = true; }
-        public virtual void Reset() { m_Used = false; }
-    }
+    public abstract class AbstractEventData { }
 
     public class BaseEventData : AbstractEventData
     {
-        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
-        internal EventSystem currentInputModule;
-        public GameObject selectedObject { get; set; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
@@ -50,17 +39,9 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject lastPress { get; set; }
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
-        public bool dragging { get; set; }
-        public bool eligibleForClick { get; set; }
         public InputButton button { get; set; }
     }
 

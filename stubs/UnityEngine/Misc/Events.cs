@@ -14,8 +14,6 @@ namespace UnityEngine.Events
         readonly List<Delegate> calls = new List<Delegate>();
 
         protected void AddCall(Delegate call) { if (call != null) calls.Add(call); }
-        protected void RemoveCall(Delegate call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         // listeners added or removed while invoking take effect on the next Invoke, as in Unity
         protected Delegate[] Calls() => calls.ToArray();
     }
@@ -24,7 +22,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke() { foreach (UnityAction c in Calls()) c(); }
     }
 
@@ -32,7 +29,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in Calls()) c(arg0); }
     }
 }

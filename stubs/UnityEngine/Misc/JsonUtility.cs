@@ -21,13 +21,11 @@ namespace UnityEngine
             DateParseHandling = DateParseHandling.None,
         });
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
             var sw = new StringWriter(System.Globalization.CultureInfo.InvariantCulture);
-            using (var w = new JsonTextWriter(sw) { Formatting = prettyPrint ? Formatting.Indented : Formatting.None, Indentation = 4 })
+            using (var w = new JsonTextWriter(sw))
                 serializer.Serialize(w, obj);
             return sw.ToString();
         }

@@ -22,7 +22,7 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public void SetColor(string name, Color value) { colors[name] = value; }
-        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : (name == "_Color" ? Color.white : Color.clear);
+        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : (name == "_Color" ? Color.white : default(Color));
         public void SetTexture(string name, Texture value) { textures[name] = value; }
         public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
     }
@@ -33,12 +33,11 @@ namespace UnityEngine
         int instancedFor; // instance id of the renderer that owns the copies (an Instantiate'd clone makes its own)
 
         public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { shared = new[] { value }; instancedFor = 0; } }
-        public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); instancedFor = 0; } }
+        public Material sharedMaterial { get { return shared[0]; } }
 
         // like Unity: the first access gives this renderer its own copies of its shared materials
-        public Material material { get { Instance(); return sharedMaterial; } set { sharedMaterial = value; } } // an assigned material is copied again on the next get
-        public Material[] materials { get { Instance(); return sharedMaterials; } set { sharedMaterials = value; instancedFor = GetInstanceID(); } }
+        public Material material { get { Instance(); return shared[0]; } set { shared = new[] { value }; instancedFor = 0; } } // an assigned material is copied again on the next get
+        public Material[] materials { get { Instance(); return (Material[])shared.Clone(); } }
 
         void Instance()
         {
@@ -55,14 +54,11 @@ namespace UnityEngine
     {
         Vector3[] points = { Vector3.zero, Vector3.forward };
 
-        public float startWidth = 1f, endWidth = 1f;
-        public bool useWorldSpace = true;
         public int positionCount { get { return points.Length; } set { Array.Resize(ref points, Math.Max(0, value)); } }
-        public void SetPosition(int index, Vector3 position) { points[index] = position; }
         public Vector3 GetPosition(int index) => points[index];
         public void SetPositions(Vector3[] positions) { Array.Copy(positions, points, Math.Min(positions.Length, points.Length)); }
         [Obsolete("Use startWidth, endWidth or widthCurve instead.")]
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+        public void SetWidth(float start, float end) { }
     }
 
     public class Mesh : Object
@@ -81,37 +77,33 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; set; }
+        public int height { get; set; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture2D : Texture
     {
-        public readonly TextureFormat format;
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; this.format = format; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
 
-        // size from a PNG header; other data gives Unity's 8x8 "unreadable image" texture; false when not a PNG
-        internal bool LoadImageSize(byte[] data)
+        // size from a PNG header; other data gives Unity's 8x8 "unreadable image" texture
+        internal void LoadImageSize(byte[] data)
         {
             bool png = data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G';
             width = png ? (data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19]) : 8;
             height = png ? (data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23]) : 8;
-            return png;
         }
     }
 
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-        public int depth;
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     public class MovieTexture : Texture
@@ -119,12 +111,11 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     public static class ImageConversion
     {
-        // a valid PNG of the texture's size; the pixels are blank (black), as nothing is drawn here
+        // nothing is drawn here, so there are no pixels to encode
         public static byte[] EncodeToPNG(this Texture2D tex)
         {
             int w = Math.Max(1, tex.width), h = Math.Max(1, tex.height);

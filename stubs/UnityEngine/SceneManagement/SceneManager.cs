@@ -10,13 +10,8 @@ namespace UnityEngine.SceneManagement
         /// <summary>Stand-in hook: rebuilds a scene by name after LoadScene cleared the old one (set by the player; may be null).</summary>
         public static Action<string> sceneBuilder;
 
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            if (mode == LoadSceneMode.Single) EngineLoop.s_PendingScene = sceneName;
-        }
+        public static void LoadScene(string sceneName) { EngineLoop.s_PendingScene = sceneName; }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             return Later(mode == LoadSceneMode.Single ? () => { EngineLoop.s_PendingScene = sceneName; } : (Action)null);

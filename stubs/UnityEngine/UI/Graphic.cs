@@ -9,7 +9,6 @@ namespace UnityEngine.UI
         Color m_Color = Color.white;
         UnityAction m_OnDirtyVertsCallback;
 
-        public bool raycastTarget = true;
         public virtual Color color { get { return m_Color; } set { if (m_Color.Equals(value)) return; m_Color = value; SetVerticesDirty(); } }
 
         public void RegisterDirtyVerticesCallback(UnityAction action) { m_OnDirtyVertsCallback += action; }

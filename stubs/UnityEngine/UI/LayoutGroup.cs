@@ -7,7 +7,7 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour
     {
         readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
-        Vector2 m_TotalMinSize, m_TotalPreferredSize, m_TotalFlexibleSize;
+        Vector2 m_TotalPreferredSize, m_TotalFlexibleSize;
 
         protected RectTransform rectTransform => transform as RectTransform;
         protected List<RectTransform> rectChildren => m_RectChildren;
@@ -27,21 +27,14 @@ namespace UnityEngine.UI
         public abstract void SetLayoutHorizontal();
         public abstract void SetLayoutVertical();
 
-        public virtual float minWidth => m_TotalMinSize.x;
         public virtual float preferredWidth => m_TotalPreferredSize.x;
         public virtual float flexibleWidth => m_TotalFlexibleSize.x;
-        public virtual float minHeight => m_TotalMinSize.y;
         public virtual float preferredHeight => m_TotalPreferredSize.y;
-        public virtual float flexibleHeight => m_TotalFlexibleSize.y;
-
-        protected float GetTotalMinSize(int axis) => axis == 0 ? m_TotalMinSize.x : m_TotalMinSize.y;
-        protected float GetTotalPreferredSize(int axis) => axis == 0 ? m_TotalPreferredSize.x : m_TotalPreferredSize.y;
-        protected float GetTotalFlexibleSize(int axis) => axis == 0 ? m_TotalFlexibleSize.x : m_TotalFlexibleSize.y;
 
         protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis)
         {
-            if (axis == 0) { m_TotalMinSize.x = totalMin; m_TotalPreferredSize.x = totalPreferred; m_TotalFlexibleSize.x = totalFlexible; }
-            else { m_TotalMinSize.y = totalMin; m_TotalPreferredSize.y = totalPreferred; m_TotalFlexibleSize.y = totalFlexible; }
+            if (axis == 0) { m_TotalPreferredSize.x = totalPreferred; m_TotalFlexibleSize.x = totalFlexible; }
+            else { m_TotalPreferredSize.y = totalPreferred; m_TotalFlexibleSize.y = totalFlexible; }
         }
     }
 
@@ -49,23 +42,7 @@ namespace UnityEngine.UI
     {
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
 
-        // Unity's flexible constraint: as many columns as fit the width
-        public override void CalculateLayoutInputHorizontal()
-        {
-            base.CalculateLayoutInputHorizontal();
-            int cols = Mathf.CeilToInt(Mathf.Sqrt(rectChildren.Count));
-            SetLayoutInputForAxis(cellSize.x, cellSize.x * cols, -1f, 0);
-        }
-
-        public override void CalculateLayoutInputVertical()
-        {
-            var rt = rectTransform;
-            float width = rt != null ? rt.rect.width : 0f;
-            int cols = Mathf.Max(1, Mathf.FloorToInt((width + 0.001f) / cellSize.x));
-            float h = cellSize.y * Mathf.CeilToInt(rectChildren.Count / (float)cols);
-            SetLayoutInputForAxis(h, h, -1f, 1);
-        }
-
+        public override void CalculateLayoutInputVertical() { }
         public override void SetLayoutHorizontal() { }
         public override void SetLayoutVertical() { }
     }

@@ -9,28 +9,19 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler // a press on a control stops at it, as in Unity
     {
-        bool m_Interactable = true;
-
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
 
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public virtual bool IsInteractable() => m_Interactable;
+        public bool interactable { get; set; } = true;
         // a left click reaches an active, enabled and interactable control
-        internal bool Clicked(PointerEventData e) => (e == null || e.button == PointerEventData.InputButton.Left) && IsActive() && IsInteractable();
+        internal bool Clicked(PointerEventData e) => (e == null || e.button == PointerEventData.InputButton.Left) && IsActive() && interactable;
     }
 
     public class Button : Selectable, IPointerClickHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
-        ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (Clicked(eventData)) m_OnClick.Invoke();
-        }
+        public virtual void OnPointerClick(PointerEventData eventData) { } // a click stops at the button, as in Unity
     }
 
     public class Toggle : Selectable, IPointerClickHandler
@@ -38,27 +29,7 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         bool m_IsOn;
-        ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null) m_Group.UnregisterToggle(this);
-                m_Group = value;
-                if (m_Group != null && IsActive())
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn) m_Group.NotifyToggleOn(this);
-                }
-            }
-        }
-
-        // like Unity: a toggle belongs to its group while it is active
-        protected override void OnEnable() { base.OnEnable(); if (m_Group != null) m_Group.RegisterToggle(this); }
-        protected override void OnDisable() { if (m_Group != null) m_Group.UnregisterToggle(this); base.OnDisable(); }
 
         public bool isOn
         {
@@ -67,14 +38,6 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                if (m_Group != null && IsActive())
-                {
-                    if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
-                    {
-                        m_IsOn = true;
-                        m_Group.NotifyToggleOn(this);
-                    }
-                }
                 onValueChanged.Invoke(m_IsOn);
             }
         }
@@ -87,41 +50,27 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        readonly List<Toggle> m_Toggles = new List<Toggle>();
-
         public bool allowSwitchOff { get; set; }
-
-        internal void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
-        internal void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
-        public bool AnyTogglesOn() => m_Toggles.Exists(t => t.isOn);
-
-        // turning one toggle on turns the others of the group off
-        public void NotifyToggleOn(Toggle toggle)
-        {
-            foreach (var t in m_Toggles.ToArray())
-                if (t != toggle) t.isOn = false;
-        }
     }
 
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
-        float m_Value, m_MinValue, m_MaxValue = 1f;
-        public bool wholeNumbers;
+        float m_Value, m_MaxValue = 1f;
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public virtual float value { get { return wholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value, true); } }
-
-        void Set(float input, bool sendCallback)
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
+        public virtual float value
         {
-            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (wholeNumbers) v = Mathf.Round(v);
-            if (m_Value == v) return;
-            m_Value = v;
-            if (sendCallback) onValueChanged.Invoke(v);
+            get { return m_Value; }
+            set
+            {
+                float v = Mathf.Clamp(value, 0f, m_MaxValue);
+                if (m_Value == v) return;
+                m_Value = v;
+                onValueChanged.Invoke(v);
+            }
         }
     }
 
@@ -154,8 +103,6 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
 
-        public bool isFocused { get; private set; }
-
         public string text
         {
             get { return m_Text; }
@@ -167,16 +114,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(m_Text);
             }
         }
-
-        public void ActivateInputField() { if (IsActive() && IsInteractable()) isFocused = true; }
-
-        // leaving the field ends the edit: onEndEdit fires with the text, as in Unity
-        public void DeactivateInputField()
-        {
-            if (!isFocused) return;
-            isFocused = false;
-            onEndEdit.Invoke(m_Text);
-        }
     }
 
     public class Dropdown : Selectable
@@ -187,10 +124,8 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text { get; set; }
-            public Sprite image { get; set; }
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
 
         List<OptionData> m_Options = new List<OptionData>();

@@ -27,7 +27,7 @@ public class CameraHelper : MonoBehaviour
 
     public void FocusToView(Bounds bounds)
     {
-        MoveTo(bounds.center, transform.forward, GetDistance(bounds));
+        FocusTo(bounds, transform.forward, false);
     }
 
     float GetDistance(Bounds bounds)

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 public static class MessageHelper
 {
 	public const string ItemSeparator = ";;";
-	public const string End = "\0\n";
 	public const string UserInfoTitle = "uid";
 	public const string WarningTitle = "warning";
 

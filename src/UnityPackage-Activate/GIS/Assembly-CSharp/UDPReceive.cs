@@ -12,7 +12,6 @@ public class UDPReceive : MonoBehaviour
 	public int port = 8890;
 
 	UdpClient client;
-	Thread receiveThread;
 	ConcurrentQueue<string> messages = new ConcurrentQueue<string>();
 
 	public void init()
@@ -27,30 +26,22 @@ public class UDPReceive : MonoBehaviour
 			Debug.LogError("UDPReceive " + ip + ":" + port + " " + e.Message);
 			return;
 		}
-		receiveThread = new Thread(ReceiveData);
-		receiveThread.IsBackground = true;
-		receiveThread.Start(client);
+		new Thread(ReceiveData) { IsBackground = true }.Start(client);
 	}
 
 	void ReceiveData(object state)
 	{
 		UdpClient udp = (UdpClient)state;
 		IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
-		while (true)
+		try
 		{
-			try
+			while (true)
 			{
-				byte[] data = udp.Receive(ref from);
-				messages.Enqueue(Encoding.UTF8.GetString(data));
+				messages.Enqueue(Encoding.UTF8.GetString(udp.Receive(ref from)));
 			}
-			catch (SocketException)
-			{
-				return;
-			}
-			catch (Exception e) when (e is ObjectDisposedException || e is NullReferenceException) // closed while receiving
-			{
-				return;
-			}
+		}
+		catch (Exception) // closed while receiving
+		{
 		}
 	}
 
@@ -70,12 +61,6 @@ public class UDPReceive : MonoBehaviour
 			client.Close();
 			client = null;
 		}
-		receiveThread = null;
-	}
-
-	void OnApplicationQuit()
-	{
-		Close();
 	}
 
 	void OnDestroy()

@@ -68,11 +68,6 @@ public class UDPSend : MonoBehaviour
 		}
 	}
 
-	void OnApplicationQuit()
-	{
-		Close();
-	}
-
 	void OnDestroy()
 	{
 		Close();

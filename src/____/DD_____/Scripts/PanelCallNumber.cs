@@ -24,10 +24,6 @@ public class PanelCallNumber : MonoBehaviour
         texts = item.GetComponentsInChildren<Text>();
         texts[0].text = pointName;
         texts[1].text = number;
-        if (item.GetComponent<CallerItem>() == null)
-        {
-            item.AddComponent<CallerItem>();
-        }
     }
 
     /// <summary>
@@ -36,17 +32,12 @@ public class PanelCallNumber : MonoBehaviour
     string GetTypeName(string type)
     {
         string t = type.ToUpperInvariant();
-        if (t.Contains("DD"))
+        foreach (string name in new string[] { "DD", "CIR", "PAD" })
         {
-            return "DD";
-        }
-        if (t.Contains("CIR"))
-        {
-            return "CIR";
-        }
-        if (t.Contains("PAD"))
-        {
-            return "PAD";
+            if (t.Contains(name))
+            {
+                return name;
+            }
         }
         return t;
     }
