@@ -52,13 +52,22 @@ public static class StartScene
         foreach (var t in new[] { typeof(HttpHelper), typeof(MenusConfig), typeof(DrawHelper), typeof(Line), typeof(MySoundManager),
             typeof(PrefabHash), typeof(Accident), typeof(HighLightRenderer) })
             add("Controllers/" + t.Name, new[] { t });
+        Set(vr, "menusConfig", Make("Controllers/MenusConfig").GetComponent<MenusConfig>());
+        var roomLinks = add("Controllers/UIRoot/roomLinks", new[] { typeof(OptionMenuRoomLinks) }).GetComponent<OptionMenuRoomLinks>();
+        ui.GetComponent<Toaster>().roomLinks = roomLinks;
 
         foreach (var go in objects) EngineLoop.Populate(go);
         viewer.sceneMenus.menuItemPrefab = EngineLoop.Prefab("MenuItem", typeof(RectTransform), typeof(ItemRenderBase));
+        roomLinks.list.menuItemPrefab = EngineLoop.Prefab("RoomItem", typeof(RectTransform), typeof(ItemRenderBase));
+        roomLinks.list.OnItemClickedHandler.AddListener(roomLinks.OnItemClicked);
+        var links = Make("Controllers/UIRoot/LinksPanel").GetComponent<LinksPanel>();
+        links.list.menuItemPrefab = EngineLoop.Prefab("LanItem", typeof(RectTransform), typeof(SimpleLanItemRenderer));
+        links.list.OnItemClickedHandler.AddListener(links.OnItemClicked);
         var dh = Make("Controllers/DrawHelper").GetComponent<DrawHelper>();
         foreach (var icons in new[] { "iconsCircle", "iconsSquare", "iconsPentagon" }) // one area icon per AreaIconColorType
             Set(dh, icons, new List<Sprite> { new Sprite { name = icons + "0" }, new Sprite { name = icons + "1" }, new Sprite { name = icons + "2" }, new Sprite { name = icons + "3" } });
         foreach (var go in objects) go.SetActive(true);
+        roomLinks.gameObject.SetActive(false); // shown by Toaster.ShowRoomLinkList
     }
 
     static GameObject Make(string path)

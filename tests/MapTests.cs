@@ -161,7 +161,7 @@ public class MapTests
         Assert.True(Engine.RunUntil(() => !HomeMapViewer.MapDataChanged));
     }
 
-    static MenusConfig MenusConfigOf() { return VRController.Instance.GetMenusConfig(); }
+    static MenusConfig MenusConfigOf() { return GameObject.Find("Controllers/MenusConfig").GetComponent<MenusConfig>(); }
 
     [Fact]
     public void PickingABackgroundLoadsThatImage()
@@ -299,7 +299,6 @@ public class MapTests
         var (a, b, lan) = LinkedMarks(vr);
         var line = Assert.Single(Map.listLan2DViews);
         Assert.True(line.Contains(a, b));
-        LinksPanel.Instance.list.menuItemPrefab = Engine.New<SimpleLanItemRenderer>("LanItem").gameObject;
         EngineLoop.Pointer(line.gameObject, "click");
         Assert.True(line.GetComponent<Outline>().enabled);
         Assert.True(LinksPanel.Instance.innerPanel.activeSelf);

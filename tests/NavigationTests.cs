@@ -46,17 +46,13 @@ public class NavigationTests
         return bd;
     }
 
-    // inside the area with its building, and the room list the scene's Toaster holds (items wired to OptionMenuRoomLinks.OnItemClicked)
+    // inside the area with its building, and the room list the start scene's Toaster holds
     static (OptionMenuRoomLinks, UIBuildElement) RoomList()
     {
         EnterArea();
-        var links = Engine.New<OptionMenuRoomLinks>("RoomLinks", UI.transform);
-        links.list.menuItemPrefab = EngineLoop.Prefab("RoomItem", typeof(RectTransform), typeof(ItemRenderBase));
-        links.list.OnItemClickedHandler.AddListener(links.OnItemClicked);
-        Toaster.Instance.roomLinks = links;
         var bd = Building();
         EngineLoop.Frame();
-        return (links, bd);
+        return (Toaster.Instance.roomLinks, bd);
     }
 
     [Fact]
@@ -113,6 +109,7 @@ public class NavigationTests
     public void ClickingABuildingListsItsRoomsOrItsLinks()
     {
         var (list, bd) = RoomList();
+        Assert.False(list.gameObject.activeSelf);
         EngineLoop.Pointer(bd.gameObject, "enter");
         Assert.Equal("通信楼", Toaster.Instance.tip.txt.text);
         EngineLoop.Pointer(bd.gameObject, "click");

@@ -154,15 +154,6 @@ public class PanelTests
         Assert.False(panel.cmmModel.activeSelf || pp.gameObject.activeSelf);
     }
 
-    // A links list whose rows are SimpleLanItemRenderers (as its prefab), rows wired to LinksPanel.OnItemClicked.
-    static LinksPanel Links()
-    {
-        var lp = LinksPanel.Instance;
-        lp.list.menuItemPrefab = EngineLoop.Prefab("Row", typeof(SimpleLanItemRenderer));
-        lp.list.OnItemClickedHandler.AddListener(lp.OnItemClicked);
-        return lp;
-    }
-
     static LanData Lan(string dev1, string dev2, string cab = "C")
     {
         return new LanData { sNumber = dev1 + dev2, c1Meta = new LanCornerMetaData { sNumber = dev1 + "P", DeviceSN = dev1, DeviceName = dev1, CabinetSN = cab, AreaMapSN = "A" },
@@ -179,7 +170,7 @@ public class PanelTests
         dev.gameObject.AddComponent<DeviceItemView_prefab>().data = new DeviceItemData { descrFile = "" };
         dev.gameObject.AddComponent<HighlightableObject>();
         dev.sNumber = "D1";
-        var lp = Links();
+        var lp = LinksPanel.Instance;
         vr.listLanData = new List<LanData> { Lan("D1", "D2"), Lan("D3", "D1"), Lan("D3", "D4") };
         var lv = Engine.New<LanView>("lv");
         lv.data = vr.listLanData[1];
@@ -202,7 +193,7 @@ public class PanelTests
     public void LinksPanelListsByCabinetIgnoresAnEmptySnAndDeleteRefreshesTheList()
     {
         var vr = Engine.StartScene();
-        var lp = Links();
+        var lp = LinksPanel.Instance;
         vr.listLanData = new List<LanData> { Lan("D1", "D2", "C1"), Lan("D3", "D4", "C1"), Lan("D5", "D6", "C2") };
         lp.ShowByCabinetSN("", () => { }, null);
         Assert.False(lp.innerPanel.activeSelf);

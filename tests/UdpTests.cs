@@ -133,6 +133,9 @@ public class UdpTests
         scene.boards.Add(new AttachData { sNumber = "B", parentSN = "D" });
         scene.plugs.Add(new PlugData { parentSN = "B" });
         scene.plugs.Add(new PlugData { parentSN = "T" });
+        scene.devices.Add(new AttachData { sNumber = "E" });
+        scene.boards.Add(new AttachData { sNumber = "C", parentSN = "E" });
+        scene.plugs.Add(new PlugData { parentSN = "C" });
         vr.listDevices_scenes.Add(scene);
         for (int i = 0; i < 4; i++) vr.listLanData.Add(J.Lan("L" + i));
         vr.SendInfo();
@@ -142,6 +145,8 @@ public class UdpTests
         var d = JsonUtility.FromJson<DevicInfo>(J.Recv());
         Assert.Equal(new[] { "D", "B" }, new[] { d.metaData.devices[0].sNumber, d.metaData.boards[0].sNumber });
         Assert.Empty(d.metaData.cabinets);
+        Assert.Equal("B", Assert.Single(d.metaData.plugs).parentSN);
+        Assert.Equal("C", Assert.Single(JsonUtility.FromJson<DevicInfo>(J.Recv()).metaData.plugs).parentSN);
         Assert.Equal(3, JsonUtility.FromJson<LinkInfo>(J.Recv()).metaData.lans.Count);
         Assert.Equal("L3", JsonUtility.FromJson<LinkInfo>(J.Recv()).metaData.lans[0].sNumber);
         Assert.Null(J.Recv(0.5f));

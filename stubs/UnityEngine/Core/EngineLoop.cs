@@ -527,7 +527,6 @@ namespace UnityEngine
                     Execute<IBeginDragHandler>(target, h => h.OnBeginDrag(ed));
                     if (dragTo.HasValue) Input.mousePosition = ed.position = pos = dragTo.Value;
                     Execute<IDragHandler>(target, h => h.OnDrag(ed));
-                    Execute<IEndDragHandler>(target, h => h.OnEndDrag(ed));
                     GameObject drop = EventSystem.s_Hovered;
                     if (!drop || drop == target)
                     {
@@ -538,6 +537,7 @@ namespace UnityEngine
                                 if (!hit.transform.IsChildOf(target.m_Transform)) { drop = hit.collider.gameObject; break; }
                     }
                     if (drop) { ed.pointerEnter = drop; Execute<IDropHandler>(drop, h => h.OnDrop(ed)); }
+                    Execute<IEndDragHandler>(target, h => h.OnEndDrag(ed));
                     break;
                 default: throw new ArgumentException("unknown pointer event " + kind);
             }

@@ -1094,12 +1094,12 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 			if (data.boards[j].parentSN == data.devices[num].sNumber) {
 				data2.boards.Add (data.boards [j]);
-			}
 			for (int k = 0; k < data.plugs.Count; k++) {
 
 				if (data.boards [j].sNumber == data.plugs [k].parentSN) {
 					data2.plugs.Add (data.plugs [k]);
 				}
+			}
 			}
 		}
 
