@@ -164,6 +164,7 @@ public static class Program
         for (; t != null; t = t.BaseType)
         {
             MemberInfo m = (MemberInfo)t.GetField(name, All | BindingFlags.DeclaredOnly) ?? t.GetProperty(name, All | BindingFlags.DeclaredOnly);
+            if (m is FieldInfo f && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) throw new Exception(name + " is not in the Inspector"); // the Inspector: public or [SerializeField] fields only
             if (m != null) return m;
         }
         return null;

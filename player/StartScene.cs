@@ -63,6 +63,9 @@ public static class StartScene
         var links = Make("Controllers/UIRoot/LinksPanel").GetComponent<LinksPanel>();
         links.list.menuItemPrefab = EngineLoop.Prefab("LanItem", typeof(RectTransform), typeof(SimpleLanItemRenderer));
         links.list.OnItemClickedHandler.AddListener(links.OnItemClicked);
+        var callerItem = EngineLoop.Prefab("CallerItem", typeof(RectTransform), typeof(Text)); // a conference row: place and number
+        EngineLoop.Prefab("Number", typeof(RectTransform), typeof(Text)).transform.SetParent(callerItem.transform, false);
+        Make("Controllers/UIRoot/panelCallNumber").GetComponent<PanelCallNumber>().itemPrefab = callerItem;
         var dh = Make("Controllers/DrawHelper").GetComponent<DrawHelper>();
         foreach (var icons in new[] { "iconsCircle", "iconsSquare", "iconsPentagon" }) // one area icon per AreaIconColorType
             Set(dh, icons, new List<Sprite> { new Sprite { name = icons + "0" }, new Sprite { name = icons + "1" }, new Sprite { name = icons + "2" }, new Sprite { name = icons + "3" } });

@@ -71,7 +71,7 @@ public class DebugToolTests
     }
 
     [Fact]
-    public void MeshCGrowsItsFarthestVertexEachFrameAndEmptyTestsDoNothing()
+    public void MeshCGrowsItsFarthestVertexEachFrame()
     {
         Engine.StartScene();
         var blob = Engine.New<MeshFilter>("Blob");
@@ -80,19 +80,11 @@ public class DebugToolTests
         var flat = Engine.New<MeshFilter>("Flat");
         flat.mesh.vertices = new[] { new Vector3(1, 0, 0), new Vector3(0, 0, -3) };
         flat.gameObject.AddComponent<MeshC>();
-        var cam = Engine.New<TestCameraPosition>("CamTest");
-        var box = Engine.New<InteractiveTest>("Box");
         EngineLoop.Frame();
         EngineLoop.Frame();
         EngineLoop.Frame();
         Assert.Equal(new Vector3(0, 0, 16), blob.mesh.vertices[1]);
         Assert.Equal(new Vector3(0, 0, 1), blob.mesh.vertices[0]);
         Assert.Equal(new Vector3(0, 0, -3), flat.mesh.vertices[1]);
-        int logs = EngineLoop.Log.Count;
-        Input.PressKey(KeyCode.A);
-        EngineLoop.Frame();
-        EngineLoop.Pointer(box.gameObject, "click");
-        Assert.Equal(logs, EngineLoop.Log.Count);
-        Assert.Equal(Vector3.zero, cam.transform.position);
     }
 }

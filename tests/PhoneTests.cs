@@ -185,6 +185,7 @@ public class PhoneTests
         var b = Phone<CallofMeeting>("PAD2", "PAD-B", "terminal_05_pad");
         a.EnterSetMode(); Dial(a, "55"); a.UpdateSelfNumber();
         b.EnterSetMode(); Dial(b, "66"); b.UpdateSelfNumber();
+        UIController.Instance.SaveRoomData(); // the numbers are found once saved (DevicesChanged)
         a.ShowNumber();
         Assert.Equal("55", T(a.numberText));
         Assert.Equal("本机号码", T(a.showText));
@@ -224,7 +225,6 @@ public class PhoneTests
         Rows("CIRSelectItem", 2, true);
         var ui = SingletonMonoBehaviour<UIController>.Instance;
         var panel = ui.transform.Find("panelCallNumber").GetComponent<PanelCallNumber>();
-        panel.itemPrefab = EngineLoop.Prefab("CallerItem", typeof(Text));
         var a = Phone<CallOfCIR>("CIR1", "CIR-A", "terminal_01_cir");
         Phone<CallOfDD>("DD1", "DD-B", "terminal_02_dd");
         SetOwn(a, "101");

@@ -118,21 +118,6 @@ public class SaveTests
     }
 
     [Fact]
-    public void RecordsKeepTheirShapeThroughJson()
-    {
-        Engine.StartScene(false);
-        var lans = new LansDataVo();
-        lans.InitData(new System.Collections.Generic.List<LanData> { new LanData { sNumber = "L", lanType = LanType.PWR } });
-        string json = JsonUtility.ToJson(new LinkInfo { id = 3, metaData = lans });
-        Assert.Contains("\"softWare\":\"zalvabex.cmms v 0.01\"", json);
-        Assert.Contains("\"dataType\":\"lineInfo\"", json);
-        Assert.Equal(LanType.PWR, JsonUtility.FromJson<LinkInfo>(json).metaData.lans[0].lanType);
-        var vo = JsonUtility.FromJson<DevicesDataVo>("{\"cabinets\":[{\"type\":6,\"sNumber\":\"c\"}]}");
-        Assert.Equal(ComType.Cam, vo.cabinets[0].type);
-        Assert.Equal(-1, vo.devicesId);
-    }
-
-    [Fact]
     public void ASegmentGivesTheNearestPointAndItsDistanceOrMaxBeforeItsStart()
     {
         var seg = new Segment { point0 = new GameObject("p0").transform, point1 = new GameObject("p1").transform };

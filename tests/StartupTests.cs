@@ -54,6 +54,9 @@ public static class J
     public static LanData Lan(string sn) { return new LanData { sNumber = sn, c1Meta = new LanCornerMetaData(), c2Meta = new LanCornerMetaData() }; }
 
     public static GameObject UI(string path) { return GameObject.Find("Controllers/UIRoot").transform.Find(path).gameObject; }
+
+    // VRController's private licence flag, set only behind the licence check
+    public static readonly System.Reflection.FieldInfo Licensed = typeof(VRController).GetField("licensed", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 }
 
 public class StartupTests
@@ -105,7 +108,7 @@ public class StartupTests
             var vr = Engine.StartScene();
             Assert.True(Engine.Logged("Toast: AppCFG不存在"));
             Assert.True(Engine.Logged("bananabanana"));
-            Assert.False(vr.licensed);
+            Assert.False((bool)J.Licensed.GetValue(vr));
         }
         finally { File.WriteAllText(app, appText); File.WriteAllText(user, userText); }
     }
@@ -168,7 +171,7 @@ public class StartupTests
     {
         var vr = J.Up(peer: true);
         Assert.Equal("{\"dataType\":\"resetCountId\"}", J.Recv());
-        Assert.False(vr.licensed);
+        Assert.False((bool)J.Licensed.GetValue(vr));
     }
 
     [Fact]

@@ -42,7 +42,7 @@ public class UdpTests
         Assert.Null(J.Recv(1f));
         Assert.False(vr.loadFinish);
         Assert.Equal("7201", MessageHelper.lastUid);
-        vr.licensed = true;
+        J.Licensed.SetValue(vr, true);
         vr.currUser.UserId = "7201";
         J.Send("uid:7201");
         Assert.Equal("UserInfoReceived\0\n", J.Recv());

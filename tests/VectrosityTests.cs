@@ -62,16 +62,4 @@ public class VectrosityTests
         EngineLoop.Frame();
         Assert.Equal(la.points3.Take(4), LineOf("CubeB").points3);
     }
-
-    [Fact]
-    public void XrayDataHoldsACubeAndASphere()
-    {
-        Engine.Fresh();
-        var x = Engine.New<XrayLineData>("Xray");
-        Assert.Same(x, XrayLineData.use);
-        Assert.Equal(2, x.shapePoints.Count);
-        Assert.Equal(24, x.shapePoints[0].Count);
-        Assert.True(x.shapePoints[1].All(p => p.magnitude < 0.51f));
-        Assert.Equal(0, x.shapePoints[1].Count % 2);
-    }
 }

@@ -843,7 +843,6 @@ public class CallofMeeting : MonoBehaviour
             });
         }
         ExitSetMode();
-        SingletonMonoBehaviour<UIController>.Instance.SaveRoomData();
         VRController.DevicesChanged = true;
     }
 

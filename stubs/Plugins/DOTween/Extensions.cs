@@ -110,7 +110,7 @@ namespace DG.Tweening
 
         public static TweenerCore<Vector3, Path, PathOptions> SetLookAt(this TweenerCore<Vector3, Path, PathOptions> t, float lookAhead)
         {
-            t.plugOptions.lookAhead = System.Math.Clamp(lookAhead, 0.0001f, 0.9999f);
+            t.plugOptions.lookAhead = lookAhead;
             return t;
         }
     }

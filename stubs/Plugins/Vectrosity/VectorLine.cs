@@ -66,11 +66,6 @@ namespace Vectrosity
         // Consecutive little-endian float triples.
         public static List<Vector3> BytesToVector3List(byte[] lineBytes)
         {
-            if (lineBytes.Length % 12 != 0)
-            {
-                Debug.LogError("VectorLine.BytesToVector3List: Incorrect input byte length...must be a multiple of 12");
-                return null;
-            }
             var list = new List<Vector3>(lineBytes.Length / 12);
             var span = new ReadOnlySpan<byte>(lineBytes);
             for (int i = 0; i < lineBytes.Length; i += 12)

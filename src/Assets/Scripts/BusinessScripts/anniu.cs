@@ -28,7 +28,6 @@ public class anniu : MonoBehaviour
                 if (hit.collider.CompareTag("huadong"))
                 {
                     Vector3 point = hit.point;
-                    if (AnNiu == null) return;
                     AnNiu.transform.position = new Vector3(AnNiu.transform.position.x, point.y, AnNiu.transform.position.z);
 
                 }

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 
-// UDP text messages from the outside simulator (and VRController's replies): items "title:value" separated by ";;",
-// the message ended by "\0\n", e.g. "mapSn:<sn>;;levelName:<name>\0\n", "WarningRecieved\0\n". The first item's title is
-// the command ("system", "mapSn", "warning", "reload"). An item without ':' has the whole item as title and value "".
-// "uid:<userId>" in a message is the user info: it confirms the user (lastUid; scene devices are only saved for it).
-// A warning message holds only warning items, one per warning: "warning:<deviceSN>,<boardSlotNumber>,<state>"
-// (boardSlotNumber -1 = every board of the device; state 0 normal, 1 error); a warning item whose slot or state is not
-// an integer is dropped. Example: "warning:3f2a...,2,1;;warning:77b0...,-1,0\0\n".
+// 外部仿真器的UDP文本消息(及VRController的回复)：各项为"title:value"，以";;"分隔，
+// 消息以"\0\n"结尾，如"mapSn:<sn>;;levelName:<name>\0\n"、"WarningRecieved\0\n"。第一项的title即命令
+// ("system"、"mapSn"、"warning"、"reload")。不含':'的项，整项为title，value为""。
+// 消息中的"uid:<userId>"是用户信息：确认用户(lastUid；只为该用户保存场景设备)。
+// 告警消息只含告警项，每个告警一项："warning:<deviceSN>,<boardSlotNumber>,<state>"
+// (boardSlotNumber为-1即设备的所有板卡；state 0正常，1故障)；槽位或状态不是整数的告警项被丢弃。
+// 例："warning:3f2a...,2,1;;warning:77b0...,-1,0\0\n"。
 public static class MessageHelper
 {
 	public const string ItemSeparator = ";;";

@@ -40,7 +40,7 @@ public class UDPReceive : MonoBehaviour
 				messages.Enqueue(Encoding.UTF8.GetString(udp.Receive(ref from)));
 			}
 		}
-		catch (Exception) // closed while receiving
+		catch (Exception) // 接收时被关闭
 		{
 		}
 	}

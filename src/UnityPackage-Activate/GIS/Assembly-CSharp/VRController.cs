@@ -185,7 +185,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 	public Transform userCfg;
 	public Transform loading;
 	bool otherDataLoaded = false;
-	public bool licensed = false;
+	bool licensed = false;
 	public bool loadFinish;
 	public bool isLoad = true;
 

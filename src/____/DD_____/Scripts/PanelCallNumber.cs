@@ -15,13 +15,6 @@ public class PanelCallNumber : MonoBehaviour
         item.name = "CallerItem_" + GetTypeName(type);
         item.SetActive(true);
         Text[] texts = item.GetComponentsInChildren<Text>();
-        for (int i = texts.Length; i < 2; i++)
-        {
-            GameObject txt = new GameObject("Text" + i);
-            txt.transform.SetParent(item.transform);
-            txt.AddComponent<Text>();
-        }
-        texts = item.GetComponentsInChildren<Text>();
         texts[0].text = pointName;
         texts[1].text = number;
     }
