@@ -29,8 +29,12 @@ public static class StartScene
         rig.GetComponent<CameraControll>().FPSCharactor = fps;
 
         add("Controllers/UIRoot/MapTitle/Text", new[] { typeof(Text) });
+        var pole = add("Controllers/UIRoot/panelProperty/poleProperty", new[] { typeof(PoleProperty) }).GetComponent<PoleProperty>(); // starts (and hides itself) before UIController.Start hides its panel
         var ui = add("Controllers/UIRoot", new[] { typeof(UIController), typeof(LanguageController), typeof(Toaster) });
         Set(ui.GetComponent<UIController>(), "mapTitle", Make("Controllers/UIRoot/MapTitle/Text").GetComponent<Text>());
+        var property = add("Controllers/UIRoot/panelProperty", new[] { typeof(PropertyPanel) }).GetComponent<PropertyPanel>();
+        property.poleProperty = pole;
+        Set(ui.GetComponent<UIController>(), "panelProperty", property);
         var map = add("Controllers/UIRoot/PanelMap", new[] { typeof(HomeMapViewer), typeof(RectTransform) });
         var viewer = map.GetComponent<HomeMapViewer>();
         viewer.markPrefab = EngineLoop.Prefab("Mark", typeof(RectTransform), typeof(UIAreaElement));
@@ -65,7 +69,15 @@ public static class StartScene
         links.list.OnItemClickedHandler.AddListener(links.OnItemClicked);
         var callerItem = EngineLoop.Prefab("CallerItem", typeof(RectTransform), typeof(Text)); // a conference row: place and number
         EngineLoop.Prefab("Number", typeof(RectTransform), typeof(Text)).transform.SetParent(callerItem.transform, false);
+        callerItem.AddComponent<CallerItem>();
         Make("Controllers/UIRoot/panelCallNumber").GetComponent<PanelCallNumber>().itemPrefab = callerItem;
+        var devices = ui.GetComponent<UIController>().panelDevices; // the device library: its rows and the pager's Inspector-wired event
+        devices.container.menuItemPrefab = EngineLoop.Prefab("DeviceItem", typeof(RectTransform), typeof(Combase));
+        devices.pager.indexChangedEvent.AddListener(devices.OnPageIndexChange);
+        pole.sliderYaw.maxValue = 360f; pole.sliderPitch.maxValue = 35f; pole.sliderPower.maxValue = 500f;
+        pole.sliderYaw.onValueChanged.AddListener(pole.OnYawChange);
+        pole.sliderPitch.onValueChanged.AddListener(pole.OnPitchChange);
+        pole.sliderPower.onValueChanged.AddListener(pole.OnPowerChange);
         var dh = Make("Controllers/DrawHelper").GetComponent<DrawHelper>();
         foreach (var icons in new[] { "iconsCircle", "iconsSquare", "iconsPentagon" }) // one area icon per AreaIconColorType
             Set(dh, icons, new List<Sprite> { new Sprite { name = icons + "0" }, new Sprite { name = icons + "1" }, new Sprite { name = icons + "2" }, new Sprite { name = icons + "3" } });
@@ -85,6 +97,7 @@ public static class StartScene
             {
                 t = new GameObject(part).transform;
                 t.SetParent(parent, false);
+                if (parent is RectTransform || part == "UIRoot") t = t.gameObject.AddComponent<RectTransform>(); // UI under the canvas
             }
             parent = t;
         }

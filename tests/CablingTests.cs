@@ -64,7 +64,7 @@ public class CablingTests
         Assert.True(LanLinkPanel.Instance.innerPanel.activeSelf);
         Assert.Equal(a, DrawHelper.Instance.c1Plug);
         EngineLoop.Pointer(b.gameObject, "enter");
-        Assert.Equal(UIController.Instance.uiFollower.spOK, UIController.Instance.uiFollower.GetComponent<Image>().sprite);
+        Assert.Equal("spOK", UIController.Instance.uiFollower.GetComponent<Image>().sprite.name);
         EngineLoop.Pointer(b.gameObject, "click");
         Assert.False(VRController.IsLanLinking);
         Assert.Equal("连接成功", LanLinkPanel.Instance.title.text);
@@ -98,7 +98,7 @@ public class CablingTests
         tel.data.lanType = LanType.TEL; tel.data.parentSN = "DEV-B";
         EngineLoop.Pointer(a.gameObject, "click");
         EngineLoop.Pointer(tel.gameObject, "enter");
-        Assert.Equal(UIController.Instance.uiFollower.spError, UIController.Instance.uiFollower.GetComponent<Image>().sprite);
+        Assert.Equal("spError", UIController.Instance.uiFollower.GetComponent<Image>().sprite.name);
         LanLinkPanel.Instance.CancelLink();
         Assert.False(VRController.IsLanLinking || PlugView.StartPluging);
         Assert.False(a.isPlugin);

@@ -6,15 +6,12 @@ using Xunit;
 
 public class DeviceTests
 {
-    // The device library as the scene holds it: a panel with its list item prefab, and one config entry per item.
+    // The start scene's device library, two rows a page, and one config entry per item.
     static PanelDevices Library(params (string title, ComCategory cat, BuildItemType where)[] items)
     {
         var ui = UIController.Instance;
-        var panel = Engine.New<PanelDevices>("Lib");
+        var panel = ui.panelDevices;
         panel.numPerPage = 2;
-        panel.pager.indexChangedEvent.AddListener(panel.OnPageIndexChange);
-        panel.container.menuItemPrefab = Engine.New<ItemRenderBase>("Item").gameObject;
-        ui.panelDevices = panel;
         ui.devicesConfig.devices = new List<DeviceItemView_prefab>();
         foreach (var it in items)
         {
@@ -163,7 +160,6 @@ public class DeviceTests
         var prefab = EngineLoop.Prefab(title, typeof(DeviceItemView_prefab), typeof(BoxCollider), typeof(HighlightableObject));
         var data = prefab.GetComponent<DeviceItemView_prefab>().data = UIController.Instance.devicesConfig.devices[0].data;
         data.prefab = prefab; data.type = type; data.cabinetNeedSnap = true;
-        lib.container.menuItemPrefab = Engine.New<Combase>("CItem").gameObject;
         vr.CurrScene3DType = BuildItemType.CenterRoom;
         Engine.New<SimpleRoom>("Room");
         DrawHelper.Instance.layerAreaValid = 1;

@@ -7,8 +7,7 @@ public class PanelTests
     // A property panel as the scene holds it (with its pole sliders and link list), and two cabinets in the room.
     static (PropertyPanel, CabinetView, CabinetView) Room(VRController vr)
     {
-        var panel = Engine.New<PropertyPanel>("PropertyPanel");
-        typeof(UIController).GetField("panelProperty", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(UIController.Instance, panel);
+        var panel = UIController.Instance.transform.Find("panelProperty").GetComponent<PropertyPanel>();
         var room = new GameObject("Room").transform;
         var cabs = new List<CabinetView>();
         foreach (var n in new[] { "机柜A", "机柜B" })
@@ -132,9 +131,6 @@ public class PanelTests
         EngineLoop.Frame();
         room.singleRangeParent = new GameObject("Ranges").transform;
         var pp = panel.poleProperty;
-        pp.sliderYaw.maxValue = 360f; pp.sliderPower.maxValue = 500f; pp.sliderPitch.maxValue = 35f;
-        pp.sliderYaw.onValueChanged.AddListener(pp.OnYawChange);
-        pp.sliderPower.onValueChanged.AddListener(pp.OnPowerChange);
         UIController.Instance.ShowPanelProper(a.gameObject);
         Assert.True(pp.gameObject.activeSelf && panel.btnCheckLinks.gameObject.activeSelf);
         VRController.DevicesChanged = false;

@@ -134,7 +134,7 @@ public class PhoneTests
         Assert.Equal("101", T(b.numberText));
         Assert.Equal("Station-1", a.pointName);
         var ring = (AudioSource)typeof(MySoundManager).GetField("audioLoop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MySoundManager.Instance);
-        Assert.True(ring.isPlaying && ring.loop && ring.clip == MySoundManager.Instance.callClip);
+        Assert.True(ring.isPlaying && ring.loop && ring.clip.name == "callClip");
         b.AccectCall();
         Assert.False(ring.isPlaying);
         EngineLoop.Run(2.2f);

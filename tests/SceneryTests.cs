@@ -242,12 +242,10 @@ public class SceneryTests
         Assert.Equal(1, toaster.toastParent.childCount);
         EngineLoop.Run(0.2f);
         Assert.Equal(0, toaster.toastParent.childCount);
-        var tip = Engine.New<RectTransform>("Tip").gameObject.AddComponent<SimpleTip>();
-        tip.txt = Engine.New<Text>("txt", tip.transform);
-        toaster.tip = tip;
+        var tip = toaster.tip;
         var host = Engine.New<UITipHost>("Host");
         host.label = "Cabinet A-12 power feed";
-        var cursor = Obj("Cursor", typeof(Image), typeof(UISimpleFollower)).GetComponent<UISimpleFollower>();
+        var cursor = UIController.Instance.uiFollower;
         EngineLoop.Frame();
         Assert.Equal(UISimpleFollower.VecFarwary, cursor.transform.position);
         EngineLoop.Pointer(host.gameObject, "enter");

@@ -446,6 +446,7 @@ namespace UnityEngine
                     if (ft.IsArray) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
                     if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (v == null) f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                     if (v is Object o && o || f.IsDefined(typeof(HideInInspector), false)) continue;
+                    if (ft == typeof(Sprite) || ft == typeof(AudioClip)) { var art = (Object)Activator.CreateInstance(ft); art.name = f.Name; f.SetValue(c, art); continue; } // missing art: a blank asset
                     if (ft == typeof(GameObject)) { f.SetValue(c, MakePlaceholder(c.transform, f.Name).gameObject); continue; }
                     if (!typeof(Component).IsAssignableFrom(ft)) continue;
                     if (typeof(Transform).IsAssignableFrom(ft))
@@ -465,7 +466,7 @@ namespace UnityEngine
                     go.m_Transform.SetParentRaw(c.transform);
                     if (c.m_GameObject.m_InScene) Register(go);
                     Component nc = go.AddComponent(concrete);
-                    if (depth < 1 && concrete.Assembly != engine) PopulateFields(nc, depth + 1);
+                    if (depth < 7 && concrete.Assembly != engine) PopulateFields(nc, depth + 1);
                     f.SetValue(c, nc);
                     go.SetActive(true);
                 }
