@@ -277,6 +277,10 @@ public class PlugView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
                             PlugFourth(co, transform, SingletonMonoBehaviour<DrawHelper>.Instance.c2M_Plug.transform);
 
                         }
+                        else if (CorssWhat)
+                        {//同一限制场景，没用中间设备 直接连
+                            PlugFourth(co);
+                        }
                         else
                         {
                             Toaster.Toast(str);

@@ -231,7 +231,30 @@ public class CablingTests
         a.line = lineType.cam;
         Link(a, b);
         Assert.Equal(a.transform.position, Curve(vr)[0]);
+        var pole = new GameObject("Pole").transform;   // the far end on a camera: its own route up to the pole
+        new GameObject("p0").transform.SetParent(pole); new GameObject("p1").transform.SetParent(pole);
+        b.transform.parent.name = "camB";
+        b.transform.parent.gameObject.AddComponent<CameraInstall>().cameraPole = pole;
+        b.data.lanType = LanType.TEL;
+        Vector3 up = b.transform.position + b.transform.forward * 0.03f + Vector3.up * 0.03f;
+        Assert.Contains(Curve(vr), v => Vector3.Distance(v, up) < 0.001f);
         Assert.True(!EngineLoop.Log.Exists(l => l.Contains("Exception")), string.Join("\n", EngineLoop.Log));
+    }
+
+    [Fact]
+    public void ACrossAreaLinkInTheSameLimitSceneNeedsNoMiddleDevice()
+    {
+        var (vr, a, b) = TwoPorts();
+        vr.crossCornerNames = new List<string> { "PORT" };
+        VRController.IsLinkLimit = true;
+        VRController.RoomFirstSN = "R1"; VRController.RoomSecondSN = ""; VRController.AreaMapSN = "A1";
+        EngineLoop.Pointer(a.gameObject, "click");
+        VRController.AreaMapSN = "A2";
+        EngineLoop.Pointer(b.gameObject, "enter");
+        EngineLoop.Pointer(b.gameObject, "click");
+        VRController.IsLinkLimit = false;
+        Assert.Single(vr.listLanData);
+        Assert.False(VRController.IsLanLinking);
     }
 
     static Color Glow(LanView lv) { return lv.transform.GetChild(0).GetComponent<MeshRenderer>().material.GetColor("_EmissionColor"); }

@@ -71,6 +71,19 @@ public class DeviceTests
     }
 
     [Fact]
+    public void TheInstrumentPageListsEachInstrumentOnce()
+    {
+        var vr = Engine.StartScene();
+        var lib = Library();
+        var meter = Engine.New<DeviceItemView_prefab>("Meter");
+        meter.data = new DeviceItemData { title = "Meter", type = ComType.ins, category = ComCategory.ins, buildTypes = new List<BuildItemType> { BuildItemType.CenterRoom } };
+        UIController.Instance.devicesConfig.ins = new List<DeviceItemView_prefab> { meter };
+        vr.CurrScene3DType = BuildItemType.CenterRoom;
+        UIController.Instance.ShowDevicesPanelWith(4);
+        Assert.Equal("共1个", lib.pager.txtPageInfo.text);
+    }
+
+    [Fact]
     public void ClickOnTheCabinetDoorTurnsItOpenAndClosedOverSevenTenthsOfASecond()
     {
         Engine.StartScene();
@@ -197,6 +210,39 @@ public class DeviceTests
         Assert.Equal(cab.gameObject, DrawHelper.Instance.CurrBuildComSelected);
         Assert.Equal(Color.green, cab.GetComponent<HighlightableObject>().constantColor);
         Assert.True(VRController.DevicesChanged && !CameraFollow.Instance.isDrag);
+    }
+
+    static void NoException() { Assert.True(!EngineLoop.Log.Exists(l => l.Contains("Exception")), string.Join("\n", EngineLoop.Log)); }
+
+    [Fact]
+    public void APowerBoardDroppedBackOnTheLibraryAddsNoRectifier()
+    {
+        var vr = Engine.StartScene();
+        var item = LibraryItem(vr, ComType.PWR, "device_periphery_Power_board");
+        var power = Engine.New<RectifierModule>("Power");
+        power.gameObject.AddComponent<CabinetView>();
+        DrawHelper.Instance.powerCabinet = DrawHelper.Instance.powerParent = power.transform;
+        Hold(item, 1f, 2f, false);
+        EngineLoop.Pointer(item, "up");
+        Assert.Equal(0, power.rectifierAmount);
+        Assert.Empty(power.rectifierModule);
+    }
+
+    [Fact]
+    public void ATrayFromTheLibraryFollowsTheGridWhenNoSetupPlaneIsActive()
+    {
+        var vr = Engine.StartScene();
+        var item = LibraryItem(vr, ComType.Device, "tray");
+        var tray = new GameObject("tray");
+        tray.AddComponent<BoxCollider>();
+        new GameObject("0036_Tray").transform.SetParent(tray.transform);
+        item.GetComponent<Combase>().prefab = tray;
+        item.GetComponent<Combase>().category = ComCategory.Tray;
+        DrawHelper.Instance.devicesParent = Engine.New<CabinetView>("Rack").transform;   // a parent with no setup plane
+        DrawHelper.Instance.ResetWorkPlaneToGround();
+        Hold(item, 1f, 2f);
+        Near(new Vector3(1f, 0f, 2f), DrawHelper.Instance.cursor3D.transform.position);
+        NoException();
     }
 
     [Fact]
@@ -353,7 +399,9 @@ public class DeviceTests
     public void ARoomLevelRestoresItsSavedDevicesPortsAndCables()
     {
         var vr = Engine.StartScene();
-        Saved(vr);
+        var vo = Saved(vr);
+        vo.devices.Add(new AttachData { title = "X", prefabName = "gone", sNumber = "X", parentSN = "C", type = ComType.Device });   // a prefab no longer there
+        vo.boards.Add(new AttachData { title = "Y", prefabName = "gone", sNumber = "Y", parentSN = "A", type = ComType.Board });
         var sr = Room(LanViewAlignType.Normal);
         EngineLoop.Run(1.3f);
         Assert.Equal(MapMode.Room, vr.currMapMode);
@@ -423,6 +471,26 @@ public class DeviceTests
         Assert.Single(vr.listCabinet);
     }
 
+    [Fact]
+    public void AnInstallPointsLinkObjectGoesToItsOwnDeviceOnlyAndNeedsNoRoom()
+    {
+        Engine.StartScene();
+        DrawHelper.Instance.CurrRoom = null;
+        var prefab = Prefab("gps", ComType.Cabinet);
+        var d = prefab.GetComponent<DeviceItemView_prefab>();
+        d.isGPS = true; d.externLinkTarget = null;
+        var link = new GameObject("Link");
+        var ip1 = Marker(prefab);
+        ip1.externLinkObject = link.transform;
+        var ip2 = Marker(prefab);
+        EngineLoop.Pointer(ip1.gameObject, "click");
+        EngineLoop.Pointer(ip2.gameObject, "click");
+        Assert.Null(d.externLinkTarget);
+        Assert.Equal(link, ip1.GetComponentInChildren<CabinetView>().localExternalLinkTarget);
+        Assert.Null(ip2.GetComponentInChildren<CabinetView>().localExternalLinkTarget);
+        NoException();
+    }
+
     static void Press(int button, GameObject at, bool down)
     {
         if (at) Input.mousePosition = Camera.main.WorldToScreenPoint(at.transform.position);
@@ -481,6 +549,12 @@ public class DeviceTests
         DragTo(new Vector3(-1.1f, 0.2f, 5f));
         Press(0, null, false);
         Near(new Vector3(-1.2f, 0.2f, 5f), m.transform.position);
+        var other = new GameObject("Other").AddComponent<BoxCollider>();   // a click elsewhere while it still touches the snap point
+        other.transform.position = new Vector3(3f, 0f, 5f);
+        Press(0, other.gameObject, true);
+        Press(0, null, false);
+        Near(new Vector3(-1.2f, 0.2f, 5f), m.transform.position);
+        NoException();
     }
 
     // The move gizmo as its prefab holds it on a device: arrows Y, X, Z (children 0, 1, 2), each a small collider.
@@ -553,6 +627,13 @@ public class DeviceTests
             EngineLoop.Pointer(cam.gameObject, "drag", -1, Camera.main.WorldToScreenPoint(new Vector3(4f, 1.5f, 5f)));
             Near(yaw == 90f ? new Vector3(3f, 1.5f, 5f) : new Vector3(4f, 1.5f, 5f), cam.transform.position);
         }
+        var pole = new GameObject("Pole").transform;   // hung on a pole away from the origin
+        pole.position = new Vector3(0f, 0f, 5f);
+        cam.transform.SetParent(pole, false);
+        cam.transform.localPosition = new Vector3(3f, 1f, 0f);
+        cam.transform.eulerAngles = Vector3.zero;
+        EngineLoop.Pointer(cam.gameObject, "drag", -1, Camera.main.WorldToScreenPoint(new Vector3(4f, 1.5f, 5f)));
+        Near(new Vector3(4f, 1.5f, 5f), cam.transform.position);
     }
 
     [Fact]
@@ -566,6 +647,11 @@ public class DeviceTests
         face.SetParent(wall, false);
         new GameObject("point").transform.SetParent(face, false);
         wall.position = new Vector3(9f, 0f, 6f);
+        DrawHelper.Instance.cameraPole = null;   // no pole chosen yet: nothing is placed
+        Hold(item, 1f, 2f);
+        EngineLoop.Pointer(item, "up");
+        Assert.Empty(vr.listCabinet);
+        NoException();
         DrawHelper.Instance.cameraPole = wall;
         Hold(item, 1f, 2f);
         EngineLoop.Pointer(item, "up");

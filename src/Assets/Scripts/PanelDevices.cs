@@ -92,6 +92,7 @@ public class PanelDevices : MonoBehaviour {
             ddCategory.gameObject.SetActive (false);
             category = ComCategory.ins;
             devices = devicesConfig.ins.FindAll (ele => ele.data.buildTypes.Contains(VRController.Instance.CurrScene3DType));
+            cams = new List<DeviceItemView_prefab> ();//仪器已在devices中，不再重复添加
         }else if(index==6){
             lblTitle.text = "电源";
             ddCategory.gameObject.SetActive (false);

@@ -138,7 +138,7 @@ public class RotateAndDragGameobject : MonoBehaviour
                 {
                     transform.position = sorptionPoint.transform.position;
                 }
-                else if (sorptionPoint != null && isCab)
+                else if (sorptionPoint != null && isCab && model != null)
                 {
                     model.transform.position = dragPos;  //拖到其他设备区域，还是原来位置
                 }

@@ -28,5 +28,9 @@ public class ShowPortTitle : MonoBehaviour
                 portTitle.gameObject.SetActive(false);
             }
         }
+        else
+        {
+            portTitle.gameObject.SetActive(false);
+        }
     }
 }

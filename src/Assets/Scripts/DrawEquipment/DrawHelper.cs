@@ -429,17 +429,20 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
                         {
                             this.SetTray(tran);
 
-                            currVSetup.GetComponent<AttachBase>().childs.ForEach(ele =>
+                            if (currVSetup != null)
                             {
-                                if (ele.gameObject != tran.gameObject && ele.category == ComCategory.Tray)
+                                currVSetup.GetComponent<AttachBase>().childs.ForEach(ele =>
                                 {
-                                    var y = Mathf.Abs(ele.transform.position.y - targetPos.y);
-                                    if (y < 0.08f)
+                                    if (ele.gameObject != tran.gameObject && ele.category == ComCategory.Tray)
                                     {
-                                        targetPos.y = ele.transform.position.y;
+                                        var y = Mathf.Abs(ele.transform.position.y - targetPos.y);
+                                        if (y < 0.08f)
+                                        {
+                                            targetPos.y = ele.transform.position.y;
+                                        }
                                     }
-                                }
-                            });
+                                });
+                            }
                         }
                     }
                     else if (CurrComType == ComType.Power)
@@ -582,8 +585,11 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
             {
                 sr = tran.parent.GetComponent<SetupRenderer>();
             }
-            v3.x = sr.GetHorizontalMiddle().x;
-            tray.position = v3;
+            if (sr != null)
+            {
+                v3.x = sr.GetHorizontalMiddle().x;
+                tray.position = v3;
+            }
         }
         return tray;
     }
@@ -1068,17 +1074,14 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
                 {
                     CanBuildCom = CanBuildCom && IsAbovePlaneValidSpecial(cursor3D.transform.GetChild(0).position, cursor3D.transform.GetChild(0));
                 }
-
-                if (cursor3D.transform.GetChild(0).name.Contains("device_periphery_Power_board"))
-                {
-                    powerCabinet.GetComponent<RectifierModule>().rectifierModule.Add(cursor3D.transform.GetChild(0).transform);
-                    powerCabinet.GetComponent<RectifierModule>().rectifierAmount++;
-
-                }
             }
             else if (combase.data.type == ComType.Cam)
             {
-                if (cameraPole.name.Contains("machineRoom"))
+                if (cameraPole == null)
+                {
+                    CanBuildCom = false;
+                }
+                else if (cameraPole.name.Contains("machineRoom"))
                 {
                     CanBuildCom = isAboveValid(cursor3D.transform.GetChild(0).position, cursor3D.transform.GetChild(0));
                 }
@@ -1216,6 +1219,12 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
             }
             else if (combase.type == ComType.PWR)
             {
+                if (ins.name.Contains("device_periphery_Power_board"))
+                {
+                    powerCabinet.GetComponent<RectifierModule>().rectifierModule.Add(ins.transform);
+                    powerCabinet.GetComponent<RectifierModule>().rectifierAmount++;
+
+                }
                 if (powerParent.transform.FindChild("Power_DC_Switch").GetChild(0).GetComponent<PowerOpen>().isOpen == true)
                 {
 
@@ -1321,6 +1330,10 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
         foreach (var data in room.boards)
         {
             attach = GenerateAttachBase(data);
+            if (attach == null)
+            {
+                continue;
+            }
 
             var plugDatas = room.plugs.FindAll(ele => ele.parentSN == attach.sNumber);
             var pvs = attach.GetComponentsInChildren<PlugView>();
@@ -1351,7 +1364,7 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
     private void SetPlugViewInAttachBase(AttachBase ab, DevicesDataVo room)
     {
         //连线的数据的有无或对比？有才可以插上
-        if (ab.listPlugs.Count > 0)
+        if (ab != null && ab.listPlugs.Count > 0)
         {
             var plugDatas = room.plugs.FindAll(ele => ele.parentSN == ab.sNumber);
             for (int i = 0; i < ab.listPlugs.Count; i++)

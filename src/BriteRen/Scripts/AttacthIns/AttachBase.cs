@@ -371,7 +371,7 @@ public class AttachBase : MonoBehaviour, ITray, IHighLight, IDragHandler, IBegin
         {
             try
             {
-                currPosition = Camera.main.WorldToScreenPoint(this.transform.localPosition);
+                currPosition = Camera.main.WorldToScreenPoint(this.transform.position);
             }
             catch
             {

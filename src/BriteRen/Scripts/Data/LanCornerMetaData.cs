@@ -111,6 +111,7 @@ public class LanCornerMetaData
             BuildName = this.BuildName,
             RoomFirstName = this.RoomFirstName,
             RoomSecondName = this.RoomSecondName,
+            llcSN = this.llcSN,
         };
     }
 

@@ -78,7 +78,7 @@ public class CabinetView : AttachBase {
     }
 
     void CalcProjectPos() {
-        if(SingletonMonoBehaviour<DrawHelper>.Instance.CurrRoom.alignType != LanViewAlignType.Segments) {
+        if(SingletonMonoBehaviour<DrawHelper>.Instance.CurrRoom == null || SingletonMonoBehaviour<DrawHelper>.Instance.CurrRoom.alignType != LanViewAlignType.Segments) {
             return;
         }
         if (isGPS || isPole) {
@@ -100,7 +100,7 @@ public class CabinetView : AttachBase {
 
         if (allIsClose) {
             loopClip.Stop();
-        } else {
+        } else if (!loopClip.isPlaying) {
             loopClip.Play();
         }
 

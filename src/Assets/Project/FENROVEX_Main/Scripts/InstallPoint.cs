@@ -165,12 +165,12 @@ public class InstallPoint : PreciseClickMonoBehaviour
        
         var devicePart = prefab.GetComponent<DeviceItemView_prefab>();
 
+        var instance = DrawHelper.Instance.AddBuildCom(prefab, devicePart.data.type);
+
         if (externLinkObject != null)
         {
-            devicePart.externLinkTarget= externLinkObject.gameObject;
+            instance.GetComponent<DeviceItemView_prefab>().externLinkTarget= externLinkObject.gameObject;
         }
-
-        var instance = DrawHelper.Instance.AddBuildCom(prefab, devicePart.data.type);
             
         var attachBase = instance.GetComponent<AttachBase>();
         attachBase.InitSN();

@@ -543,7 +543,7 @@ public class MyCurveRenderer : MonoBehaviour
                             {
                                 DrawHelper.Instance.people = Instantiate(DrawHelper.Instance.person.transform, DrawHelper.Instance.personParent);
                                 DrawHelper.Instance.people.GetChild(0).gameObject.SetActive(true);
-                                DrawHelper.Instance.people.transform.position = new Vector3(tranTo.transform.parent.parent.position.x, tranTo.transform.parent.parent.position.y + 0.2f, tranTo.transform.parent.parent.position.z) + tranTo.transform.parent.parent.forward * 1.5f;
+                                DrawHelper.Instance.people.transform.position = new Vector3(tranFrom.transform.parent.parent.position.x, tranFrom.transform.parent.parent.position.y + 0.2f, tranFrom.transform.parent.parent.position.z) + tranFrom.transform.parent.parent.forward * 1.5f;
 
                                 FallDown();
                                 DrawHelper.Instance.people.GetChild(0).GetComponent<ParticleSystem>().Play();
@@ -553,7 +553,7 @@ public class MyCurveRenderer : MonoBehaviour
                                 DrawHelper.Instance.people.GetChild(0).gameObject.SetActive(true);
                                 DrawHelper.Instance.people.gameObject.SetActive(true);
                                 DrawHelper.Instance.people.GetChild(0).GetComponent<ParticleSystem>().Play();
-                                DrawHelper.Instance.people.transform.position = new Vector3(tranTo.transform.parent.parent.position.x, tranTo.transform.parent.parent.position.y + 0.2f, tranTo.transform.parent.parent.position.z) + tranTo.transform.parent.parent.forward * 1.5f;
+                                DrawHelper.Instance.people.transform.position = new Vector3(tranFrom.transform.parent.parent.position.x, tranFrom.transform.parent.parent.position.y + 0.2f, tranFrom.transform.parent.parent.position.z) + tranFrom.transform.parent.parent.forward * 1.5f;
                                 FallDown();
 
                             }
@@ -837,7 +837,7 @@ public class MyCurveRenderer : MonoBehaviour
         linePoints.Add(vn);
         if (tranTo.parent.name.Contains("cam"))
         {
-            linePoints.Add(pz);
+            linePoints.Add(vn + transform.up * 0.03f);
             linePoints.Add(tranTo.parent.GetComponent<CameraInstall>().cameraPole.GetChild(1).position);
         }
         if (da1 != null)
