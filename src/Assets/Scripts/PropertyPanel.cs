@@ -60,7 +60,7 @@ public class PropertyPanel : MonoBehaviour {
             var view = ab.GetComponent<DeviceItemView_prefab>();
 			string fname = view.data.descrFile;
 
-			if (LanguageController.Instance &&LanguageController.Instance.lanType==Language.English) {
+			if (LanguageController.Instance &&LanguageController.Instance.lanType==Language.English && fname != null) {
 				fname = fname.Replace (".txt", ".db");
 			}
             

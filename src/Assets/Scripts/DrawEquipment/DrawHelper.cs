@@ -429,20 +429,17 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
                         {
                             this.SetTray(tran);
 
-                            if (currVSetup != null)
+                            if (currVSetup != null) currVSetup.GetComponent<AttachBase>().childs.ForEach(ele =>
                             {
-                                currVSetup.GetComponent<AttachBase>().childs.ForEach(ele =>
+                                if (ele.gameObject != tran.gameObject && ele.category == ComCategory.Tray)
                                 {
-                                    if (ele.gameObject != tran.gameObject && ele.category == ComCategory.Tray)
+                                    var y = Mathf.Abs(ele.transform.position.y - targetPos.y);
+                                    if (y < 0.08f)
                                     {
-                                        var y = Mathf.Abs(ele.transform.position.y - targetPos.y);
-                                        if (y < 0.08f)
-                                        {
-                                            targetPos.y = ele.transform.position.y;
-                                        }
+                                        targetPos.y = ele.transform.position.y;
                                     }
-                                });
-                            }
+                                }
+                            });
                         }
                     }
                     else if (CurrComType == ComType.Power)
