@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -86,9 +87,17 @@ public class PowerTests
         Assert.Equal(psc.transform, Accident.Instance.currBuild[0]);
         Assert.Equal(1, psc.effectFireParent.childCount);
         Assert.True(vr.waterFog.gameObject.activeSelf);
+        Assert.Equal(1, Pending("DelDevice"));                         // one burn-down, not one a frame
         EngineLoop.Run(10f);
         Assert.True(cab == null);
         Assert.False(vr.waterFog.gameObject.activeSelf);
+    }
+
+    // the Invoke calls the engine stand-in holds for that method
+    static int Pending(string method)
+    {
+        var all = (System.Collections.IEnumerable)typeof(EngineLoop).GetField("s_Invokes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        return all.Cast<object>().Count(i => (string)i.GetType().GetField("Method").GetValue(i) == method);
     }
 
     static LinkCheck Pack(string name, bool closedLoop)
@@ -119,6 +128,24 @@ public class PowerTests
         EngineLoop.Run(10f);
         Assert.True(one == null && two == null);
         Assert.True(open != null);
+    }
+
+    [Fact]
+    public async Task JumpersThatRunRoundACellWithoutReachingTheEndGiveAnOpenCircuitAndDoNotHang()
+    {
+        Engine.StartScene();
+        var pack = Pack("电池组", false);                              // A's cell is A/B; the walk must reach C
+        Transform a = pack.plugStart, b = pack.transform.Find("B");
+        b.GetComponent<BatteryEleOpp>().oppsiteBattery = a;
+        var bank = pack.GetComponent<BatteryControl>();
+        EngineLoop.Frame();
+        for (int i = 0; i < 2; i++) bank.batteryEle.Add(new BatteryElectrode { batterys = { a, b } });
+        await Task.Run(pack.LinkCheak).WaitAsync(TimeSpan.FromSeconds(5));   // a hang ends in a TimeoutException
+        Assert.False(pack.isCircuit);
+        bank.plugStart = a;
+        bank.PlugEnd = pack.PlugEnd;
+        await Task.Run(bank.CheckBattery).WaitAsync(TimeSpan.FromSeconds(5));
+        Assert.Equal(0, bank.voltage);
     }
 
     [Fact]
@@ -179,6 +206,35 @@ public class PowerTests
         Assert.Equal(1, dev.effectFireParent.childCount);
         Assert.True(sw.isShort);
         Assert.False(sw.isOn);
+    }
+
+    [Fact]
+    public void DcDeviceSwitchFindsNoPowerOnceItsSecondCableIsDeleted()
+    {
+        Learning();
+        var dc = Obj("DC", null, typeof(PowerDC)).GetComponent<PowerDC>();
+        dc.enabled = false;
+        dc.vol = 48;
+        dc.isOpen = true;
+        var dev = Obj("设备1", null, typeof(HighlightableObject), typeof(UnderVoltageDev)).GetComponent<UnderVoltageDev>();
+        var plug = Port("PWRD1", Obj("board", dev.transform).transform, PwrType.PWRD, "PWR_A");
+        var sw = Obj("switch", dev.transform, typeof(BoxCollider), typeof(MeshRenderer), typeof(PowerSwitch)).GetComponent<PowerSwitch>();
+        for (int i = 0; i < 2; i++)
+        {
+            var cable = Obj("cable" + i, null, typeof(LanView)).GetComponent<MyCurveRenderer>();
+            cable.enabled = cable.GetComponent<LanView>().enabled = false;
+            cable.tranPower = Port("PWRT" + i, dc.transform, PwrType.PWRT, "PWR_A").transform;
+            cable.tranDevices = plug.transform;
+            dev.lineD.Add(cable);
+        }
+        EngineLoop.Frame();
+        EngineLoop.Pointer(sw.gameObject, "click");
+        Assert.True(sw.open && sw.isOn);
+        UnityEngine.Object.Destroy(dev.lineD[1].gameObject);            // deleted at the end of this frame; the click comes before the device's next Update
+        EngineLoop.Frame();
+        EngineLoop.Pointer(sw.gameObject, "click");
+        Assert.False(sw.open);
+        Assert.Single(dev.lineD);
     }
 
     // a cabinet's power socket: nothing plugged in, no children
@@ -263,6 +319,25 @@ public class PowerTests
         EngineLoop.Run(0.1f);
         var mon = m.ModuleBattery.GetComponent<monitorView>();
         Assert.True(m.isOpen && mon.firstPage.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PowerModuleTakesItsDcFlagsFromTheFirstOpenDcUnitEachFrame()
+    {
+        Learning();
+        var m = Module(Obj("一体化柜", null).transform, 1);
+        PowerDC rect = Obj("Rect", null, typeof(PowerDC)).GetComponent<PowerDC>(), bat = Obj("Bat", null, typeof(PowerDC)).GetComponent<PowerDC>();
+        rect.enabled = bat.enabled = false;
+        bat.isBattery = bat.isOpen = true;
+        m.batteryDC.AddRange(new[] { rect, bat });
+        EngineLoop.Frame();
+        Assert.True(m.isDc && m.isBattery);
+        rect.isOpen = true;                                             // the rectifier unit comes first
+        EngineLoop.Frame();
+        Assert.True(m.isDc && !m.isBattery);
+        m.batteryDC.Clear();
+        EngineLoop.Frame();
+        Assert.False(m.isDc);
     }
 
     [Fact]
@@ -476,6 +551,9 @@ public class PowerTests
         Assert.True(sw.upsLine && sw.upsCheck);
         Assert.Equal(upsCab, sw.UPS);
         Assert.Equal(Color.red, alarm[0].material.color);
+        sw.powerPort[0].SetParent(Obj("in", Obj("柜2", null).transform).transform);   // the first input cable now from another cabinet
+        sw.OpenOrClosePower();
+        Assert.False(sw.upsLine);
 
         var dh = SingletonMonoBehaviour<DrawHelper>.Instance;
         var btn = Obj("AlarmBtn", null, typeof(pilotLightControl), typeof(PowerControl)).GetComponent<PowerControl>();
@@ -552,6 +630,10 @@ public class PowerTests
         Assert.False(ends[0].GetChild(0).gameObject.activeSelf);
         ps.UnderVoltage();
         Assert.True(ends[0].GetChild(0).gameObject.activeSelf && ends[0].childCount == 1);
+        UnityEngine.Object.DestroyImmediate(ps.line[1].gameObject);   // two cables deleted together
+        UnityEngine.Object.DestroyImmediate(ps.line[2].gameObject);
+        ps.UnderVoltage();
+        Assert.Single(ps.line);
     }
 
     // the rectifier switch and the power module as the battery and monitor screens read them (flags only)
@@ -706,6 +788,9 @@ public class PowerTests
         v.dcisOpen[1].GetComponent<PlugView>().plugIn = true;
         EngineLoop.Frame();
         Assert.Equal("8.33A", v.powerA.GetComponent<Text>().text);
+        v.dcisOpen.ForEach(d => d.GetComponent<PlugView>().plugIn = false);
+        EngineLoop.Frame();
+        Assert.Equal("0.00A", v.powerA.GetComponent<Text>().text);
         ps.isOpen = false;
         EngineLoop.Frame();
         Assert.False(pages.gameObject.activeSelf);

@@ -42,6 +42,8 @@ public class PowerSource : MonoBehaviour
     {
         //需要得到某一电源柜下属性一致的变压器组成的线
         CheckPowerSourceLineRight();
+        isDc = false;
+        isBattery = false;
         for (int i = 0; i < batteryDC.Count; i++)
         {
             if (batteryDC[i].isOpen)
@@ -233,7 +235,7 @@ public class PowerSource : MonoBehaviour
                 {
                     for (int j = 0; j < line.Count; j++)
                     {
-                        if (line[j].tranSou.parent == line[i].tranSou.parent && line[i] != line[j] && powerSourceCheck)
+                        if (line[j] != null && line[j].tranSou != null && line[j].tranSou.parent == line[i].tranSou.parent && line[i] != line[j] && powerSourceCheck)
                         {
                             line[i].tranSou.parent.parent.GetChild(0).GetComponent<PowerSourceControl>().isShort = true;
                             if (lineTrue.Contains(line[j]))

@@ -52,8 +52,9 @@ public class PowerSourceControl : MonoBehaviour
                 go.localPosition = new Vector3(0, 0, 0);
                 //开始播放喷水动画
                 waterFog.gameObject.SetActive(true);
+                Invoke("DelDevice", 10);
             }
-            else
+            else if (!effectFireParent.GetChild(0).gameObject.activeSelf)
             {
                 MySoundManager.Instance.accident = securityAccident.fireOn;
                 MySoundManager.Instance.PlaySecuritySound(MySoundManager.Instance.accident);

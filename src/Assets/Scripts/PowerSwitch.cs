@@ -119,6 +119,7 @@ public class PowerSwitch : MonoBehaviour, IPointerDownHandler,IPointerClickHandl
         if (transform.parent.GetComponent<UnderVoltageDev>() != null)
         {
             line = transform.parent.GetComponent<UnderVoltageDev>().lineD;
+            pwrOpen = null;
             for (int i = 0; i < line.Count; i++)
             {
                 if (VRController.Instance.learningPower)

@@ -73,11 +73,13 @@ public class UPSPower : MonoBehaviour
                 else
                 {
                     upsLine = false;
+                    break;
                 }
             }
             else
             {
                 upsLine = false;
+                break;
             }
         }
     }

@@ -134,6 +134,8 @@ public class UnderVoltageDev : MonoBehaviour
             if (lineD[i] == null)
             {
                 lineD.Remove(lineD[i]);
+                i--;
+                continue;
             }
 
             if (lineD.Count != 0)

@@ -11,6 +11,7 @@ public class BatteryControl : MonoBehaviour
     private bool isShort;
     private bool isBatteryShort;
     private bool isfirst;
+    private List<Transform> passPlug = new List<Transform>(); //走过的插头
     public Transform plugFirst;
     public Transform plugSecond;
     public Transform PlugEnd;
@@ -97,8 +98,9 @@ public class BatteryControl : MonoBehaviour
             {
                 return;
             }
-            while (plugSecond != PlugEnd && plugFirst != PlugEnd && !isTrunOff && !isShort)
+            while (plugSecond != PlugEnd && plugFirst != PlugEnd && !isTrunOff && !isShort && !passPlug.Contains(plugFirst)) //走回走过的插头即绕圈，到不了结尾，电压为0
             {
+                passPlug.Add(plugFirst);
                 AddVol();
             }
             if (isTrunOff)
@@ -277,6 +279,7 @@ public class BatteryControl : MonoBehaviour
         isBatteryShort = false;
         isfirst = false;
         isPositive = false;
+        passPlug.Clear();
     }
 
     /// <summary>

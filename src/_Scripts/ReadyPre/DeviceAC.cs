@@ -22,6 +22,7 @@ public class DeviceAC : MonoBehaviour
     private void OpenAC()
     {
 
+        isOpen = false;
         for (int i = 0; i < curveLines.Count; i++)
         {
             if (curveLines[i] == null)

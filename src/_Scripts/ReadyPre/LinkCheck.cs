@@ -22,6 +22,7 @@ public class LinkCheck : MonoBehaviour
     public Transform effect;                   //存放特效的父节点
 
     public Transform waterFog;
+    List<Transform> passPlug = new List<Transform>(); //本轮走过的插头
 
     void Start()
     {
@@ -75,8 +76,9 @@ public class LinkCheck : MonoBehaviour
                 fire.parent = effect.transform;
                 waterFog.gameObject.SetActive(true);
                 fire.localPosition = new Vector3(0, 0, 0);
+                Invoke("DelBattery", 10);
             }
-            else
+            else if (!effect.GetChild(0).gameObject.activeSelf)
             {
                 MySoundManager.Instance.accident = securityAccident.fireOn;
                 MySoundManager.Instance.PlaySecuritySound(MySoundManager.Instance.accident);
@@ -89,8 +91,9 @@ public class LinkCheck : MonoBehaviour
         }
         else
         {
-            while (!isCircuit && !isTrunOff)
+            while (!isCircuit && !isTrunOff && !passPlug.Contains(plugFirst)) //走回走过的插头即绕圈，到不了结尾插头
             {
+                passPlug.Add(plugFirst);
                 AddLine();
             }
         }
@@ -103,9 +106,10 @@ public class LinkCheck : MonoBehaviour
                 fire.parent = effect.transform;
                 fire.localPosition = new Vector3(0, 0, 0);
                 waterFog.gameObject.SetActive(true);
+                Invoke("DelBattery", 10);
 
             }
-            else
+            else if (!effect.GetChild(0).gameObject.activeSelf)
             {
                 
                 effect.GetChild(0).gameObject.SetActive(true);
@@ -212,6 +216,7 @@ public class LinkCheck : MonoBehaviour
                 return;
             }
             isfirst = true;
+            passPlug.Clear();
             plugFirst = PlugEnd.GetComponent<BatteryEleOpp>().oppsiteBattery;
 
         }
@@ -228,6 +233,7 @@ public class LinkCheck : MonoBehaviour
         isfirst = false;
         isPositive = false;
         isCircuit = false;
+        passPlug.Clear();
 
     }
 }

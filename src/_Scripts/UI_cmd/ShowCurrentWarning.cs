@@ -17,6 +17,7 @@ public class ShowCurrentWarning : MonoBehaviour
     public void ShowAllButton()
     {
         CGTools.DestroyAllChildren(warnParent.transform);
+        page = 0;
         change = false;
         lastnum = SingletonMonoBehaviour<Accident>.Instance.listAccident.Count;
         num = SingletonMonoBehaviour<Accident>.Instance.listAccident.Count;
@@ -37,6 +38,7 @@ public class ShowCurrentWarning : MonoBehaviour
         if (SingletonMonoBehaviour<Accident>.Instance.listAccident.Count == 0)
         {
             CGTools.DestroyAllChildren(warnParent.transform);
+            page = 0;
         }
         if (change == true)
         {
@@ -70,7 +72,7 @@ public class ShowCurrentWarning : MonoBehaviour
 
         childTrans.gameObject.transform.localScale = new Vector3(1, 1, 1);
 
-        childTrans.gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        childTrans.gameObject.transform.localRotation = Quaternion.identity;
 
         childTrans.GetComponent<WarnCmd>().SetData(i, warn, time);
 

@@ -49,6 +49,7 @@ public class ShowHistoryWarning : MonoBehaviour
     {
         if (!pager)
         {
+            CGTools.DestroyAllChildren(warnParent.transform);
             num = SingletonMonoBehaviour<Accident>.Instance.listAccident.Count;
             for (int i = 0; i < num; i++)
             {
@@ -79,7 +80,7 @@ public class ShowHistoryWarning : MonoBehaviour
 
         childTrans.gameObject.transform.localScale = new Vector3(1, 1, 1);
 
-        childTrans.gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        childTrans.gameObject.transform.localRotation = Quaternion.identity;
         childTrans.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = i;
         childTrans.GetChild(1).GetComponent<UnityEngine.UI.Text>().text = warn;
         childTrans.GetChild(2).GetComponent<UnityEngine.UI.Text>().text = time;

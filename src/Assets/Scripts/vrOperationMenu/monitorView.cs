@@ -362,6 +362,7 @@ public class monitorView : MonoBehaviour
     public void GetdcA()
     {
         int ele = 0;
+        dcele = 0;
         for (int i = 0; i < dcisOpen.Count; i++)
         {
             if (dcisOpen[i].isOpen && dcisOpen[i].GetComponent<PlugView>().plugIn)
@@ -375,6 +376,7 @@ public class monitorView : MonoBehaviour
     void FindPlugInAC()
     {
         int ele = 0;
+        acele = 0;
         for (int i = 0; i < acLine.Count; i++)
         {
             if (acLine[i].GetComponent<PlugView>().plugIn && acLine[i].parent.GetComponent<lightAC>().isOpen)

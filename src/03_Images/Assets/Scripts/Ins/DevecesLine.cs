@@ -24,6 +24,7 @@ public class DevecesLine : MonoBehaviour
                 if (lineDev[i] == null)
                 {
                     lineDev.Remove(lineDev[i]);
+                    i--;
                 }
             }
         }
@@ -34,6 +35,7 @@ public class DevecesLine : MonoBehaviour
                 if (line[i] == null)
                 {
                     line.Remove(line[i]);
+                    i--;
                 }
             }
         }

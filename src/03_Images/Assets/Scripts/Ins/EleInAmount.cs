@@ -57,7 +57,7 @@ public class EleInAmount : MonoBehaviour
         if (powercabinet.GetComponent<RectifierModule>().eleIn)
         {
 
-            if (eleInAmount <= 60)
+            if (eleInAmount < 60)
             {
                 eleInAmount = eleInAmount + 1f;
                 if (lineCount == 0)

@@ -56,7 +56,7 @@ public class PortSpark : MonoBehaviour
         //c1端口的闪烁
         for (int i = 0; i <= line.Count - 1; i++)
         {
-            if (line.Count > 0 && line.Count < 4)
+            if (line[i] != null && line.Count > 0 && line.Count < 4)
             {
                 if (line[i].GetComponent<LanView>().c1.transform.childCount == 0)
                 {
@@ -73,13 +73,14 @@ public class PortSpark : MonoBehaviour
             if (line[i] == null)
             {
                 line.Remove(line[i]);
+                i--;
             }
         }
 
         //c2端口的闪烁
         for (int i = 0; i <= line.Count - 1; i++)
         {
-            if (line.Count > 0 && line.Count < 4)
+            if (line[i] != null && line.Count > 0 && line.Count < 4)
             {
                 if (line[i].GetComponent<LanView>().c2.transform.childCount == 0)
                 {
@@ -95,6 +96,7 @@ public class PortSpark : MonoBehaviour
             if (line[i] == null)
             {
                 line.Remove(line[i]);
+                i--;
             }
         }
 
@@ -108,7 +110,7 @@ public class PortSpark : MonoBehaviour
         //关闭c1端口的闪烁
         for (int i = 0; i <= line.Count - 1; i++)
         {
-            if (line.Count > 0 && line.Count < 4 && line[i].GetComponent<LanView>().c1.transform.childCount != 0)
+            if (line[i] != null && line.Count > 0 && line.Count < 4 && line[i].GetComponent<LanView>().c1.transform.childCount != 0)
             {
                 line[i].GetComponent<LanView>().c1.transform.GetChild(0).gameObject.SetActive(false);
             }
@@ -116,7 +118,7 @@ public class PortSpark : MonoBehaviour
         //关闭c2端口的闪烁
         for (int i = 0; i <= line.Count - 1; i++)
         {
-            if (line.Count > 0 && line.Count < 4 && line[i].GetComponent<LanView>().c2.transform.childCount != 0)
+            if (line[i] != null && line.Count > 0 && line.Count < 4 && line[i].GetComponent<LanView>().c2.transform.childCount != 0)
             {
                 line[i].GetComponent<LanView>().c2.transform.GetChild(0).gameObject.SetActive(false);
             }
