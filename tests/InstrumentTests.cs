@@ -108,6 +108,8 @@ public class InstrumentTests
         Assert.True(bp.canvas.gameObject.activeSelf && bp.transform.Find("Camera").gameObject.activeSelf);
         bp.EscBtn();
         Assert.False(bp.canvas.gameObject.activeSelf);
+        bp.OpenBtn();                                   // closed by escape: opens again
+        Assert.True(bp.canvas.gameObject.activeSelf);
     }
 
     [Fact]
@@ -175,6 +177,8 @@ public class InstrumentTests
 
         sin.changeFudu(10f);
         Assert.Equal(sin.pointNum, sin.energyLine.points2.Count);
+        sin.changeXianWeight();                                         // thinner: the same curve, redrawn thinner
+        Assert.Equal((sin.pointNum, 1f), (sin.energyLine.points2.Count, sin.energyLine.lineWidth));
         var knob = At("knob", null, 3, typeof(BoxCollider), typeof(xuanzhuan)).GetComponent<xuanzhuan>();
         knob.mingzi = "initY";
         knob.jiaodu = 10f;
@@ -225,6 +229,23 @@ public class InstrumentTests
     }
 
     [Fact]
+    public void GroundAndClampMetersSeeThePortsCableAheadOfOtherCables()
+    {
+        var vr = Engine.StartScene();
+        var port = At("port", null, 2, typeof(PlugView)).GetComponent<PlugView>();
+        var far = At("far", null, 4, typeof(PlugView)).GetComponent<PlugView>();
+        Lan(port);
+        Lan(far);
+        vr.listLanView.ForEach(l => l.c2 = far);
+        var g = At("接地电阻表", null, -2, typeof(Grounding)).GetComponent<Grounding>();
+        var cm = At("钳形表", null, -3, typeof(clampmeter)).GetComponent<clampmeter>();
+        cm.portPower = null;
+        g.CheckPowerLine(port.transform);
+        cm.CheckPowerLine(port.transform);
+        Assert.True(g.isLine && cm.isLine);
+    }
+
+    [Fact]
     public void ClampMeterReadsTheOutletOrTheCabinetCurrentOfItsPort()
     {
         Engine.StartScene();
@@ -243,14 +264,22 @@ public class InstrumentTests
         mon.acele = 1;
         cab.GetComponent<RectifierModule>().monitorView = mon;
         foreach (var p in new[] { outlet, pc }) { p.tag = "power"; p.GetComponent<PlugView>().plugIn = true; }
+        var outlet2 = At("PWRA2", null, -1.5f, typeof(BoxCollider), typeof(PlugView));
+        outlet2.tag = "power";
+        outlet2.GetComponent<PlugView>().pwrtype = PwrType.PWRA;
         EngineLoop.Frame();
         Assert.Equal("0A", cm.screenDisplay.GetComponent<Text>().text);
         Click(cm.gameObject);
         Click(outlet);
         Assert.Equal(outlet.transform.position + new Vector3(0, 0.1f, 0), cm.transform.position, new Vec());
         Assert.Equal("0.91A", cm.screenDisplay.GetComponent<Text>().text);
+        Click(outlet2);                                                 // placed: another socket leaves it there
+        Assert.Equal(outlet.transform.position + new Vector3(0, 0.1f, 0), cm.transform.position, new Vec());
+        Assert.Equal("0.91A", cm.screenDisplay.GetComponent<Text>().text);
         Click(cm.gameObject);
         Click(pc);
+        Assert.Equal(pc.transform.position + new Vector3(0, -0.1f, 0), cm.transform.position, new Vec());
+        Click(outlet2);
         Assert.Equal(pc.transform.position + new Vector3(0, -0.1f, 0), cm.transform.position, new Vec());
         Assert.Equal((3 * 200f / 220f).ToString("f2") + "A", cm.screenDisplay.GetComponent<Text>().text);
         pc.GetComponent<PlugView>().plugIn = false;
@@ -386,6 +415,8 @@ public class InstrumentTests
         spec.Test();
         Assert.Equal(200, spec.linePoints.Count);
         Assert.Equal(Mathf.Sin(1.5f) * 10 + Screen.height * 0.5f + 10, spec.linePoints[15].y, 3);
+        spec.changeXianWeight();                                        // thinner: one curve, redrawn thinner
+        Assert.Equal((spec.pointNum, 1f), (spec.energyLine.points2.Count, spec.energyLine.lineWidth));
     }
 
     [Fact]

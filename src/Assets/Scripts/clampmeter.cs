@@ -55,6 +55,7 @@ public class clampmeter : MonoBehaviour
                             AC = false;
                         }
                         clampMeter = null;
+                        isMove = false;
                     }
                     else if (portPower.GetComponent<PlugView>().pwrtype == PwrType.PWRC || portPower.GetComponent<PlugView>().pwrtype == PwrType.PWRSource)
                     {
@@ -69,6 +70,7 @@ public class clampmeter : MonoBehaviour
 
                             clampMeter.Rotate(new Vector3(180, -180, -180));
                             clampMeter = null;
+                            isMove = false;
                             if (powerSource)
                             {
                                 screenDisplay.GetComponent<UnityEngine.UI.Text>().text = electric + "A";
@@ -120,6 +122,7 @@ public class clampmeter : MonoBehaviour
     }
     public void CheckPowerLine(Transform portPower)
     {
+        isLine = false;
         SingletonMonoBehaviour<VRController>.Instance.listLanView.ForEach(ele =>
         {
 
@@ -171,10 +174,6 @@ public class clampmeter : MonoBehaviour
                                 DC = false;
                             }
                         }
-                    }
-                    else
-                    {
-                        isLine = false;
                     }
                 }
             }

@@ -158,6 +158,7 @@ public class DrawCosLine : MonoBehaviour
         jiaoInit = 1.57079633f;
         pointNum = 350;
         lineWeight = 2f;
+        energyLine.lineWidth = lineWeight;
     }
     void LateUpdate()
     {
@@ -268,9 +269,10 @@ public class DrawCosLine : MonoBehaviour
     }
     public void Test1()
     {
-        if (inputTwo.text!= string.Empty)
+        int number;
+        if (int.TryParse(inputTwo.text, out number))
         {
-            sinNumber = int.Parse(inputTwo.text);
+            sinNumber = number;
         }
     }
     public void LeftRight()
@@ -285,9 +287,10 @@ public class DrawCosLine : MonoBehaviour
     }
     public void Test()
     {
-        if (input.text != string.Empty)
+        int mode;
+        if (int.TryParse(input.text, out mode))
         {
-            switch (int.Parse(input.text))
+            switch (mode)
             {
                 case 1:
                     linePoints.Clear();
@@ -334,6 +337,7 @@ public class DrawCosLine : MonoBehaviour
     public void changeFudu(float SX)
     {
         lineHeight = SX;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));
@@ -343,6 +347,7 @@ public class DrawCosLine : MonoBehaviour
     public void changeZhouQi(float ZY)
     {
         jiaoSpeed = ZY;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));
@@ -362,6 +367,7 @@ public class DrawCosLine : MonoBehaviour
     public void moveY(float y)
     {
         initY = y;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));
@@ -371,6 +377,7 @@ public class DrawCosLine : MonoBehaviour
     public void changeChuXiang()
     {
         jiaoInit = 0;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));
@@ -380,6 +387,8 @@ public class DrawCosLine : MonoBehaviour
     public void changeXianWeight()
     {
         lineWeight = 1f;
+        energyLine.lineWidth = lineWeight;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));
@@ -416,6 +425,7 @@ public class DrawCosLine : MonoBehaviour
     public void changeXianLength()
     {
         pointNum = 800;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));

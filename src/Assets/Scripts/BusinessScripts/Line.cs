@@ -177,6 +177,7 @@ public class DrawSinLine : MonoBehaviour
         jiaoInit = 1.57079633f;
         pointNum = 350;
         lineWeight = 2f;
+        energyLine.lineWidth = lineWeight;
     }
     void LateUpdate()
     {
@@ -287,9 +288,10 @@ public class DrawSinLine : MonoBehaviour
     }
     public void Test1()
     {
-        if (inputTwo.text != string.Empty)
+        int number;
+        if (int.TryParse(inputTwo.text, out number))
         {
-            sinNumber = int.Parse(inputTwo.text);
+            sinNumber = number;
         }
     }
     public void LeftRight()
@@ -304,9 +306,10 @@ public class DrawSinLine : MonoBehaviour
     }
     public void Test()
     {
-        if (input.text != string.Empty)
+        int mode;
+        if (int.TryParse(input.text, out mode))
         {
-            switch (int.Parse(input.text))
+            switch (mode)
             {
                 case 1:
                     linePoints.Clear();
@@ -353,6 +356,7 @@ public class DrawSinLine : MonoBehaviour
     public void changeFudu(float SX)
     {
         lineHeight = SX;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));
@@ -362,6 +366,7 @@ public class DrawSinLine : MonoBehaviour
     public void changeZhouQi(float ZY)
     {
         jiaoSpeed = ZY;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));
@@ -381,6 +386,7 @@ public class DrawSinLine : MonoBehaviour
     public void moveY(float y)
     {
         initY = y;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));
@@ -390,6 +396,7 @@ public class DrawSinLine : MonoBehaviour
     public void changeChuXiang()
     {
         jiaoInit = 0;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));
@@ -399,6 +406,8 @@ public class DrawSinLine : MonoBehaviour
     public void changeXianWeight()
     {
         lineWeight = 1f;
+        energyLine.lineWidth = lineWeight;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));
@@ -408,6 +417,7 @@ public class DrawSinLine : MonoBehaviour
     public void changeXianLength()
     {
         pointNum = 800;
+        energyLine.points2.Clear();
         for (index = 0; index < pointNum; index++)
         {
             energyLine.points2.Add(new Vector2(index * 1f + initX, Mathf.Sin(index * jiaoSpeed * 0.1f + jiaoInit) * lineHeight + initY));

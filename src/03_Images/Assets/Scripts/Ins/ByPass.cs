@@ -124,6 +124,7 @@ public class ByPass : MonoBehaviour
     public void EscBtn()
     {
         canvas.gameObject.SetActive(false);
+        isOpen = false;
         isCal = false;
     }
     /// <summary>

@@ -22,7 +22,11 @@ public class CameraMonitor : MonoBehaviour
         if (isConnect && !isRepeat)
         {
             cam.gameObject.SetActive(true);
-            RenderTexture renderTexture = new RenderTexture(800, 700, 0);
+            RenderTexture renderTexture = cam.GetComponentInChildren<Camera>().targetTexture;
+            if (renderTexture == null)
+            {
+                renderTexture = new RenderTexture(800, 700, 0);
+            }
             cam.GetComponentInChildren<Camera>().targetTexture = renderTexture;
             isRepeat = true;
         }

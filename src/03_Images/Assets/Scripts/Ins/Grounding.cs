@@ -67,6 +67,7 @@ public class Grounding : MonoBehaviour {
     /// <param name="portPower"></param>
     public void CheckPowerLine(Transform portPower)
     {
+        isLine = false;
         SingletonMonoBehaviour<VRController>.Instance.listLanView.ForEach(ele =>
         {
             if (portPower != null && ele.GetComponent<LanView>().c1 != null && ele.GetComponent<LanView>().c2 != null)
@@ -119,10 +120,6 @@ public class Grounding : MonoBehaviour {
                             DC = false;
                         }
                     }
-                }
-                else
-                {
-                    isLine = false;
                 }
             }
         });
