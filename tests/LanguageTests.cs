@@ -93,4 +93,15 @@ public class LanguageTests
         EngineLoop.Pointer(item.gameObject, "exit");
         Assert.False(point.page.activeSelf);
     }
+
+    [Fact]
+    public void AnItemDisabledAfterTheTipPanelDoesNotFail()
+    {
+        Engine.StartScene();
+        var point = Engine.New<LanguagePoint>("LanguagePoint");
+        var item = Engine.New<ShowLanguagePoint>("item");
+        point.gameObject.SetActive(false); // the tip's panel hides first, or the scene unloads
+        item.gameObject.SetActive(false);
+        Assert.False(Engine.Logged("ShowLanguagePoint.OnDisable"));
+    }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -221,13 +222,22 @@ public class MapTests
         vr = VRController.Instance;
         Map.GetCommonUserProjectId(vr.LoadLocalData);
         Assert.True(Engine.RunUntil(() => vr.loadFinish));
-        vr.listLanData.Add(new LanData());
+        string sn = VRController.WorldMapSN;
+        LanData keep = J.Lan("keep"), gone = J.Lan("gone");
+        keep.c1Meta.WorldMapSN = "other"; gone.c1Meta.WorldMapSN = sn;
+        vr.listLanData.AddRange(new[] { keep, gone });
+        System.Func<string, int> device = data => JsonUtility.FromJson<HttpResult>(J.Rest("SceneDevice/AddOrUpdateSceneDevices", vr.currUser.UserId, data)).Data;
+        vr.listDevices_scenes = new List<DevicesDataVo> { new DevicesDataVo { worldMapSN = "other", devicesId = device("{\"levelName\":\"KEEP36\",\"worldMapSN\":\"other\"}") }, new DevicesDataVo { worldMapSN = sn, devicesId = device("{\"levelName\":\"GONE36\"}") } };
         Map.DelMarks();
         Assert.Equal("确定删除 删掉 的数据？！", Alert.txtConfirm.text);
         Alert.DoOKConfirmAction();
         Assert.True(Engine.RunUntil(() => Engine.Logged("删除成功")));
         Assert.Empty(Map.listMarks);
-        Assert.Empty(vr.listLanData);
+        Assert.Contains(keep, vr.listLanData);
+        Assert.DoesNotContain(vr.listLanData, l => l.c1Meta.WorldMapSN == sn);
+        Assert.Equal("other", Assert.Single(vr.listDevices_scenes).worldMapSN);
+        Assert.True(Engine.RunUntil(() => !J.Rest("SceneDevice/GetSceneDeviceList", vr.currUser.UserId).Contains("GONE36")));
+        Assert.Contains("KEEP36", J.Rest("SceneDevice/GetSceneDeviceList", vr.currUser.UserId));
         var left = ServerMaps();
         Assert.Equal(before - 1, left.Count);
         Assert.DoesNotContain(left, m => m.MetaData.Contains("删掉"));
@@ -343,6 +353,35 @@ public class MapTests
         Home();
         MenusConfigOf().SaveHomeMenu();
         Assert.True(Engine.RunUntil(() => Engine.Logged("HomeMenu 保存成功！")));
+    }
+
+    [Fact]
+    public void TheHomeMenuIsAddedOnlyAfterTheServerHasClearedTheOldOne()
+    {
+        Engine.StartScene();
+        int port = Engine.FreePort();
+        var server = new HttpListener();
+        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        server.Start();
+        try
+        {
+            HttpHelper.Instance.Init(new AppCfg { Server = "http://127.0.0.1", Port = port.ToString() });
+            MenusConfigOf().SaveHomeMenu();
+            var first = server.GetContextAsync();
+            Assert.True(first.Wait(5000));
+            var next = server.GetContextAsync();
+            Engine.RunUntil(() => next.IsCompleted, 1f);
+            Assert.EndsWith("ClearHomeMenus.action", first.Result.Request.Url.AbsolutePath);
+            Assert.False(next.IsCompleted);
+            foreach (var c in new[] { first, next })
+            {
+                Assert.True(Engine.RunUntil(() => c.IsCompleted));
+                c.Result.Response.Close(System.Text.Encoding.UTF8.GetBytes("{\"Code\":100}"), false);
+            }
+            Assert.EndsWith("AddOrUpdateHomeMenu.action", next.Result.Request.Url.AbsolutePath);
+            Assert.True(Engine.RunUntil(() => Engine.Logged("HomeMenu 保存成功！")));
+        }
+        finally { server.Stop(); }
     }
 
     [Fact]

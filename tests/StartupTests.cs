@@ -167,6 +167,23 @@ public class StartupTests
     }
 
     [Fact]
+    public void ALocalSaveUpdatesOnlyItsOwnServerMapAndUploadsItsScenesWhenTheServerHasNone()
+    {
+        int own = JsonUtility.FromJson<HttpResult>(J.Rest("HomeMap/AddOrUpdateHomeMapData", "7108", "{\"title\":\"A\",\"sn\":\"S1\",\"marks\":[]}")).Data;
+        J.Rest("HomeMap/AddOrUpdateHomeMapData", "7108", "{\"title\":\"B\",\"sn\":\"S2\",\"marks\":[]}");
+        MessageHelper.lastUid = "7108";
+        var vr = J.Up("7108", localFile: "{\"dataNum\":1,\"listSceneData\":[{\"levelName\":\"L8\"}],"
+            + "\"listLans\":{\"lans\":[]},\"mapdata\":{\"title\":\"A2\",\"sn\":\"S1\",\"marks\":[]}}");
+        System.Func<string> titles = () => string.Join(",", JsonUtility.FromJson<HttpResult_HomeMap>(J.Rest("HomeMap/GetHomeMapList", "7108")).Data
+            .ConvertAll(m => JsonUtility.FromJson<WorldMapData>(m.MetaData).title));
+        Assert.True(Engine.RunUntil(() => titles().Contains("A2") && vr.listDevices_scenes[0].devicesId > 0));
+        Engine.RunUntil(() => false, 0.5f);
+        Assert.Equal("A2,B", titles());
+        Assert.Equal(own, SingletonMonoBehaviour<HomeMapViewer>.Instance.GetMarksData().mapId);
+        Assert.Contains("L8", J.Rest("SceneDevice/GetSceneDeviceList", "7108"));
+    }
+
+    [Fact]
     public void StartTellsTheSimulatorToResetItsCountsWhateverTheLicence()
     {
         var vr = J.Up(peer: true);

@@ -53,7 +53,7 @@ public class LanguageController : SingletonMonoBehaviour<LanguageController>
             if (dev.objects[i].GetComponent<DeviceItemView_prefab>())
             {
                 string descrFile = dev.objects[i].GetComponent<DeviceItemView_prefab>().data.descrFile;
-                if (lanType == Language.English)
+                if (lanType == Language.English && descrFile != null)
                 {
                     descrFile = descrFile.Replace(".txt", ".db");
                 }

@@ -49,9 +49,11 @@ public class MenusConfig : MonoBehaviour
     /// </summary>
     public void SaveHomeMenu()
     {
-        ClearHomeMenu();
         var str = JsonUtility.ToJson(homeMenusCfg);
+        //先清理原有的HomeMenu，清理完成后再添加，免得清理把刚添加的删掉
         this.StartCoroutine(
+            SingletonMonoBehaviour<HttpHelper>.Instance.ClearHomeMenu(
+                (HttpResult cleared) => this.StartCoroutine(
             SingletonMonoBehaviour<HttpHelper>.Instance.AddHomeMenu(MenuId, str,
                 (HttpResult result) =>
                 {
@@ -59,7 +61,7 @@ public class MenusConfig : MonoBehaviour
                     {
                         Toaster.Toast("HomeMenu 保存成功！");
                     }
-                }));
+                }))));
     }
 
     /// <summary>

@@ -26,7 +26,11 @@ public class ShowLanguagePoint : MonoBehaviour, IPointerEnterHandler, IPointerEx
     }
     protected void OnDisable()
     {
-        SingletonMonoBehaviour<LanguagePoint>.Instance.OpenOrClosePage();
+        //LanguagePoint先于本项被禁用时(如卸载场景、隐藏面板)，Instance已为空
+        if (SingletonMonoBehaviour<LanguagePoint>.Instance != null)
+        {
+            SingletonMonoBehaviour<LanguagePoint>.Instance.OpenOrClosePage();
+        }
     }
     // Use this for initialization
     void Start()

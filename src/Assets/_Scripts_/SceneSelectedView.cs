@@ -311,6 +311,11 @@ public class HomeMapViewer : SingletonMonoBehaviour<HomeMapViewer>, IDropHandler
             if (result != null && result.IsOK())
             {
                 result.Data.ForEach((ele) => {
+                    //只同步与本地地图同一标识编号的服务器地图
+                    if (JsonUtility.FromJson<WorldMapData>(ele.MetaData).sn != tempMap.sn)
+                    {
+                        return;
+                    }
                     currMapId = ele.MapId;
                     if (tempdata != ele.MetaData)
                     {

@@ -35,12 +35,12 @@ public class RoleUser : IVo
 
     public bool IsValid()
     {
-        return !string.IsNullOrEmpty(UserName) && UserId.Length > 0;
+        return !string.IsNullOrEmpty(UserName) && !string.IsNullOrEmpty(UserId);
     }
 
     public RoleUser Clone()
     {
-        return new RoleUser { UserId = this.UserId, UserName = this.UserName, LevelName = this.LevelName, LevelSN = LevelSN };
+        return new RoleUser { UserId = this.UserId, UserName = this.UserName, LevelName = this.LevelName, LevelSN = LevelSN, RoomFirstSN = this.RoomFirstSN, RoomSecondSN = this.RoomSecondSN };
     }
 
     public void CopyData(RoleUser user)

@@ -694,11 +694,12 @@ public class VRController : SingletonMonoBehaviour<VRController>
 	{
 		UnityEngine.Debug.Log("开始清理数据:" + listDevices_scenes.Count + "  .. " + listLanData.Count + " __" + worldMapId);
 
-		StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.DeleteSceneDevice(UserID, SingletonMonoBehaviour<HomeMapViewer>.Instance.ProjectId, (HttpResult result) => {
+		string ids = string.Join(",", listDevices_scenes.FindAll(ele => ele.worldMapSN == worldMapId).Select(ele => ele.devicesId.ToString()).ToArray());
+		StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.DeleteSceneDevicesByIds(ids, (HttpResult result) => {
 		}));
-		listDevices_scenes.Clear();
+		listDevices_scenes.RemoveAll(ele => ele.worldMapSN == worldMapId);
 
-		listLanData.Clear();
+		listLanData.RemoveAll(ele => ele.c1Meta.WorldMapSN == worldMapId);
 
 		SaveConnectionsData ();
 
@@ -838,7 +839,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 				}
 				StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.GetSceneDeviceList(UserID, SingletonMonoBehaviour<HomeMapViewer>.Instance.ProjectId, (result) =>
 				{
-					if (result != null && result.IsOK())
+					if (result != null && result.IsOK() && result.Data.Count > 0)
 					{
 						string ids = string.Empty;
 						result.Data.ForEach(ds =>
@@ -1236,7 +1237,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 							break;
 						}
 					}
-					if(!listDevices_scenes.Contains(datavo))
+					if(!listDevices_scenes.Exists(ele => SceneSN(ele) == SceneSN(datavo)))
 					{
 						listDevices_scenes.Add(datavo);
 					}

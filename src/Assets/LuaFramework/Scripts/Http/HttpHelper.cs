@@ -348,6 +348,7 @@ public class HttpHelper : SingletonMonoBehaviour<HttpHelper>
         {
             Debug.Log(string.Format("userID:{0},lastUid:{1}",userId,MessageHelper.lastUid));
             Debug.Log("userID出错了");
+            callback(null);
             yield break;
         }
         WWWForm form = new WWWForm();
