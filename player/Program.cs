@@ -184,14 +184,22 @@ public static class Program
     {
         var (comp, name) = Target(w);
         object c = comp;
+        var path = new List<(object, MemberInfo)>();
         for (int d; (d = name.IndexOf('.')) > 0; name = name.Substring(d + 1)) // FIELD or property (Transform.gameObject.layer)
         {
             MemberInfo on = FindMember(c.GetType(), name.Substring(0, d)) ?? throw new Exception("no field " + name);
+            path.Add((c, on));
             c = on is PropertyInfo pi ? pi.GetValue(c) : ((FieldInfo)on).GetValue(c);
         }
         MemberInfo m = FindMember(c.GetType(), name) ?? throw new Exception("no field " + name);
         if (m is FieldInfo f) f.SetValue(f.IsStatic ? null : c, Convert(value, f.FieldType));
         else ((PropertyInfo)m).SetValue(c, Convert(value, ((PropertyInfo)m).PropertyType));
+        for (int i = path.Count - 1; i >= 0 && c.GetType().IsValueType; i--) // a struct (Transform.position.x) is a copy: store it back into its owner
+        {
+            var (owner, on) = path[i];
+            if (on is PropertyInfo pi) pi.SetValue(owner, c); else ((FieldInfo)on).SetValue(owner, c);
+            c = owner;
+        }
         Print("set " + w[1] + " " + w[2] + " = " + value);
     }
 

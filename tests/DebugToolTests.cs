@@ -68,10 +68,14 @@ public class DebugToolTests
         Assert.InRange(save.v2[1].x, 2f, 4f);
         Assert.InRange(save.v2[1].y, 3f, 5f);
         File.Delete(Path.Combine(Application.streamingAssetsPath, "Data.txt"));
+        save.WriteFileByLine(Application.streamingAssetsPath, "Lines.txt", "one");
+        save.WriteFileByLine(Application.streamingAssetsPath, "Lines.txt", "two");
+        Assert.Equal(new[] { "one", "two" }, File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "Lines.txt")));
+        File.Delete(Path.Combine(Application.streamingAssetsPath, "Lines.txt"));
     }
 
     [Fact]
-    public void MeshCGrowsItsFarthestVertexEachFrame()
+    public void MeshCDoublesItsFarthestVertexOnceNotOnEachFrame()
     {
         Engine.StartScene();
         var blob = Engine.New<MeshFilter>("Blob");
@@ -83,7 +87,7 @@ public class DebugToolTests
         EngineLoop.Frame();
         EngineLoop.Frame();
         EngineLoop.Frame();
-        Assert.Equal(new Vector3(0, 0, 16), blob.mesh.vertices[1]);
+        Assert.Equal(new Vector3(0, 0, 4), blob.mesh.vertices[1]);
         Assert.Equal(new Vector3(0, 0, 1), blob.mesh.vertices[0]);
         Assert.Equal(new Vector3(0, 0, -3), flat.mesh.vertices[1]);
     }

@@ -131,7 +131,7 @@ public class SceneryTests
     static GameObject Obj(string name, params Type[] comps) { return PowerTests.Obj(name, null, comps); }
 
     [Fact]
-    public void VideoScreenLoopsItsMovieAndFlipBookStepsBackThroughItsFrames()
+    public void VideoScreenLoopsItsMovieAndFlipBookStepsBackThroughItsFramesOnlyWhenAutoPlayed()
     {
         Engine.StartScene();
         var screen = Engine.New<ScreenNew>("Screen");
@@ -140,9 +140,13 @@ public class SceneryTests
         var flip = Obj("Flip", typeof(Image), typeof(SpriteChange)).GetComponent<SpriteChange>();
         var frames = new List<Sprite> { new Sprite(), new Sprite(), new Sprite() };
         flip.m_clips = frames;
-        flip.loop = true;
+        flip.loop = flip.autoPlay = true;
         var once = Obj("Once", typeof(Image), typeof(SpriteChange)).GetComponent<SpriteChange>();
         once.m_clips = new List<Sprite>(frames);
+        once.autoPlay = true;
+        var still = Obj("Still", typeof(Image), typeof(SpriteChange)).GetComponent<SpriteChange>();
+        still.m_clips = frames;
+        still.loop = true;
         var none = Obj("None", typeof(SpriteChange)).GetComponent<SpriteChange>();
         none.autoPlay = true;
         EngineLoop.Run(0.55f);
@@ -156,6 +160,7 @@ public class SceneryTests
         Assert.False(once.isPlaying);
         Assert.Null(once.GetComponent<Image>().sprite);
         Assert.True(none.isPlaying && none.mCurrFrame == 0);
+        Assert.True(!still.isPlaying && still.GetComponent<Image>().sprite == null);
     }
 
     [Fact]

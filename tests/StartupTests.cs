@@ -2,6 +2,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -76,6 +77,18 @@ public class StartupTests
         Assert.False(J.UI("toolControls").activeSelf);
         Assert.False(J.UI("panelProperty").activeSelf);
         Assert.False(J.UI("MapTitle").activeSelf);
+    }
+
+    [Fact]
+    public void ThePlayersSetChangesOneCoordinateOfAPosition()
+    {
+        Engine.StartScene();
+        var box = new GameObject("Box").transform;
+        box.position = new Vector3(1, 2, 3);
+        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
+        typeof(Program).GetField("assemblies", flags).SetValue(null, new[] { typeof(VRController).Assembly, typeof(GameObject).Assembly });
+        typeof(Program).GetMethod("Execute", flags).Invoke(null, new object[] { "set Box Transform.position.x 5" });
+        Assert.Equal(new Vector3(5, 2, 3), box.position);
     }
 
     [Fact]

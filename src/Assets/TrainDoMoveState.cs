@@ -18,7 +18,7 @@ public class TrainDoMoveState : MonoBehaviour {
         if(Vector3.Distance(transform.position,endPoint.position) < 0.1f)
         {
             // Go back
-            transform.DOPause();
+            transform.DOKill();
             transform.position = startPoint.position;
             transform.DOMove(endPoint.position, 20);
 

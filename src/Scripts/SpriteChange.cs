@@ -38,7 +38,7 @@ public class SpriteChange : MonoBehaviour
         }
         else
         {
-            isPlaying = true;
+            isPlaying = false;
         }
     }
 

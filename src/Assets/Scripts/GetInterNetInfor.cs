@@ -76,8 +76,8 @@ public class GetInterNetInfor : MonoBehaviour
                 {
                     StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.AddOrUpdateSceneDevices(-1, "11110000", "33333", "55555555", (result) =>
                          {
-                             num1++;
                          }));
+                    num1++;
                     timer = 0;
                 }
             }
@@ -122,6 +122,7 @@ public class GetInterNetInfor : MonoBehaviour
                                {
                                    print(11111);
                                }));
+                               isTrue = true;
                            }
                            else
                            {

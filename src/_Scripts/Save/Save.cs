@@ -35,10 +35,10 @@ public class Save : MonoBehaviour
 
         file_info = new FileInfo(file_path + "//" + file_name);
 
-        file_info.Delete();
         if (isQuit)
         {
             isQuit = false;
+            file_info.Delete();
             sw = file_info.CreateText();
         }
         else
