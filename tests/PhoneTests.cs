@@ -199,6 +199,35 @@ public class PhoneTests
     }
 
     [Fact]
+    public void PadRingStopsOnRefusalAndBusyAndTheHangUpRowIsTheCallsOwn()
+    {
+        Room(false);
+        var a = Phone<CallofMeeting>("PAD1", "PAD-A", "terminal_05_pad");
+        var b = Phone<CallofMeeting>("PAD2", "PAD-B", "terminal_05_pad");
+        var c = Phone<CallofMeeting>("PAD3", "PAD-C", "terminal_05_pad");
+        a.EnterSetMode(); Dial(a, "55"); a.UpdateSelfNumber();
+        b.EnterSetMode(); Dial(b, "66"); b.UpdateSelfNumber();
+        UIController.Instance.SaveRoomData();
+        var ring = (AudioSource)typeof(MySoundManager).GetField("audioLoop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MySoundManager.Instance);
+        a.timeText.GetComponent<Text>().text = "09:00";
+        Dial(a, "66");
+        a.CallNumberAndWait();
+        Assert.True(ring.isPlaying);
+        b.RefuseCall();
+        Assert.False(ring.isPlaying);
+        a.CallNumberAndWait();
+        b.AccectCall();
+        Dial(c, "66");
+        c.CallNumberAndWait();
+        Assert.Equal("您拨打的号码正在通话中", T(c.showText));
+        Assert.False(ring.isPlaying);
+        EngineLoop.Run(1.1f);
+        a.StopCall();
+        var row = a.content.GetChild(0).GetComponentsInChildren<Text>();
+        Assert.Equal(new[] { "1", "09:00", "通话结束" }, new[] { row[0].text, row[3].text, row[4].text });
+    }
+
+    [Fact]
     public void SpeedDialStoresInSetModeAndDialsOutsideIt()
     {
         Room(false);
@@ -276,7 +305,7 @@ public class PhoneTests
         cir.CreateItem();
         cir.NextItem();
         cir.Copy();
-        Assert.Null(GameObject.Find("Paper(Clone)"));
+        Assert.NotNull(GameObject.Find("Paper(Clone)"));
         cir.CreateItem();
         cir.CreateItem();
         foreach (Transform t in cir.content) t.GetComponent<Image>().enabled = false;

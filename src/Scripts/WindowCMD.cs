@@ -162,7 +162,7 @@ public class WindowCMD : MonoBehaviour
                                                     + "来自" + startWait + "的回复：无法访问目标主机\n"
                                                     + "来自" + startWait + "的回复：无法访问目标主机\n"
                                                         + startWait + "的ping统计信息:\n"
-                                                    + "数据包: 已发送=4，已接收=0，丢失=0 <0% 丢失>,";
+                                                    + "数据包: 已发送=4，已接收=0，丢失=4 <100% 丢失>,";
             cmdfail.GetChild(0).GetChild(0).GetComponent<Text>().text = @"C:/Users/Administrator>";
             cmdInput = cmdfail.GetChild(0).GetChild(0).GetChild(0);
         }
@@ -213,7 +213,7 @@ public class WindowCMD : MonoBehaviour
         for (int x = 0; x < a.Length; x++)
         {
             Camera cmrCamera = a[x].transform.parent.parent.parent.parent.GetChild(4).GetComponent<Camera>();
-            transform.parent.parent.GetComponent<Canvas>().worldCamera = null;
+            a[x].transform.parent.parent.GetComponent<Canvas>().worldCamera = null;
             cmrCamera.gameObject.SetActive(false);
         }
 

@@ -363,6 +363,7 @@ public class CallofMeeting : MonoBehaviour
 
         string selfNumber = numberText.GetComponent<Text>().text;
         GiveValueToNumber(numberText.GetComponent<Text>().text);
+        GiveValueToStart(timeText.GetComponent<Text>().text);
         OpenWaitCallingPanel();
         StartCoroutine(WaitCommond());
         if (VRController.Linking)
@@ -402,6 +403,10 @@ public class CallofMeeting : MonoBehaviour
         float time = 0;
         while (time<60.0f)
         {
+            if (!isWaitingForCMD)
+            {
+                yield break;
+            }
 
             string text = Mathf.FloorToInt(60.0f - time) + "s";
 
@@ -418,7 +423,7 @@ public class CallofMeeting : MonoBehaviour
     {
         isWaitingForCMD = false;
         AttachBase[] ATArray = GameObject.FindObjectsOfType<AttachBase>();
-        GameObject gOBJ = new GameObject();
+        GameObject gOBJ = null;
         string number1 = numberText.GetComponent<Text>().text;
         for (int i = 0; i < ATArray.Length; i++)
         {
@@ -592,7 +597,6 @@ public class CallofMeeting : MonoBehaviour
         if (isLink)
         {
             GiveValueToPoint(FindPointName(numberText.GetComponent<Text>().text));
-            SingletonMonoBehaviour<MySoundManager>.Instance.PlaySoundLoop(SingletonMonoBehaviour<MySoundManager>.Instance.callClip);
             caller = g.gameObject;
             if (caller.GetComponent<CallofMeeting>() != null)
             {
@@ -604,6 +608,7 @@ public class CallofMeeting : MonoBehaviour
                 }
                 else
                 {
+                    SingletonMonoBehaviour<MySoundManager>.Instance.PlaySoundLoop(SingletonMonoBehaviour<MySoundManager>.Instance.callClip);
                     caller.GetComponent<CallofMeeting>().BeCalled(number1);
                 }
 
@@ -662,6 +667,7 @@ public class CallofMeeting : MonoBehaviour
     public void BeCalled(string number)
     {
         GiveValueToPoint(FindPointName(number));//调度记录写入点位
+        GiveValueToStart(timeText.GetComponent<Text>().text);
         isCalling = true;
         OpenBeCalledPanel();//调用被呼叫面板
         numberText.GetComponent<Text>().text = number;//呼叫文本等于传入号码
@@ -728,6 +734,9 @@ public class CallofMeeting : MonoBehaviour
         }
         CloseMeettingPanel();
         ClosePointToPoint();
+        GiveValueToIndex();
+        GiveValueToLevel();
+        GiveValueToContent(showText.GetComponent<Text>().text.Contains(":") ? "通话结束" : "未应答");
         CreateItem();
         SingletonMonoBehaviour<MySoundManager>.Instance.StopPlayLoop();
         isCalling = false;
@@ -760,8 +769,9 @@ public class CallofMeeting : MonoBehaviour
         CloseBeCalledPanel();
         callSelectPanel.gameObject.SetActive(false);
         
-        if (caller.GetComponent<CallofMeeting>() != null)
+        if (caller != null && caller.GetComponent<CallofMeeting>() != null)
         {
+            SingletonMonoBehaviour<MySoundManager>.Instance.StopPlayLoop();
             caller.GetComponent<CallofMeeting>().CloseWaitCallingPanel();
             caller.GetComponent<CallofMeeting>().StopAllCoroutines();
             caller.GetComponent<CallofMeeting>().timeSpend = 0;
@@ -1078,7 +1088,7 @@ public class CallofMeeting : MonoBehaviour
     {
         int selectIndex = 0;
         int childCount = content.childCount;
-        if (childCount <= 1)
+        if (childCount == 0)
         {
             return;
         }
@@ -1114,7 +1124,7 @@ public class CallofMeeting : MonoBehaviour
     {
         int selectIndex = 0;
         int childCount = content.childCount;
-        if (childCount <= 1)
+        if (childCount == 0)
         {
             return;
         }
@@ -1185,6 +1195,7 @@ public class CallofMeeting : MonoBehaviour
     {
         isCalling = true;
         isMeeting = true;
+        GiveValueToStart(timeText.GetComponent<Text>().text);
         GiveValueToPoint("会议");
         GiveValueToContent("会议结束");
         MeettingCall();
@@ -1236,6 +1247,7 @@ public class CallofMeeting : MonoBehaviour
         GiveValueToLevel();
         GiveValueToNumber(string.Empty);
         GiveValueToState("会议结束");
+        GiveValueToIndex();
         CreateItem();
         ClearNumber();
         print("ClearNumber");
@@ -1268,7 +1280,7 @@ public class CallofMeeting : MonoBehaviour
         string temp = string.Empty;
         int selectIndex = 0;
         int childCount = content.childCount;
-        if (childCount <= 1)
+        if (childCount == 0)
         {
             return;
         }

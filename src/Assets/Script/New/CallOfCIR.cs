@@ -291,6 +291,8 @@ public class CallOfCIR : MonoBehaviour
 	  float time = 0;
 	  while (time < 60)
 	  {
+		  if (!isWaitingForCMD)
+			  yield break;
 		  string s = Mathf.FloorToInt(60 - time) + "s";
 		  time += Time.deltaTime;
 		  yield return new WaitForEndOfFrame();
@@ -310,7 +312,7 @@ public class CallOfCIR : MonoBehaviour
 
 	  isWaitingForCMD = false;
 	  AttachBase[] DevicesInfo = FindObjectsOfType<AttachBase>();
-	  GameObject caller = new GameObject();
+	  GameObject caller = null;
 
 	  string number2 = numberText.GetComponent<Text>().text;
 	  //查找被叫方
@@ -499,7 +501,6 @@ public class CallOfCIR : MonoBehaviour
 	  {
 		  pointName = FindPointName(number1);
 		  GiveValueToPoint(FindPointName(numberText.GetComponent<Text>().text));
-		  MySoundManager.Instance.PlaySoundLoop(MySoundManager.Instance.callClip);
 		  caller = g.gameObject;
 		  if (caller.GetComponent<CallOfDD>() != null)
 		  {
@@ -508,6 +509,7 @@ public class CallOfCIR : MonoBehaviour
 				  CallFail("您拨打的号码正在通话中");
 			  else
 			  {
+				  MySoundManager.Instance.PlaySoundLoop(MySoundManager.Instance.callClip);
 				  caller.GetComponent<CallOfDD>().BeCalled(number1);
 				  caller.GetComponent<CallOfDD>().meetingNumberText.GetComponent<Text>().text = numberText.GetComponent<Text>().text;
 				  caller.GetComponent<CallOfDD>().meetingPointText.GetComponent<Text>().text = FindPointName(numberText.GetComponent<Text>().text);
@@ -520,6 +522,7 @@ public class CallOfCIR : MonoBehaviour
 				  CallFail("您拨打的号码正在通话中");
 			  else
 			  {
+				  MySoundManager.Instance.PlaySoundLoop(MySoundManager.Instance.callClip);
 				  caller.GetComponent<CallOfCIR>().BeCalled(number1);
 				  caller.GetComponent<CallOfCIR>().meetingNumberText.GetComponent<Text>().text = numberText.GetComponent<Text>().text;
 				  caller.GetComponent<CallOfCIR>().meetingPointText.GetComponent<Text>().text = FindPointName(numberText.GetComponent<Text>().text);
@@ -668,6 +671,9 @@ public class CallOfCIR : MonoBehaviour
   public void ResfuseCall()
   {
 	  StopForCaller();
+	  if (caller == null)
+		  return;
+	  MySoundManager.Instance.StopPlayLoop();
 	  if (caller.GetComponent<CallOfDD>() != null)
 	  {
 		  caller.GetComponent<CallOfDD>().StopAllCoroutines();
@@ -948,7 +954,7 @@ public class CallOfCIR : MonoBehaviour
   {
 	  int index = 0;
 	  int childCount = content.childCount;
-	  if(childCount<=1)
+	  if(childCount==0)
 		  return;
 	  int i = 0;
 	  for (; i < childCount; i++)
@@ -981,7 +987,7 @@ public class CallOfCIR : MonoBehaviour
   {
 	  int index = 0;
 	  int childCount = content.childCount;
-	  if (childCount <= 1)
+	  if (childCount == 0)
 		  return;
 
 	  int i = 0;
@@ -1105,7 +1111,7 @@ public class CallOfCIR : MonoBehaviour
 
 	  int index1 = 0;
 	  int childCount = this.content.childCount;
-	  if (childCount <= 1)
+	  if (childCount == 0)
 		  return;
 	  int i = 0;
 	  for (i = 0; i < childCount; i++)

@@ -300,6 +300,10 @@ public class CallOfDD : MonoBehaviour
         float time = 0;
         while (time < 60)
         {
+            if (!isWaitingForCMD)
+            {
+                yield break;
+            }
             string s = Mathf.FloorToInt(60 - time).ToString() + "s";
             time += Time.deltaTime;
             yield return new WaitForEndOfFrame();
@@ -320,7 +324,7 @@ public class CallOfDD : MonoBehaviour
         }
         isWaitingForCMD = false;
         AttachBase[] aBases = FindObjectsOfType<AttachBase>();
-        GameObject callGO = new GameObject();
+        GameObject callGO = null;
         string number2 = numberText.GetComponent<Text>().text;
         foreach (AttachBase a in aBases)
         {
@@ -533,8 +537,6 @@ public class CallOfDD : MonoBehaviour
         {
             //接通后开始算通话时间
             pointName = FindPointName(number1);
-            //播放拨号声和铃声
-            SingletonMonoBehaviour<MySoundManager>.Instance.PlaySoundLoop(SingletonMonoBehaviour<MySoundManager>.Instance.callClip);
 
             GiveValueToPoint(FindPointName(numberText.GetComponent<Text>().text));
             caller = g.gameObject;
@@ -547,6 +549,8 @@ public class CallOfDD : MonoBehaviour
                 }
                 else
                 {
+                    //播放拨号声和铃声
+                    SingletonMonoBehaviour<MySoundManager>.Instance.PlaySoundLoop(SingletonMonoBehaviour<MySoundManager>.Instance.callClip);
                     ///把谁拨打给谁传过去
                     caller.GetComponent<CallOfDD>().BeCalled(number1);
                     caller.GetComponent<CallOfDD>().meetingNumberText.GetComponent<Text>().text = numberText.GetComponent<Text>().text;
@@ -562,6 +566,8 @@ public class CallOfDD : MonoBehaviour
                 }
                 else
                 {
+                    //播放拨号声和铃声
+                    SingletonMonoBehaviour<MySoundManager>.Instance.PlaySoundLoop(SingletonMonoBehaviour<MySoundManager>.Instance.callClip);
                     ///把谁拨打给谁传过去
                     caller.GetComponent<CallOfCIR>().BeCalled(number1);
                     caller.GetComponent<CallOfCIR>().meetingNumberText.GetComponent<Text>().text = numberText.GetComponent<Text>().text;
@@ -749,6 +755,11 @@ public class CallOfDD : MonoBehaviour
     public void ResfuseCall()
     {
         StopForCaller();
+        if (caller == null)
+        {
+            return;
+        }
+        SingletonMonoBehaviour<MySoundManager>.Instance.StopPlayLoop();
         if (caller.GetComponent<CallOfDD>() != null)
         {
             caller.GetComponent<CallOfDD>().StopAllCoroutines();
@@ -1083,7 +1094,7 @@ public class CallOfDD : MonoBehaviour
     {
         int current = 0;
         int countNum = content.childCount;
-        if (countNum <= 1)
+        if (countNum == 0)
         {
             return;
         }
@@ -1115,7 +1126,7 @@ public class CallOfDD : MonoBehaviour
     {
         int current = 0;
         int countNum = content.childCount;
-        if (countNum <= 1)
+        if (countNum == 0)
         {
             return;
         }
