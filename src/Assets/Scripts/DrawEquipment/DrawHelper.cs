@@ -301,9 +301,9 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
                 }
             }
 
-            GameObject those = null;
-            those = col.gameObject;
-            canMove = !IsIntersectsOtherDevices(tran, col.bounds, CurrComType, those, category);
+            GameObject except = null;
+            except = col.gameObject;
+            canMove = !IsIntersectsOtherDevices(tran, col.bounds, CurrComType, except, category);
             if (canMove)
             {
                 canMove = IsAbovePlaneValidSpecial(tran.position, tran);
@@ -388,18 +388,18 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
                         if (dev.GetComponent<CallOfDD>() != null || dev.GetComponent<CallofMeeting>() != null)
                         {
                             
-                                float y1 = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
+                                float snappedY = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
                                 targetPos = new Vector3(mainCamera.transform.position.x - (mainCamera.transform.position.x - targetPos.x) * (mainCamera.transform.position.y - 0.95f) / mainCamera.transform.position.y,
-                                    (y1) + 0.95f,
+                                    (snappedY) + 0.95f,
                                     mainCamera.transform.position.z - (mainCamera.transform.position.z - targetPos.z) * (mainCamera.transform.position.y - 0.95f) / mainCamera.transform.position.y);
 
                             
                         }
                         else if (cabinetSnap)
                         {
-                            float x11 = Mathf.RoundToInt(targetPos.x / gridRightUnit) * gridRightUnit;
-                            float z11 = SnapToForwardOnGrid(targetPos);
-                            targetPos = new Vector3(x11, targetPos.y, z11);
+                            float snappedX = Mathf.RoundToInt(targetPos.x / gridRightUnit) * gridRightUnit;
+                            float snappedZ = SnapToForwardOnGrid(targetPos);
+                            targetPos = new Vector3(snappedX, targetPos.y, snappedZ);
                             VRController.Instance.listCabinet.ForEach(ele =>
                             {
                                 if (ele.gameObject != tran.gameObject && ele.cabinetNeedSnap)
@@ -420,9 +420,9 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
                     }
                     else if (CurrComType == ComType.Device)
                     {
-                        float y11 = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
+                        float snappedY = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
                         targetPos = new Vector3(targetPos.x,
-                                y11,
+                                snappedY,
                                 targetPos.z);
 
                         if (category == ComCategory.Tray)
@@ -446,16 +446,16 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
                     {
                         if (isHight)
                         {
-                            float y11 = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
+                            float snappedY = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
                             targetPos = new Vector3(mainCamera.transform.position.x - (mainCamera.transform.position.x - targetPos.x) * (mainCamera.transform.position.y - 0.879f) / mainCamera.transform.position.y,
-                                (y11) + 0.879f,
+                                (snappedY) + 0.879f,
                                 mainCamera.transform.position.z - (mainCamera.transform.position.z - targetPos.z) * (mainCamera.transform.position.y - 0.879f) / mainCamera.transform.position.y);
 
                         }
                         else
                         {
-                            float y11 = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
-                            targetPos = new Vector3(targetPos.x, y11, targetPos.z);
+                            float snappedY = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
+                            targetPos = new Vector3(targetPos.x, snappedY, targetPos.z);
                         }
                     }
 
@@ -474,9 +474,9 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
 
                 if (CurrComType == ComType.Power)
                 {
-                    float y11 = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
+                    float snappedY = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
                     targetPos = new Vector3(targetPos.x,
-                        y11, targetPos.z);
+                        snappedY, targetPos.z);
                     if (category == ComCategory.Power)
                     {
 
@@ -550,9 +550,9 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
     }
     public void SnapDD(Transform tran, Vector3 targetPos)
     {
-        float y1 = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
+        float snappedY = Mathf.RoundToInt(targetPos.y / uUnit) * uUnit;
         targetPos = new Vector3(mainCamera.transform.position.x - (mainCamera.transform.position.x - targetPos.x) * (mainCamera.transform.position.y - 2) / mainCamera.transform.position.y,
-            (y1) + 2,
+            (snappedY) + 2,
             mainCamera.transform.position.z - (mainCamera.transform.position.z - targetPos.z) * (mainCamera.transform.position.y - 2) / mainCamera.transform.position.y);
     }
 
@@ -576,7 +576,7 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
 
         if (tray != null)
         {
-            var v3 = tray.position;
+            var trayPos = tray.position;
             SetupRenderer sr = currVSetup;
             if (currVSetup == null)
             {
@@ -584,8 +584,8 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
             }
             if (sr != null)
             {
-                v3.x = sr.GetHorizontalMiddle().x;
-                tray.position = v3;
+                trayPos.x = sr.GetHorizontalMiddle().x;
+                tray.position = trayPos;
             }
         }
         return tray;
@@ -1166,10 +1166,10 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
             if (combase.type != ComType.ins)
             {
                 AttachBase attach = ins.GetComponent<AttachBase>();
-                var dicv = attach.GetComponent<DeviceItemView_prefab>();
+                var itemView = attach.GetComponent<DeviceItemView_prefab>();
                 attach.InitSN();
                 attach.InitView();
-                attach.ReTitle(dicv.data.title);
+                attach.ReTitle(itemView.data.title);
                 attach.label = combase.label;
                 attach.prefabName = combase.prefab.name;
                 attach.attachType = combase.type;
@@ -1751,9 +1751,9 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
             GameObject ins = Instantiate(prefab) as GameObject;
 
 
-            AttachBase aa = null;
-            dic.TryGetValue(data.parentSN, out aa);
-            DeviceItemView_prefab dicv = ins.GetComponent<DeviceItemView_prefab>();
+            AttachBase parentAttach = null;
+            dic.TryGetValue(data.parentSN, out parentAttach);
+            DeviceItemView_prefab itemView = ins.GetComponent<DeviceItemView_prefab>();
 
             if (data.type == ComType.Cabinet)
             {
@@ -1763,32 +1763,32 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
                 {
                     setUpPwr = attach.GetComponent<SteupPwr>();
                 }
-                attach.cabinetNeedSnap = dicv.data.cabinetNeedSnap;
+                attach.cabinetNeedSnap = itemView.data.cabinetNeedSnap;
                 VRController.Instance.listCabinet.Add(attach);
             }
             else if (data.type == ComType.Device)
             {
                 attach = ins.gameObject.AddComponent<DeviceView>();
-                AddAttachTo(ins.transform, aa.transform);
+                AddAttachTo(ins.transform, parentAttach.transform);
                 VRController.Instance.listCabinet.Add(attach);
             }
             else if (data.type == ComType.Board)
             {
                 attach = ins.gameObject.AddComponent<BoardView>();
-                AddAttachTo(ins.transform, aa.transform);
+                AddAttachTo(ins.transform, parentAttach.transform);
                 VRController.Instance.listCabinet.Add(attach);
             }
             else if (data.type == ComType.Power)
             {
                 attach = ins.gameObject.AddComponent<PowerView>();
-                AddAttachTo(ins.transform, aa.transform);
+                AddAttachTo(ins.transform, parentAttach.transform);
                 VRController.Instance.listCabinet.Add(attach);
             }
             else if (data.type == ComType.Cam)
             {
                 attach = ins.gameObject.AddComponent<CabinetView>();
                 ins.transform.SetParent(cabinetParent);
-                attach.cabinetNeedSnap = dicv.data.cabinetNeedSnap;
+                attach.cabinetNeedSnap = itemView.data.cabinetNeedSnap;
                 VRController.Instance.listCabinet.Add(attach);
                 GetCameraView Camera = FindObjectOfType<GetCameraView>();
                 if (Camera != null)
@@ -1799,9 +1799,9 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
             else if (data.type == ComType.PWR)
             {
                 attach = ins.gameObject.AddComponent<PowerView>();
-                AddAttachTo(ins.transform, aa.transform);
+                AddAttachTo(ins.transform, parentAttach.transform);
 
-                aa.GetComponent<GetRectiSwitch>().rectify.Add(ins.transform);
+                parentAttach.GetComponent<GetRectiSwitch>().rectify.Add(ins.transform);
                 VRController.Instance.listCabinet.Add(attach);
             }
             if (!dic.ContainsKey(data.sNumber))
@@ -1844,12 +1844,12 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
 
             if (string.IsNullOrEmpty(attach.title))
             {
-                attach.ReTitle(dicv.data.title);
+                attach.ReTitle(itemView.data.title);
             }
 
             if (attach.isPole)
             {
-                dicv.pole.SetDatas(data);
+                itemView.pole.SetDatas(data);
             }
 
             if (CurrRoom.alignType == LanViewAlignType.Center)
@@ -1916,10 +1916,10 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
         }
         else if (CurrComType == ComType.ins)
         {
-            RotateAndDragGameobject[] r = FindObjectsOfType<RotateAndDragGameobject>();
-            for (int i = 0; i < r.Length; i++)
+            RotateAndDragGameobject[] draggables = FindObjectsOfType<RotateAndDragGameobject>();
+            for (int i = 0; i < draggables.Length; i++)
             {
-                r[i].GetComponent<RotateAndDragGameobject>().showCamera = false;
+                draggables[i].GetComponent<RotateAndDragGameobject>().showCamera = false;
             }
         }
 
@@ -2140,9 +2140,9 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
             var c1 = tranFrom.GetComponent<PlugView>();
             var c2 = tranTo.GetComponent<PlugView>();
 
-            var wci = VRController.Instance.GetLanDataBy(c1, c2);
-            wci.lanType = c1.data.lanType;
-            VRController.Instance.AddLanData(wci, wci.sNumber);
+            var lan = VRController.Instance.GetLanDataBy(c1, c2);
+            lan.lanType = c1.data.lanType;
+            VRController.Instance.AddLanData(lan, lan.sNumber);
         }
     }
     public void UpdateOrAddLanView(Transform tranFrom, Transform tranTo)
