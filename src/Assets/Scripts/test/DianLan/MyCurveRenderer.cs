@@ -98,19 +98,19 @@ public class MyCurveRenderer : MonoBehaviour
     {
         line.enabled = true;
         line.ClearVertices();
-        float f0 = 0.07f;
-        float f1 = 0.1f;
+        float forwardStep = 0.07f;
+        float rightStep = 0.1f;
         if (isGPS)
         {
-            f0 = 0.01f;
-            f1 = 0.02f;
+            forwardStep = 0.01f;
+            rightStep = 0.02f;
         }
         List<Vector3> linePoints = new List<Vector3>();
         //第一个点：振动杆连接点，就是起始点
         linePoints.Add(tranFrom.position);
         //正前方偏移0.07
         Vector3 currentPos = tranFrom.position;
-        currentPos += tranFrom.forward * f0;
+        currentPos += tranFrom.forward * forwardStep;
         linePoints.Add(currentPos);
 
         bool hasOffsetRight = true;
@@ -125,7 +125,7 @@ public class MyCurveRenderer : MonoBehaviour
         if (hasOffsetRight)
         {
             //右方偏移0.1
-            currentPos += tranFrom.right * f1;
+            currentPos += tranFrom.right * rightStep;
             linePoints.Add(currentPos);
         }
 
@@ -147,7 +147,7 @@ public class MyCurveRenderer : MonoBehaviour
                 {
                     line.enabled = true;
                     line.ClearVertices();
-                    float f4 = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
+                    float alignX = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
                     //是否在立柜左右两侧
                     Boolean isExpendX = Mathf.Abs(tranFrom.position.z - tranTo.position.z) > 0.5f;
                     float posOffx = 0.25f;
@@ -169,10 +169,10 @@ public class MyCurveRenderer : MonoBehaviour
                     linePoints.Add(vn);
                     if (dp0 != null && da0 != dp0)
                     {
-                        Vector3 v4 = dp0.GetComponent<BoxCollider>().size;
-                        if (v4.y > v4.x && !isPlugPWR)
+                        Vector3 deviceSize = dp0.GetComponent<BoxCollider>().size;
+                        if (deviceSize.y > deviceSize.x && !isPlugPWR)
                         {
-                            vn.x -= v4.x / 2;
+                            vn.x -= deviceSize.x / 2;
                             linePoints.Add(vn);
                         }
                         if (dp0.name.Contains("device_04_osn"))
@@ -199,14 +199,14 @@ public class MyCurveRenderer : MonoBehaviour
                         vn.x = (trans0.position + Vector3.forward * posOffz + trans0.right * posOffx).x;
                         linePoints.Add(vn);
                     }
-                    float f5 = DrawHelper.Instance.lanLineTopPointY;
+                    float topY = DrawHelper.Instance.lanLineTopPointY;
                     DrawHelper.Instance.lanLineTopPointY = DrawHelper.Instance.leftPoint.position.y + 0.03f;
-                    f5 = DrawHelper.Instance.lanLineTopPointY;
-                    vn.y = f5;
+                    topY = DrawHelper.Instance.lanLineTopPointY;
+                    vn.y = topY;
                     linePoints.Add(vn);
                     Vector3 temp1 = vn - Vector3.forward * backwardOffset;
                     linePoints.Add(temp1);
-                    if (isExpendX) linePoints.Add(new Vector3(f4, temp1.y, temp1.z));
+                    if (isExpendX) linePoints.Add(new Vector3(alignX, temp1.y, temp1.z));
 
 
 
@@ -227,10 +227,10 @@ public class MyCurveRenderer : MonoBehaviour
                     linePoints.Add(vn);
                     if (dp1 != null && da1 != dp1)
                     {
-                        Vector3 v4 = dp1.GetComponent<BoxCollider>().size;
-                        if (v4.y > v4.x && !isPlugPWR)
+                        Vector3 deviceSize = dp1.GetComponent<BoxCollider>().size;
+                        if (deviceSize.y > deviceSize.x && !isPlugPWR)
                         {
-                            vn.x -= v4.x / 2;
+                            vn.x -= deviceSize.x / 2;
                             linePoints.Add(vn);
                         }
                         vn.y = dp1.transform.position.y;
@@ -249,11 +249,11 @@ public class MyCurveRenderer : MonoBehaviour
                         vn.x = (trans1.position + Vector3.forward * posOffz + trans1.right * posOffx).x;
                         linePoints.Add(vn);
                     }
-                    vn.y = f5;
+                    vn.y = topY;
                     linePoints.Add(vn);
                     Vector3 temp0 = vn - Vector3.forward * backwardOffset;
                     linePoints.Add(temp0);
-                    if (isExpendX) linePoints.Add(new Vector3(f4, temp0.y, temp0.z));
+                    if (isExpendX) linePoints.Add(new Vector3(alignX, temp0.y, temp0.z));
                     //画好这条线后反转图像 因为要按顺序优先
                     linePoints.Reverse();
 
@@ -264,7 +264,7 @@ public class MyCurveRenderer : MonoBehaviour
                 {
                     line.enabled = true;
                     line.ClearVertices();
-                    float f4 = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
+                    float alignX = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
                     //是否在立柜左右两侧
                     Boolean isExpendX = Mathf.Abs(tranFrom.position.z - tranTo.position.z) > 0.5f;
                     float posOffx = 0.25f;
@@ -278,10 +278,10 @@ public class MyCurveRenderer : MonoBehaviour
                     linePoints.Add(vn);
                     if (dp0 != null && da0 != dp0)
                     {
-                        Vector3 v4 = dp0.GetComponent<BoxCollider>().size;
-                        if (v4.y > v4.x && !isPlugPWR)
+                        Vector3 deviceSize = dp0.GetComponent<BoxCollider>().size;
+                        if (deviceSize.y > deviceSize.x && !isPlugPWR)
                         {
-                            vn.x -= v4.x / 2;
+                            vn.x -= deviceSize.x / 2;
                             linePoints.Add(vn);
                         }
                         if (dp0.name.Contains("device_04_osn"))
@@ -308,14 +308,14 @@ public class MyCurveRenderer : MonoBehaviour
                         vn.x = (trans0.position + Vector3.forward * posOffz + trans0.right * posOffx).x;
                         linePoints.Add(vn);
                     }
-                    float f5 = DrawHelper.Instance.lanLineTopPointY;
+                    float topY = DrawHelper.Instance.lanLineTopPointY;
                     DrawHelper.Instance.lanLineTopPointY = DrawHelper.Instance.leftPoint.position.y + 0.03f;
-                    f5 = DrawHelper.Instance.lanLineTopPointY;
-                    vn.y = f5;
+                    topY = DrawHelper.Instance.lanLineTopPointY;
+                    vn.y = topY;
                     linePoints.Add(vn);
                     Vector3 temp1 = vn - Vector3.forward * backwardOffset;
                     linePoints.Add(temp1);
-                    if (isExpendX) linePoints.Add(new Vector3(f4, temp1.y, temp1.z));
+                    if (isExpendX) linePoints.Add(new Vector3(alignX, temp1.y, temp1.z));
 
                     line.SetVertices(linePoints);
 
@@ -327,10 +327,10 @@ public class MyCurveRenderer : MonoBehaviour
                     linePoints.Add(vn);
                     if (dp1 != null && da1 != dp1)
                     {
-                        Vector3 v4 = dp1.GetComponent<BoxCollider>().size;
-                        if (v4.y > v4.x && !isPlugPWR)
+                        Vector3 deviceSize = dp1.GetComponent<BoxCollider>().size;
+                        if (deviceSize.y > deviceSize.x && !isPlugPWR)
                         {
-                            vn.x -= v4.x / 2;
+                            vn.x -= deviceSize.x / 2;
                             linePoints.Add(vn);
                         }
                         vn.y = dp1.transform.position.y;
@@ -349,11 +349,11 @@ public class MyCurveRenderer : MonoBehaviour
                         vn.x = (trans1.position + Vector3.forward * posOffz + trans1.right * posOffx).x;
                         linePoints.Add(vn);
                     }
-                    vn.y = f5;
+                    vn.y = topY;
                     linePoints.Add(vn);
                     Vector3 temp0 = vn - Vector3.forward * backwardOffset;
                     linePoints.Add(temp0);
-                    if (isExpendX) linePoints.Add(new Vector3(f4, temp0.y, temp0.z));
+                    if (isExpendX) linePoints.Add(new Vector3(alignX, temp0.y, temp0.z));
 
                     linePoints.Reverse();
                     line.SetVertices(linePoints);
@@ -367,7 +367,7 @@ public class MyCurveRenderer : MonoBehaviour
             {
                 line.enabled = true;
                 line.ClearVertices();
-                float f4 = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
+                float alignX = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
                 //是否在立柜左右两侧
                 Boolean isExpendX = Mathf.Abs(tranFrom.position.z - tranTo.position.z) > 0.5f;
                 float posOffx = 0.25f;
@@ -381,10 +381,10 @@ public class MyCurveRenderer : MonoBehaviour
                 linePoints.Add(vn);
                 if (dp0 != null && da0 != dp0)
                 {
-                    Vector3 v4 = dp0.GetComponent<BoxCollider>().size;
-                    if (v4.y > v4.x && !isPlugPWR)
+                    Vector3 deviceSize = dp0.GetComponent<BoxCollider>().size;
+                    if (deviceSize.y > deviceSize.x && !isPlugPWR)
                     {
-                        vn.x -= v4.x / 2;
+                        vn.x -= deviceSize.x / 2;
                         linePoints.Add(vn);
                     }
                     if (dp0.name.Contains("device_04_osn"))
@@ -411,14 +411,14 @@ public class MyCurveRenderer : MonoBehaviour
                     vn.x = (trans0.position + Vector3.forward * posOffz + trans0.right * posOffx).x;
                     linePoints.Add(vn);
                 }
-                float f5 = DrawHelper.Instance.lanLineTopPointY;
+                float topY = DrawHelper.Instance.lanLineTopPointY;
                 DrawHelper.Instance.lanLineTopPointY = DrawHelper.Instance.leftPoint.position.y + 0.03f;
-                f5 = DrawHelper.Instance.lanLineTopPointY;
-                vn.y = f5;
+                topY = DrawHelper.Instance.lanLineTopPointY;
+                vn.y = topY;
                 linePoints.Add(vn);
                 Vector3 temp1 = vn - Vector3.forward * backwardOffset;
                 linePoints.Add(temp1);
-                if (isExpendX) linePoints.Add(new Vector3(f4, temp1.y, temp1.z));
+                if (isExpendX) linePoints.Add(new Vector3(alignX, temp1.y, temp1.z));
 
                 line.SetVertices(linePoints);
 
@@ -430,10 +430,10 @@ public class MyCurveRenderer : MonoBehaviour
                 linePoints.Add(vn);
                 if (dp1 != null && da1 != dp1)
                 {
-                    Vector3 v4 = dp1.GetComponent<BoxCollider>().size;
-                    if (v4.y > v4.x && !isPlugPWR)
+                    Vector3 deviceSize = dp1.GetComponent<BoxCollider>().size;
+                    if (deviceSize.y > deviceSize.x && !isPlugPWR)
                     {
-                        vn.x -= v4.x / 2;
+                        vn.x -= deviceSize.x / 2;
                         linePoints.Add(vn);
                     }
                     vn.y = dp1.transform.position.y;
@@ -452,11 +452,11 @@ public class MyCurveRenderer : MonoBehaviour
                     vn.x = (trans1.position + Vector3.forward * posOffz + trans1.right * posOffx).x;
                     linePoints.Add(vn);
                 }
-                vn.y = f5;
+                vn.y = topY;
                 linePoints.Add(vn);
                 Vector3 temp0 = vn - Vector3.forward * backwardOffset;
                 linePoints.Add(temp0);
-                if (isExpendX) linePoints.Add(new Vector3(f4, temp0.y, temp0.z));
+                if (isExpendX) linePoints.Add(new Vector3(alignX, temp0.y, temp0.z));
 
                 linePoints.Reverse();
                 line.SetVertices(linePoints);
@@ -929,7 +929,7 @@ public class MyCurveRenderer : MonoBehaviour
     {
         line.enabled = true;
         line.ClearVertices();
-        float f4 = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
+        float alignX = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
         //是否在立柜左右两侧
         Boolean isExpendX = Mathf.Abs(tranFrom.position.z - tranTo.position.z) > 0.5f;
         float posOffx = 0.25f;
@@ -943,10 +943,10 @@ public class MyCurveRenderer : MonoBehaviour
         linePoints.Add(vn);
         if (dp0 != null && da0 != dp0)
         {
-            Vector3 v4 = dp0.GetComponent<BoxCollider>().size;
-            if (v4.y > v4.x && !isPlugPWR)
+            Vector3 deviceSize = dp0.GetComponent<BoxCollider>().size;
+            if (deviceSize.y > deviceSize.x && !isPlugPWR)
             {
-                vn.x += v4.x / 2;
+                vn.x += deviceSize.x / 2;
                 linePoints.Add(vn);
             }
             if (dp0.name.Contains("device_04_osn"))
@@ -973,14 +973,14 @@ public class MyCurveRenderer : MonoBehaviour
             vn.x = (trans0.position + Vector3.forward * posOffz + trans0.right * posOffx).x + 0.2f;
             linePoints.Add(vn);
         }
-        float f5 = DrawHelper.Instance.lanLineTopPointY;
+        float topY = DrawHelper.Instance.lanLineTopPointY;
         DrawHelper.Instance.lanLineTopPointY = DrawHelper.Instance.leftPoint.position.y + 0.03f;
-        f5 = DrawHelper.Instance.lanLineTopPointY;
-        vn.y = f5;
+        topY = DrawHelper.Instance.lanLineTopPointY;
+        vn.y = topY;
         linePoints.Add(vn);
         Vector3 temp1 = vn - Vector3.forward * backwardOffset;
         linePoints.Add(temp1);
-        if (isExpendX) linePoints.Add(new Vector3(f4, temp1.y, temp1.z));
+        if (isExpendX) linePoints.Add(new Vector3(alignX, temp1.y, temp1.z));
 
 
 
@@ -994,10 +994,10 @@ public class MyCurveRenderer : MonoBehaviour
         linePoints.Add(vn);
         if (dp1 != null && da1 != dp1)
         {
-            Vector3 v4 = dp1.GetComponent<BoxCollider>().size;
-            if (v4.y > v4.x && !isPlugPWR)
+            Vector3 deviceSize = dp1.GetComponent<BoxCollider>().size;
+            if (deviceSize.y > deviceSize.x && !isPlugPWR)
             {
-                vn.x -= v4.x / 2;
+                vn.x -= deviceSize.x / 2;
                 linePoints.Add(vn);
             }
             vn.y = dp1.transform.position.y;
@@ -1016,11 +1016,11 @@ public class MyCurveRenderer : MonoBehaviour
             vn.x = (trans1.position + Vector3.forward * posOffz + trans1.right * posOffx).x;
             linePoints.Add(vn);
         }
-        vn.y = f5;
+        vn.y = topY;
         linePoints.Add(vn);
         Vector3 temp0 = vn - Vector3.forward * backwardOffset;
         linePoints.Add(temp0);
-        if (isExpendX) linePoints.Add(new Vector3(f4, temp0.y, temp0.z));
+        if (isExpendX) linePoints.Add(new Vector3(alignX, temp0.y, temp0.z));
         //画好这条线后反转图像 因为要按顺序优先
         linePoints.Reverse();
         line.SetVertices(linePoints);
