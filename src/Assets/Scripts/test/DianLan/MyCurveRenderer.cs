@@ -147,7 +147,7 @@ public class MyCurveRenderer : MonoBehaviour
                 {
                     line.enabled = true;
                     line.ClearVertices();
-                    float alignX = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
+                    float alignX = align == LinesAlign.left ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
                     //是否在立柜左右两侧
                     Boolean isExpendX = Mathf.Abs(tranFrom.position.z - tranTo.position.z) > 0.5f;
                     float posOffx = 0.25f;
@@ -264,7 +264,7 @@ public class MyCurveRenderer : MonoBehaviour
                 {
                     line.enabled = true;
                     line.ClearVertices();
-                    float alignX = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
+                    float alignX = align == LinesAlign.left ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
                     //是否在立柜左右两侧
                     Boolean isExpendX = Mathf.Abs(tranFrom.position.z - tranTo.position.z) > 0.5f;
                     float posOffx = 0.25f;
@@ -367,7 +367,7 @@ public class MyCurveRenderer : MonoBehaviour
             {
                 line.enabled = true;
                 line.ClearVertices();
-                float alignX = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
+                float alignX = align == LinesAlign.left ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
                 //是否在立柜左右两侧
                 Boolean isExpendX = Mathf.Abs(tranFrom.position.z - tranTo.position.z) > 0.5f;
                 float posOffx = 0.25f;
@@ -929,7 +929,7 @@ public class MyCurveRenderer : MonoBehaviour
     {
         line.enabled = true;
         line.ClearVertices();
-        float alignX = (int)align == 0 ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
+        float alignX = align == LinesAlign.left ? DrawHelper.Instance.leftPoint.position.x : DrawHelper.Instance.rightPoint.position.x;
         //是否在立柜左右两侧
         Boolean isExpendX = Mathf.Abs(tranFrom.position.z - tranTo.position.z) > 0.5f;
         float posOffx = 0.25f;
