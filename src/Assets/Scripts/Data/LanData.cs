@@ -91,12 +91,12 @@ public class LanData
 
     public bool ContainsCorner(PlugView pv)
     {
-        string a = VRController.RoomFirstSN;
-        string b = VRController.RoomSecondSN;
-        string c = string.IsNullOrEmpty(b) ? a : b;
+        string roomFirstSN = VRController.RoomFirstSN;
+        string roomSecondSN = VRController.RoomSecondSN;
+        string currSceneId = string.IsNullOrEmpty(roomSecondSN) ? roomFirstSN : roomSecondSN;
         string value = pv.data.sNumber;
-        bool isCorner = (value == c1Number && c == c1Meta.sceneId) ||
-            (value == c2Number && c == c2Meta.sceneId);
+        bool isCorner = (value == c1Number && currSceneId == c1Meta.sceneId) ||
+            (value == c2Number && currSceneId == c2Meta.sceneId);
 
         if (HasMiddleCorners())
         {
