@@ -365,13 +365,13 @@ public class PlugView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
         SingletonMonoBehaviour<VRController>.Instance.lanC2MetaData = co;
         if (canPlugin)
         {//接完了
-            Transform old1 = SingletonMonoBehaviour<DrawHelper>.Instance.c1Plug == null ? null : SingletonMonoBehaviour<DrawHelper>.Instance.c1Plug.transform;
+            Transform c1PlugTran = SingletonMonoBehaviour<DrawHelper>.Instance.c1Plug == null ? null : SingletonMonoBehaviour<DrawHelper>.Instance.c1Plug.transform;
 
             /***********连上线**********/
-            Transform old2 = SingletonMonoBehaviour<DrawHelper>.Instance.c1M_Plug == null ? null : SingletonMonoBehaviour<DrawHelper>.Instance.c1M_Plug.transform;
+            Transform c1MPlugTran = SingletonMonoBehaviour<DrawHelper>.Instance.c1M_Plug == null ? null : SingletonMonoBehaviour<DrawHelper>.Instance.c1M_Plug.transform;
             SingletonMonoBehaviour<DrawHelper>.Instance.UpdateOrAddLanView(tran, toTran);
-            SingletonMonoBehaviour<DrawHelper>.Instance.UpdateOrAddLanView(old1, toTran);
-            SingletonMonoBehaviour<DrawHelper>.Instance.UpdateOrAddLan(old1, old2);
+            SingletonMonoBehaviour<DrawHelper>.Instance.UpdateOrAddLanView(c1PlugTran, toTran);
+            SingletonMonoBehaviour<DrawHelper>.Instance.UpdateOrAddLan(c1PlugTran, c1MPlugTran);
             SingletonMonoBehaviour<LanLinkPanel>.Instance.UpdateStatus();
             SingletonMonoBehaviour<MySoundManager>.Instance.PlaySound(SingletonMonoBehaviour<MySoundManager>.Instance.lanIn);
         }

@@ -174,8 +174,8 @@ public class AttachBase : MonoBehaviour, ITray, IHighLight, IDragHandler, IBegin
     public void AddChild(Transform tran)
     {
         tran.SetParent(this.transform);
-        AttachBase cB = tran.GetComponent<AttachBase>();
-        this.childs.Add(cB);
+        AttachBase child = tran.GetComponent<AttachBase>();
+        this.childs.Add(child);
     }
 
     public void RemoveChild(Transform tran)
@@ -297,9 +297,9 @@ public class AttachBase : MonoBehaviour, ITray, IHighLight, IDragHandler, IBegin
                     if (this.category == ComCategory.Tray && this.tray != null)
                     {
                         SetupRenderer sr = transform.parent.GetComponent<SetupRenderer>();
-                        Vector3 tP = tray.position;
-                        tP.x = sr.GetHorizontalMiddle().x;
-                        tray.position = tP;
+                        Vector3 trayPos = tray.position;
+                        trayPos.x = sr.GetHorizontalMiddle().x;
+                        tray.position = trayPos;
                         this.tray.gameObject.SetActive(true);
                     }
                     SingletonMonoBehaviour<DrawHelper>.Instance.ChangeColor(this.canMove ? 1 : 0, this.gameObject);

@@ -190,13 +190,13 @@ public class SimpleRoom : MonoBehaviour {
     public void UpdateSignalRange() {
         // 给每个射频天线 一个发射范围
         if (singleRangeParent != null && alignType == LanViewAlignType.Center) {
-            var bss = SingletonMonoBehaviour<VRController>.Instance.listCabinet.FindAll(ele=> {
+            var poles = SingletonMonoBehaviour<VRController>.Instance.listCabinet.FindAll(ele=> {
                 return ele.isPole;
             });
 
 
             // 长度先处理一致
-            int dir = bss.Count - singleRangeParent.childCount;
+            int dir = poles.Count - singleRangeParent.childCount;
             if (dir > 0) {
                 for (int i = 0; i < dir; i++) {
                     GameObject prefab = GameObject.Instantiate(SingletonMonoBehaviour<VRController>.Instance.signalRangePrefab);
@@ -216,13 +216,13 @@ public class SimpleRoom : MonoBehaviour {
             }
 
             dir = singleRangeParent.childCount;
-            if (dir != bss.Count) {
+            if (dir != poles.Count) {
                 Debug.LogError("SimpleRoom里，长度不一致！");
             }
 
             for (int i = 0; i < dir; i++) {
                 Transform child = singleRangeParent.GetChild(i);
-                AttachBase cabine = bss[i];
+                AttachBase cabine = poles[i];
                 var pole = cabine.GetComponent<DeviceItemView_prefab>().pole;
                 child.gameObject.SetActive(pole.power > 10);
                 if (child.gameObject.activeSelf) {
