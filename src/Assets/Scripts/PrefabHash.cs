@@ -21,16 +21,16 @@ public class PrefabHash : SingletonMonoBehaviour<PrefabHash>
         }
 
         int count = 0;
-        foreach(GameObject obj in _prefabs)
+        foreach(GameObject prefab in _prefabs)
         {
             count++;
-            if (_names.Add(obj.name))
+            if (_names.Add(prefab.name))
             {
-                _dicPrefabs.Add(obj.name, obj);
+                _dicPrefabs.Add(prefab.name, prefab);
             }
             else
             {
-                DebugPanel.LogInfo("元素名有重复,index: " + count + ",name: " + obj.name);
+                DebugPanel.LogInfo("元素名有重复,index: " + count + ",name: " + prefab.name);
             }
         }
     }

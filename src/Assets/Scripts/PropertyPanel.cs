@@ -71,10 +71,10 @@ public class PropertyPanel : MonoBehaviour {
             }
 
             
-            BoardView bvv = target.GetComponent<BoardView> ();
+            BoardView boardView = target.GetComponent<BoardView> ();
             if (ab is DeviceView||ab is BoardView || ab.isPole||ab.isGPS) {
                 btnCheckLinks.gameObject.SetActive (true);
-                if(bvv!=null){
+                if(boardView!=null){
                     btnCheckLinks.gameObject.SetActive (view.pvs.Count > 0);
                 }
             }

@@ -12,20 +12,20 @@ public class LanView2D : MonoBehaviour, IVo, IPointerClickHandler
     }
     public Transform tran1;
     public Transform tran2;
-    Outline ol = null;
+    Outline outline = null;
     void Start()
     {
-        ol = GetComponent<Outline>();
-        ol.enabled = false;
+        outline = GetComponent<Outline>();
+        outline.enabled = false;
     }
     public void LighterOn()
     {
-        ol.enabled = true;
+        outline.enabled = true;
     }
     public void LightOff()
     {
-        if (ol != null)
-            ol.enabled = false;
+        if (outline != null)
+            outline.enabled = false;
     }
 
     /// <summary>

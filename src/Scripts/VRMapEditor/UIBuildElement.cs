@@ -32,12 +32,12 @@ public class UIBuildElement : PreciseClickMonoBehaviour, IVo, IPointerEnterHandl
             topPos = new GameObject();
             topPos.transform.SetParent(transform);
             topPos.name = "topPos";
-            var postz = boxCollider.size.z + .5f;
+            var topHeight = boxCollider.size.z + .5f;
             if (Scene3DMap.TipAlighY)
             {
-                postz = boxCollider.size.y + .1f;
+                topHeight = boxCollider.size.y + .1f;
             }
-            topPos.transform.position = transform.position + new Vector3(0, postz, 0);
+            topPos.transform.position = transform.position + new Vector3(0, topHeight, 0);
         }
     }
     public string GetLabel()

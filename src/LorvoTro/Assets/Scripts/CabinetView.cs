@@ -117,9 +117,9 @@ public class CabinetView : AttachBase {
         base.OnPointerUp(eventData);
         
         if(eventData.pointerEnter != null) {
-            CabinetDoor t = eventData.pointerEnter.GetComponent<CabinetDoor>();
-            if (t!=null) {
-                t.ToggleDoor();
+            CabinetDoor clickedDoor = eventData.pointerEnter.GetComponent<CabinetDoor>();
+            if (clickedDoor!=null) {
+                clickedDoor.ToggleDoor();
             }
         }
     }
