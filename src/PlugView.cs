@@ -165,9 +165,7 @@ public class PlugView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
                                     else
                                     {
 
-                                        string res = string.Empty;
-                                        res = "请选择不同的中间设备";
-                                        Toaster.Toast(res);
+                                        Toaster.Toast("请选择不同的中间设备");
                                     }
                                 }
                                 else

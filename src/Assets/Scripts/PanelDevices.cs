@@ -51,8 +51,7 @@ public class PanelDevices : MonoBehaviour {
             currList.Add (ele.data);
         });
 
-        int id = (int)category;
-        OnCategoryChanged (id);
+        OnCategoryChanged ((int)category);
     }
 
     public void ShowDevicesPanelWith (int index,DevicesConfig devicesConfig) {
@@ -112,8 +111,7 @@ public class PanelDevices : MonoBehaviour {
             currList.Add (ele.data);
         });
 
-        int id = (int)category;
-        OnCategoryChanged (id);
+        OnCategoryChanged ((int)category);
     }
 
     public void OnPageIndexChange(int index){

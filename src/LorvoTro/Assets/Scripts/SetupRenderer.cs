@@ -120,8 +120,7 @@ public class SetupRenderer : MonoBehaviour {
     }
 
     public Vector3 GetHorizontalMiddle() {
-        Vector3 target = leftTop.position + (rightTop.position - leftTop.position)/ 2f;
-        return target;
+        return leftTop.position + (rightTop.position - leftTop.position)/ 2f;
     }
 
     public Vector3 GetTargetPoint(Bounds b, Transform tran, bool addOffset = false) {

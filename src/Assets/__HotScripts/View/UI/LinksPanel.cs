@@ -164,8 +164,7 @@ public class LinksPanel : SingletonMonoBehaviour<LinksPanel> {
         innerPanel.SetActive(true);
 
         var links = SingletonMonoBehaviour<VRController>.Instance.listLanData.FindAll(ln => {
-            bool is1 = ln.c1Meta.BoardSN == sNumber || ln.c2Meta.BoardSN == sNumber;
-            return is1;
+            return ln.c1Meta.BoardSN == sNumber || ln.c2Meta.BoardSN == sNumber;
         });
         SingletonMonoBehaviour<HomeMapViewer>.Instance.isShow = true;
         list.SetDatas(links);
