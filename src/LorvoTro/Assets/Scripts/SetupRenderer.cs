@@ -149,7 +149,7 @@ public class SetupRenderer : MonoBehaviour {
         float counts = Mathf.Floor(Mathf.Abs(wid) / b.size.y);
         this.alignVs.Clear();
         for(int i = 1; i <= counts; i++) {
-            float value = topY + wid * (float)i / counts;
+            float value = topY + wid * i / counts;
             this.alignVs.Add(value);
         }
     }
