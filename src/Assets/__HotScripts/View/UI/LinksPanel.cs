@@ -186,11 +186,11 @@ public class LinksPanel : SingletonMonoBehaviour<LinksPanel> {
         innerPanel.SetActive(true);
 
         var links = SingletonMonoBehaviour<VRController>.Instance.listLanData.FindAll(ln => {
-            bool is1 = ln.c1Meta.DeviceSN == sNumber || ln.c2Meta.DeviceSN == sNumber;
+            bool isLinked = ln.c1Meta.DeviceSN == sNumber || ln.c2Meta.DeviceSN == sNumber;
             if(ln.HasMiddleCorners()) {
-                is1 = is1 || ln.c1M_Meta.DeviceSN == sNumber || ln.c2M_Meta.DeviceSN == sNumber;
+                isLinked = isLinked || ln.c1M_Meta.DeviceSN == sNumber || ln.c2M_Meta.DeviceSN == sNumber;
             }
-            return is1;
+            return isLinked;
         });
         SingletonMonoBehaviour<HomeMapViewer>.Instance.isShow = true;
         list.SetDatas(links);
@@ -213,11 +213,11 @@ public class LinksPanel : SingletonMonoBehaviour<LinksPanel> {
         innerPanel.SetActive(true);
 
         var links = SingletonMonoBehaviour<VRController>.Instance.listLanData.FindAll(ln => {
-            bool is1 = ln.c1Meta.CabinetSN == sNumber || ln.c2Meta.CabinetSN == sNumber;
+            bool isLinked = ln.c1Meta.CabinetSN == sNumber || ln.c2Meta.CabinetSN == sNumber;
             if(ln.HasMiddleCorners()) {
-                is1 = is1 || ln.c1M_Meta.CabinetSN == sNumber || ln.c2M_Meta.CabinetSN == sNumber;
+                isLinked = isLinked || ln.c1M_Meta.CabinetSN == sNumber || ln.c2M_Meta.CabinetSN == sNumber;
             }
-            return is1;
+            return isLinked;
         });
         SingletonMonoBehaviour<HomeMapViewer>.Instance.isShow = true;
         list.SetDatas(links);
