@@ -848,7 +848,7 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
     public GameObject AddBuildCom(GameObject prefab, ComType theType)
     {
 
-        GameObject ins = Instantiate(prefab) as GameObject;
+        GameObject ins = Instantiate(prefab);
 
         AttachBase attach = null;
         CreateAttachBase(theType, ins, ref attach);
@@ -1748,7 +1748,7 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
         var dic = VRController.Instance.dicSNAttachBase;
         if (prefab)
         {
-            GameObject ins = Instantiate(prefab) as GameObject;
+            GameObject ins = Instantiate(prefab);
 
 
             AttachBase parentAttach = null;
@@ -1887,7 +1887,7 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
 
         StartDrawCom = true;
         CameraFollow.Instance.isDrag = true;
-        GameObject ins = Instantiate(combase.prefab) as GameObject;
+        GameObject ins = Instantiate(combase.prefab);
         cursor3D.SetChild(ins);
         CurrComType = combase.type;
         cursor3D.type = CurrComType;
