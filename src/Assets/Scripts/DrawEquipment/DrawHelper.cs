@@ -1682,54 +1682,54 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
 
         if (isNull)
         {
-            int num = 0;
+            int portOffset = 0;
             while (lineNum > 0)
             {
-                if (pm.transform.parent.GetComponentsInChildren<PlugView>()[(portBegin + num)].transform.childCount == 0)
+                if (pm.transform.parent.GetComponentsInChildren<PlugView>()[(portBegin + portOffset)].transform.childCount == 0)
                 {
                     if (lan == null)
                     {
-                        CreateLanView(p, pm.transform.parent.GetComponentsInChildren<PlugView>()[portBegin + num]);
+                        CreateLanView(p, pm.transform.parent.GetComponentsInChildren<PlugView>()[portBegin + portOffset]);
                     }
                     else
                     {
-                        CreateLanView(p, pm.transform.parent.GetComponentsInChildren<PlugView>()[portBegin + num], lan);
+                        CreateLanView(p, pm.transform.parent.GetComponentsInChildren<PlugView>()[portBegin + portOffset], lan);
                     }
                     lineNum--;
                 }
                 else
                 {
-                    num++;
-                    if (portBegin + num >= allNum)
+                    portOffset++;
+                    if (portBegin + portOffset >= allNum)
                     {
-                        num = -portBegin;
+                        portOffset = -portBegin;
                     }
                 }
             }
         }
         else
         {
-            int num = 0;
+            int portOffset = 0;
             while (numNull > 0)
             {
-                if (pm.transform.parent.GetComponentsInChildren<PlugView>()[(portBegin + num)].transform.childCount == 0)
+                if (pm.transform.parent.GetComponentsInChildren<PlugView>()[(portBegin + portOffset)].transform.childCount == 0)
                 {
                     if (lan == null)
                     {
-                        CreateLanView(p, pm.transform.parent.GetComponentsInChildren<PlugView>()[portBegin + num]);
+                        CreateLanView(p, pm.transform.parent.GetComponentsInChildren<PlugView>()[portBegin + portOffset]);
                     }
                     else
                     {
-                        CreateLanView(p, pm.transform.parent.GetComponentsInChildren<PlugView>()[portBegin + num], lan);
+                        CreateLanView(p, pm.transform.parent.GetComponentsInChildren<PlugView>()[portBegin + portOffset], lan);
                     }
                     numNull--;
                 }
                 else
                 {
-                    num++;
-                    if (portBegin + num >= allNum)
+                    portOffset++;
+                    if (portBegin + portOffset >= allNum)
                     {
-                        num = -portBegin;
+                        portOffset = -portBegin;
                     }
                 }
             }
