@@ -222,8 +222,8 @@ public class SimpleRoom : MonoBehaviour {
 
             for (int i = 0; i < dir; i++) {
                 Transform child = singleRangeParent.GetChild(i);
-                AttachBase cabine = poles[i];
-                var pole = cabine.GetComponent<DeviceItemView_prefab>().pole;
+                AttachBase poleAttach = poles[i];
+                var pole = poleAttach.GetComponent<DeviceItemView_prefab>().pole;
                 child.gameObject.SetActive(pole.power > 10);
                 if (child.gameObject.activeSelf) {
                     child.transform.localEulerAngles = new Vector3(0, pole.yaw, 0);

@@ -63,8 +63,8 @@ public class MyCurveRenderer : MonoBehaviour
             isPlugPWR = plugView.data.lanType == LanType.PWR;
         }
 
-        AttachBase da0 = tranFrom.parent.GetComponent<AttachBase>();
-        AttachBase da1 = tranTo.parent.GetComponent<AttachBase>();
+        AttachBase dp0 = tranFrom.parent.GetComponent<AttachBase>();
+        AttachBase dp1 = tranTo.parent.GetComponent<AttachBase>();
 
         CabinetView cv0 = tranFrom.GetComponentInParent<CabinetView>();
         CabinetView cv1 = tranTo.GetComponentInParent<CabinetView>();
@@ -72,7 +72,7 @@ public class MyCurveRenderer : MonoBehaviour
 
         transform.position = Vector3.zero;
 
-        DrawLine(line0, tranFrom, tranTo, da0, cv0, da1, cv1);
+        DrawLine(line0, tranFrom, tranTo, dp0, cv0, dp1, cv1);
     }
 
     //专门用来画机柜和PDU的连线
