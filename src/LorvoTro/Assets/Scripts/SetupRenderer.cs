@@ -120,8 +120,7 @@ public class SetupRenderer : MonoBehaviour {
     }
 
     public Vector3 GetHorizontalMiddle() {
-        Vector3 target = leftTop.position + (rightTop.position - leftTop.position)/ 2f;
-        return target;
+        return leftTop.position + (rightTop.position - leftTop.position)/ 2f;
     }
 
     public Vector3 GetTargetPoint(Bounds b, Transform tran, bool addOffset = false) {
@@ -150,7 +149,7 @@ public class SetupRenderer : MonoBehaviour {
         float counts = Mathf.Floor(Mathf.Abs(wid) / b.size.y);
         this.alignVs.Clear();
         for(int i = 1; i <= counts; i++) {
-            float value = topY + wid * (float)i / counts;
+            float value = topY + wid * i / counts;
             this.alignVs.Add(value);
         }
     }
