@@ -18,7 +18,7 @@ public class OperticalPower : MonoBehaviour
     private float power;
     public bool isLine;
     private int count;
-    private int[] num = new int[] { 850, 980, 1300, 1310, 1490, 1550 };
+    private int[] waveLengths = new int[] { 850, 980, 1300, 1310, 1490, 1550 };
 
 
     // Use this for initialization
@@ -43,14 +43,14 @@ public class OperticalPower : MonoBehaviour
                     //开启定时器并给参数赋值
                     dbm = UnityEngine.Random.Range(-13, -18);
                     power = Mathf.Pow(10, (dbm / 10f));
-                    transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + num[count] + "nm" + System.Environment.NewLine + "功率：" + dbm + "dBm" + System.Environment.NewLine + power + "mw";
+                    transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + waveLengths[count] + "nm" + System.Environment.NewLine + "功率：" + dbm + "dBm" + System.Environment.NewLine + power + "mw";
                 }
                 else if (port != null && !port.GetComponent<PlugView>().plugIn && start)   //当端口没有插入时
                 {
                     //开启定时器并给参数赋值
                     dbm = -100f;
                     power = Mathf.Pow(10, (dbm / 10f));
-                    transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + num[count] + "nm" + System.Environment.NewLine + "功率：" + -100 + "dBm";
+                    transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + waveLengths[count] + "nm" + System.Environment.NewLine + "功率：" + -100 + "dBm";
                 }
                 timer = 0;
             }
@@ -147,15 +147,15 @@ public class OperticalPower : MonoBehaviour
             {
                 count = 0;  //回到第一个波长
             }
-            transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + num[count] + "nm" + System.Environment.NewLine + "功率：" + 0 + "dBm";  //更改屏幕信息
-            if (num[count] != 1310) //判断波长是否为1310
+            transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + waveLengths[count] + "nm" + System.Environment.NewLine + "功率：" + 0 + "dBm";  //更改屏幕信息
+            if (waveLengths[count] != 1310) //判断波长是否为1310
             {
                 isStart = false;    //停止读取数据
 
                 if (port != null && !port.GetComponent<PlugView>().plugIn) //当端口没有插入时
                 {
                     dbm = -100f;
-                    transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + num[count] + "nm" + System.Environment.NewLine + "功率：" + -100 + "dBm";
+                    transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + waveLengths[count] + "nm" + System.Environment.NewLine + "功率：" + -100 + "dBm";
                 }
                 return;
             }
@@ -173,14 +173,14 @@ public class OperticalPower : MonoBehaviour
             isStart = true; //定时器开启
             dbm = -100f;
             power = Mathf.Pow(10, (dbm / 10f));
-            transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + num[count] + "nm" + System.Environment.NewLine + "功率：" + dbm + "dBm" + System.Environment.NewLine + power + "mw"; //显示波长和功率
+            transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + waveLengths[count] + "nm" + System.Environment.NewLine + "功率：" + dbm + "dBm" + System.Environment.NewLine + power + "mw"; //显示波长和功率
         }
         else
         {
             isStart = true; //定时器开启
             dbm = UnityEngine.Random.Range(-13, -18);
             power = Mathf.Pow(10, (dbm / 10f));
-            transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + num[count] + "nm" + System.Environment.NewLine + "功率：" + dbm + "dBm" + System.Environment.NewLine + power + "mw";
+            transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + waveLengths[count] + "nm" + System.Environment.NewLine + "功率：" + dbm + "dBm" + System.Environment.NewLine + power + "mw";
         }
     }
 
@@ -193,7 +193,7 @@ public class OperticalPower : MonoBehaviour
     {
         operticalScreen.color = Color.green;    //改变屏幕颜色
         start = true;   //运行光功率计
-        transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + num[0] + "nm" + System.Environment.NewLine + "功率：" + 0 + "dBm";  //显示值
+        transform.FindChild("UIScreen/Image/Text").GetComponent<Text>().text = "波长：" + waveLengths[0] + "nm" + System.Environment.NewLine + "功率：" + 0 + "dBm";  //显示值
     }
 
     /// <summary>
