@@ -47,9 +47,9 @@ public class PowerSourceControl : MonoBehaviour
                 //火光噼里啪啦的声音
                 MySoundManager.Instance.accident = securityAccident.fireOn;
                 MySoundManager.Instance.PlaySecuritySound(MySoundManager.Instance.accident);
-                Transform go = GameObject.Instantiate(fireOn);
-                go.parent = effectFireParent;
-                go.localPosition = new Vector3(0, 0, 0);
+                Transform fireOnClone = GameObject.Instantiate(fireOn);
+                fireOnClone.parent = effectFireParent;
+                fireOnClone.localPosition = new Vector3(0, 0, 0);
                 //开始播放喷水动画
                 waterFog.gameObject.SetActive(true);
                 Invoke("DelDevice", 10);
