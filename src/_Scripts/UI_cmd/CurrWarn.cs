@@ -31,10 +31,10 @@ public class CurrWarn : MonoBehaviour
     }
 
 
-    public void SetData(string i, string history, string data)
+    public void SetData(string amount, string history, string data)
     {
 
-        warnAmount.GetComponent<Text>().text = i;
+        warnAmount.GetComponent<Text>().text = amount;
         warn.GetComponent<Text>().text = history;
         dataTime.GetComponent<Text>().text = data;
     }

@@ -60,7 +60,7 @@ public class ShowCurrentWarning : MonoBehaviour
 
         Transform childTrans = Instantiate(warning);
         childTrans.transform.SetParent(warnParent);
-        string i = n + 1 + ("紧急告警");
+        string amount = n + 1 + ("紧急告警");
         string warn = SingletonMonoBehaviour<Accident>.Instance.listAccident[n];
         string time = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString()
                 + "   " + System.DateTime.Now.Hour.ToString() + ":" + System.DateTime.Now.Minute.ToString() + ":" + System.DateTime.Now.Second.ToString();
@@ -74,7 +74,7 @@ public class ShowCurrentWarning : MonoBehaviour
 
         childTrans.gameObject.transform.localRotation = Quaternion.identity;
 
-        childTrans.GetComponent<WarnCmd>().SetData(i, warn, time);
+        childTrans.GetComponent<WarnCmd>().SetData(amount, warn, time);
 
         for (int o = 0; o < warnParent.childCount; o++)
         {

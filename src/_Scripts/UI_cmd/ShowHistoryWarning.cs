@@ -65,7 +65,7 @@ public class ShowHistoryWarning : MonoBehaviour
 
         Transform childTrans = Instantiate(warning);
         childTrans.transform.SetParent(warnParent);
-        string i = n + 1 + ("紧急告警");
+        string amount = n + 1 + ("紧急告警");
 
         string time = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString()
             + "   " + System.DateTime.Now.Hour.ToString() + ":" + System.DateTime.Now.Minute.ToString() + ":" + System.DateTime.Now.Second.ToString();
@@ -81,7 +81,7 @@ public class ShowHistoryWarning : MonoBehaviour
         childTrans.gameObject.transform.localScale = new Vector3(1, 1, 1);
 
         childTrans.gameObject.transform.localRotation = Quaternion.identity;
-        childTrans.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = i;
+        childTrans.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = amount;
         childTrans.GetChild(1).GetComponent<UnityEngine.UI.Text>().text = warn;
         childTrans.GetChild(2).GetComponent<UnityEngine.UI.Text>().text = time;
         for (int o = 0; o < warnParent.childCount; o++)
