@@ -53,8 +53,8 @@ public class ShowHistoryWarning : MonoBehaviour
             num = SingletonMonoBehaviour<Accident>.Instance.listAccident.Count;
             for (int i = 0; i < num; i++)
             {
-                string test = SingletonMonoBehaviour<Accident>.Instance.listAccident[i];
-                AddChild(i, test, warnParent);
+                string warn = SingletonMonoBehaviour<Accident>.Instance.listAccident[i];
+                AddChild(i, warn, warnParent);
             }
         }
     }
