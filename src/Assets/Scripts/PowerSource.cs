@@ -186,16 +186,16 @@ public class PowerSource : MonoBehaviour
         }
         for (int i = 0; i < lineTrue.Count; i++)
         {
-            int num = 0;
+            int sameSourceCount = 0;
             for (int j = 0; j < lineTrue.Count; j++)
             {
                 if (lineTrue[i].tranSou.parent == lineTrue[j].tranSou.parent)
                 {
-                    num++;
+                    sameSourceCount++;
                 }
                 if (j == lineTrue.Count - 1)
                 {
-                    if (num != 1 && num != portNum)
+                    if (sameSourceCount != 1 && sameSourceCount != portNum)
                     {
                         lineTrue[i].GetComponent<MyCurveRenderer>().isUnderVolt = true;
                     }
@@ -203,7 +203,7 @@ public class PowerSource : MonoBehaviour
                     {
                         lineTrue[i].GetComponent<MyCurveRenderer>().isUnderVolt = false;
                     }
-                    if (num == portNum)
+                    if (sameSourceCount == portNum)
                     {
                         powerSourceLine = true;
                         powerSource = lineTrue[i].tranSou.parent.parent;
