@@ -18,7 +18,7 @@ public class SceneNamePointer : MonoBehaviour, IPointerEnterHandler, IPointerExi
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        string str = sceneTitle.GetComponent<UnityEngine.UI.Text>().text.ToString();
+        string str = sceneTitle.GetComponent<UnityEngine.UI.Text>().text;
         if (!string.IsNullOrEmpty(str))
         {
             allSceneName.gameObject.SetActive(true);
