@@ -11,10 +11,10 @@ public class FireOn : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        FireOnO();
+        GrowFire();
     }
 
-    void FireOnO()
+    void GrowFire()
     {
 
         time += Time.deltaTime;
