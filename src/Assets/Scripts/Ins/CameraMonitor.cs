@@ -38,7 +38,7 @@ public class CameraMonitor : MonoBehaviour
     {
         for (int i = 0; i <= SingletonMonoBehaviour<VRController>.Instance.camList.Count - 1; i++)
         {
-            if ((bool)GetComponent<CabinetView>() && SingletonMonoBehaviour<VRController>.Instance.camList[i].camSN == GetComponent<CabinetView>().sNumber)
+            if (GetComponent<CabinetView>() && SingletonMonoBehaviour<VRController>.Instance.camList[i].camSN == GetComponent<CabinetView>().sNumber)
             {
                 if (SingletonMonoBehaviour<VRController>.Instance.camList[i].camIsConnect == "1" || SingletonMonoBehaviour<VRController>.Instance.camList[i].camIsConnect.ToLower() == "true")
                 {
