@@ -36,7 +36,7 @@ public class clampmeter : MonoBehaviour
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit, 100f, ~(1 << 27)))
             {
-                if (hit.collider.gameObject == gameObject.gameObject)
+                if (hit.collider.gameObject == gameObject)
                 {
                     clampMeter = hit.collider.transform;
                     isMove = true;
