@@ -17,14 +17,14 @@ public class xuanzhuan: MonoBehaviour
     public float zuixiao;
     private bool xuz;
     public string mingzi;
-    private GameObject car2;
+    private GameObject mainCamera;
     public float jiaodu;
     private float beishu;
     // Use this for initialization
     void Start()
     {
         zishen = Camera.main.WorldToScreenPoint(transform.position); // camera.WorldToScreenPoint   方法实现 世界坐标 转屏幕坐标
-        car2 = GameObject.Find("Main Camera");
+        mainCamera = GameObject.Find("Main Camera");
     }
     // Update is called once per frame
     void Update()
@@ -66,30 +66,30 @@ public class xuanzhuan: MonoBehaviour
 
                 if (mingzi == "lineHeight")
                 {
-                    car2.GetComponent<DrawSinLine>().energyLine.points2.Clear();
-                    car2.GetComponent<DrawSinLine>().lineHeight = beishu * 5;
-                    car2.GetComponent<DrawSinLine>().changeFudu(car2.GetComponent<DrawSinLine>().lineHeight);
+                    mainCamera.GetComponent<DrawSinLine>().energyLine.points2.Clear();
+                    mainCamera.GetComponent<DrawSinLine>().lineHeight = beishu * 5;
+                    mainCamera.GetComponent<DrawSinLine>().changeFudu(mainCamera.GetComponent<DrawSinLine>().lineHeight);
 
                 }
                 if (mingzi == "jiaoSpeed")
                 {
-                    car2.GetComponent<DrawSinLine>().energyLine.points2.Clear();
-                    car2.GetComponent<DrawSinLine>().jiaoSpeed = beishu / 2;
-                    car2.GetComponent<DrawSinLine>().changeZhouQi(car2.GetComponent<DrawSinLine>().jiaoSpeed);
+                    mainCamera.GetComponent<DrawSinLine>().energyLine.points2.Clear();
+                    mainCamera.GetComponent<DrawSinLine>().jiaoSpeed = beishu / 2;
+                    mainCamera.GetComponent<DrawSinLine>().changeZhouQi(mainCamera.GetComponent<DrawSinLine>().jiaoSpeed);
                 }
                 if (mingzi == "initX")
                 {
-                    car2.GetComponent<DrawSinLine>().energyLine.points2.Clear();
-                    car2.GetComponent<DrawSinLine>().initX = beishu * 5;
-                    car2.GetComponent<DrawSinLine>().moveX(car2.GetComponent<DrawSinLine>().initX);
-                    Debug.Log("X  为" + car2.GetComponent<DrawSinLine>().initX);
+                    mainCamera.GetComponent<DrawSinLine>().energyLine.points2.Clear();
+                    mainCamera.GetComponent<DrawSinLine>().initX = beishu * 5;
+                    mainCamera.GetComponent<DrawSinLine>().moveX(mainCamera.GetComponent<DrawSinLine>().initX);
+                    Debug.Log("X  为" + mainCamera.GetComponent<DrawSinLine>().initX);
                 }
                 if (mingzi == "initY")
                 {
-                    car2.GetComponent<DrawSinLine>().energyLine.points2.Clear();
-                    car2.GetComponent<DrawSinLine>().initY =beishu*15;
-                    car2.GetComponent<DrawSinLine>().moveY(car2.GetComponent<DrawSinLine>().initY);
-                    Debug.Log("Y  为" + car2.GetComponent<DrawSinLine>().initY);
+                    mainCamera.GetComponent<DrawSinLine>().energyLine.points2.Clear();
+                    mainCamera.GetComponent<DrawSinLine>().initY =beishu*15;
+                    mainCamera.GetComponent<DrawSinLine>().moveY(mainCamera.GetComponent<DrawSinLine>().initY);
+                    Debug.Log("Y  为" + mainCamera.GetComponent<DrawSinLine>().initY);
                 }
 
             }
@@ -101,7 +101,7 @@ public class xuanzhuan: MonoBehaviour
     }
     void Anglechange()
     {
-        car2.GetComponent<carSpeed2>().A = 5f;
+        mainCamera.GetComponent<carSpeed2>().A = 5f;
     }
 
     void OnMouseEnter()
