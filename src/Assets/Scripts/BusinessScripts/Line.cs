@@ -18,7 +18,7 @@ public class DrawSinLine : MonoBehaviour
     Transform lte;
     public VectorLine standBobby;
     public List<Vector2> lineStand;
-    float num;
+    float pointX;
     public int sinNumber = 30;
     public int index = 300;
     public float initX = 100f;
@@ -93,14 +93,14 @@ public class DrawSinLine : MonoBehaviour
     }
     public void AddstandBobby()
     {
-        num = 3;
+        pointX = 3;
         int j = Random.Range(5, 75);
         for (int i = 0; i < 80; i++)
         {
-            num++;
-            if (num > 42.5f)
+            pointX++;
+            if (pointX > 42.5f)
             {
-                num = 42.5f;
+                pointX = 42.5f;
             }
             if (!IsOdd(j))
             {
@@ -110,12 +110,12 @@ public class DrawSinLine : MonoBehaviour
             {
                 if (isright)
                 {
-                    Vector2 item = new Vector2(num, 8 + Random.Range(-0.5f, 0f));
+                    Vector2 item = new Vector2(pointX, 8 + Random.Range(-0.5f, 0f));
                     lineStand.Add(item);
                 }
                 else
                 {
-                    Vector2 item = new Vector2(num, height + Random.Range(-0.5f, 0f));
+                    Vector2 item = new Vector2(pointX, height + Random.Range(-0.5f, 0f));
                     lineStand.Add(item);
                 }
             }
@@ -123,12 +123,12 @@ public class DrawSinLine : MonoBehaviour
             {
                 if (isright)
                 {
-                    Vector2 item = new Vector2(num, 8 + Random.Range(0f, 0.5f));
+                    Vector2 item = new Vector2(pointX, 8 + Random.Range(0f, 0.5f));
                     lineStand.Add(item);
                 }
                 else
                 {
-                    Vector2 item = new Vector2(num, 12 + Random.Range(0f, 0.5f));
+                    Vector2 item = new Vector2(pointX, 12 + Random.Range(0f, 0.5f));
                     lineStand.Add(item);
                 }
             }
