@@ -22,9 +22,9 @@ public class CIRAndMMI : MonoBehaviour
             if (ele.sNumber == this.GetComponent<AttachBase>().sNumber)
             {
                 GameObject maptitle = GameObject.Find("Controllers/UIRoot/MapTitle/Text");
-                string test =  maptitle.GetComponentInChildren<UnityEngine.UI.Text>().text ;
-                if (test != null)
-                ele.pointName = test;
+                string title =  maptitle.GetComponentInChildren<UnityEngine.UI.Text>().text ;
+                if (title != null)
+                ele.pointName = title;
             }
         }
         );
