@@ -163,9 +163,9 @@ public class VRController : SingletonMonoBehaviour<VRController>
 			udpReceive.init();
 		}
 
-		StartInit StartMessage = new StartInit();
-		string StartMessage3 = JsonUtility.ToJson(StartMessage);
-		udpSend1.sendString(StartMessage3);
+		StartInit startMessage = new StartInit();
+		string startMessageJson = JsonUtility.ToJson(startMessage);
+		udpSend1.sendString(startMessageJson);
 	}
 
 
@@ -998,10 +998,10 @@ public class VRController : SingletonMonoBehaviour<VRController>
 				listDevices_scenes.Remove(exist_scene);
 				new_ds.devicesId = exist_scene.devicesId;
 			}
-			string tempData1 = JsonUtility.ToJson(new_ds);
+			string newDataJson = JsonUtility.ToJson(new_ds);
 			new_ds.flag = false;
 			listDevices_scenes.Add(new_ds);
-			StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.AddOrUpdateSceneDevices(new_ds.devicesId, UserID, SingletonMonoBehaviour<HomeMapViewer>.Instance.ProjectId, tempData1, (result) =>
+			StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.AddOrUpdateSceneDevices(new_ds.devicesId, UserID, SingletonMonoBehaviour<HomeMapViewer>.Instance.ProjectId, newDataJson, (result) =>
 			{
 				if (result != null && result.IsOK())
 				{
@@ -1083,22 +1083,22 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		isCompelet = true;
 	}
 
-	public void SendDevInfo(DevicesDataVo data, int num)
+	public void SendDevInfo(DevicesDataVo data, int deviceIndex)
 	{
 		DevicInfo devInfo = new DevicInfo ();
 		devInfo.id = installid;
 		
-		DevicesDataVo data2 = new DevicesDataVo ();
+		DevicesDataVo deviceData = new DevicesDataVo ();
 
-		data2.devices.Add (data.devices[num]);
+		deviceData.devices.Add (data.devices[deviceIndex]);
 		for (int j = 0; j < data.boards.Count; j++) {
 
-			if (data.boards[j].parentSN == data.devices[num].sNumber) {
-				data2.boards.Add (data.boards [j]);
+			if (data.boards[j].parentSN == data.devices[deviceIndex].sNumber) {
+				deviceData.boards.Add (data.boards [j]);
 			for (int k = 0; k < data.plugs.Count; k++) {
 
 				if (data.boards [j].sNumber == data.plugs [k].parentSN) {
-					data2.plugs.Add (data.plugs [k]);
+					deviceData.plugs.Add (data.plugs [k]);
 				}
 			}
 			}
@@ -1106,13 +1106,13 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 		for (int k = 0; k < data.plugs.Count; k++) {
 			
-			if (data.plugs [k].parentSN == data.devices[num].sNumber) {
-				data2.plugs.Add (data.plugs [k]);
+			if (data.plugs [k].parentSN == data.devices[deviceIndex].sNumber) {
+				deviceData.plugs.Add (data.plugs [k]);
 			}
 		}
 
 
-		devInfo.metaData = data2;
+		devInfo.metaData = deviceData;
 
 		string devInfoMessage = JsonUtility.ToJson(devInfo);
 		udpSend1.devInfo.Add(devInfoMessage);
@@ -1147,7 +1147,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 	{
 		CancelInvoke ("sendLinInfo");
 		linkid++;
-		int num = 0;
+		int batchCount = 0;
 
 		if(listLanData.Count == 0)
 		{
@@ -1161,38 +1161,38 @@ public class VRController : SingletonMonoBehaviour<VRController>
 			return;
 		}
 		List<LanData> lds = new List<LanData> ();
-		List<LanData> lds1 = new List<LanData> ();
+		List<LanData> batch = new List<LanData> ();
 		for(int i = 0; i < listLanData.Count; i++) {
 			lds.Add (listLanData[i]);
 		}
 
 		while (lds.Count > 0) {
-			lds1.Add (lds [0]);
+			batch.Add (lds [0]);
 			lds.RemoveAt (0);
-			num++;
-			if (num == 3) {
-				num = 0;
+			batchCount++;
+			if (batchCount == 3) {
+				batchCount = 0;
 				LinkInfo linkInfo = new LinkInfo ();
 				LansDataVo data = new LansDataVo ();
 				linkInfo.id = linkid;
 
-				data.InitData (lds1);
+				data.InitData (batch);
 				linkInfo.metaData = data;
 				string linkInfoMessage = JsonUtility.ToJson(linkInfo);
 				udpSend1.lineInfo.Add(linkInfoMessage);
-				lds1.Clear ();
+				batch.Clear ();
 			}
 		}
-		if (lds1.Count > 0) {
+		if (batch.Count > 0) {
 			LinkInfo linkInfo = new LinkInfo ();
 			LansDataVo data = new LansDataVo ();
 			linkInfo.id = linkid;
 
-			data.InitData (lds1);
+			data.InitData (batch);
 			linkInfo.metaData = data;
 			string linkInfoMessage = JsonUtility.ToJson(linkInfo);
 			udpSend1.lineInfo.Add(linkInfoMessage);
-			lds1.Clear ();
+			batch.Clear ();
 		}
 		
 	}
@@ -1428,12 +1428,12 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 	public void AddLanData(LanData data, string dataId)
 	{
-		LanData listLanId = null;
+		LanData existing = null;
 		if (!string.IsNullOrEmpty(dataId))
 		{
-			listLanId = listLanData.Find(ele => ele.sNumber == dataId);
+			existing = listLanData.Find(ele => ele.sNumber == dataId);
 		}
-		if (listLanId == null)
+		if (existing == null)
 		{ 
 			listLanData.Add(data);
 		}
@@ -1973,20 +1973,20 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 	public byte[] GetShotData ()
 	{
-		float XX = 0;
-		float wIDTH = 128;
-		float MaxWidth = Screen.width * wIDTH / Screen.height;
-		int difDis = (int)(XX * MaxWidth / Screen.width);
-		difDis += (int)((MaxWidth - difDis - wIDTH) / 2);
+		float offsetX = 0;
+		float shotSize = 128;
+		float maxWidth = Screen.width * shotSize / Screen.height;
+		int difDis = (int)(offsetX * maxWidth / Screen.width);
+		difDis += (int)((maxWidth - difDis - shotSize) / 2);
 		difDis = Mathf.Max (0, difDis);
 
-		float bigWidth = wIDTH;
-		Rect screenShotRect = new Rect(difDis, 0, bigWidth , wIDTH);
+		float bigWidth = shotSize;
+		Rect screenShotRect = new Rect(difDis, 0, bigWidth , shotSize);
 
 
 		Camera cm = camShot;
 		RenderTexture rtOld = cm.targetTexture;
-		RenderTexture rt = new RenderTexture((int)MaxWidth, (int)screenShotRect.height, 0);
+		RenderTexture rt = new RenderTexture((int)maxWidth, (int)screenShotRect.height, 0);
 		cm.targetTexture = rt;
 		cm.Render();
 
