@@ -645,9 +645,9 @@ public class UIController : SingletonMonoBehaviour<UIController>, IPointerEnterH
             Application.CancelQuit();
 
             closeConfirm = true;
-            SingletonMonoBehaviour<AlertPanel>.Instance.Confirm("<color=#ff0000>数据还未全部保存,确定要现在退出吗?</color>",new UnityEngine.Events.UnityAction<string>((value)=>{
+            SingletonMonoBehaviour<AlertPanel>.Instance.Confirm("<color=#ff0000>数据还未全部保存,确定要现在退出吗?</color>",(value)=>{
                 SingletonMonoBehaviour<VRController>.Instance.DoExit();
-            }),() =>
+            },() =>
             {
                 closeConfirm = false;
             });

@@ -1465,13 +1465,13 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		seletedGoid = pv.gameObject.GetComponentInParent<CabinetView>();
 		if(seletedGoid)
 		{
-			tempCorner.CabinetName = ((CabinetView)seletedGoid).title;
+			tempCorner.CabinetName = seletedGoid.title;
 			tempCorner.CabinetSN = seletedGoid.sNumber;
-			if (((CabinetView)seletedGoid).title.Contains ("CIR") || ((CabinetView)seletedGoid).title.Contains ("调度台")) {
+			if (seletedGoid.title.Contains ("CIR") || seletedGoid.title.Contains ("调度台")) {
 				tempCorner.DeviceName = seletedGoid.title;
 				tempCorner.DeviceSN = (seletedGoid).sNumber;
 				tempCorner.DeviceType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
-			} else if (((CabinetView)seletedGoid).title.Contains ("摄像头") || ((CabinetView)seletedGoid).title.Contains ("视频终端")) {
+			} else if (seletedGoid.title.Contains ("摄像头") || seletedGoid.title.Contains ("视频终端")) {
 				tempCorner.DeviceName = seletedGoid.title;
 				tempCorner.DeviceSN = (seletedGoid).sNumber;
 				tempCorner.DeviceType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
@@ -1482,14 +1482,14 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		{
 			tempCorner.DeviceName = seletedGoid.title;
 			tempCorner.DeviceSN = seletedGoid.sNumber;
-			tempCorner.DeviceType = ((DeviceView)seletedGoid).GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			tempCorner.DeviceType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
 		}
 		seletedGoid = pv.gameObject.GetComponentInParent<BoardView>();
 		if(seletedGoid)
 		{
 			tempCorner.BoardSlotNumber = ((BoardView)seletedGoid).slotNumber;
 			tempCorner.BoardSN = seletedGoid.sNumber;
-			tempCorner.BoardType = ((BoardView)seletedGoid).GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			tempCorner.BoardType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
 		}
 		seletedGoid = pv.gameObject.GetComponentInParent<PowerView>();
 		if(seletedGoid)
@@ -2204,7 +2204,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 	void ChangePilotLightMode(BoardView bd,int state)
 	{
-		var pl =(PilotLightView)bd.GetComponentInChildren<PilotLightView>();
+		var pl =bd.GetComponentInChildren<PilotLightView>();
 		if (pl != null)
 			pl.SetLightMode(state);
 	}
