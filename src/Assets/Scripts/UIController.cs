@@ -369,17 +369,17 @@ public class UIController : SingletonMonoBehaviour<UIController>, IPointerEnterH
     {
         int index = 0;
         string title = string.Empty;
-        List<string> list = new List<string>(mapTitles.ToArray());
-        list.Reverse();
-        list.ForEach(ss =>
+        List<string> titles = new List<string>(mapTitles.ToArray());
+        titles.Reverse();
+        titles.ForEach(part =>
         {
             if (index == 0)
             {
-                title = ss;
+                title = part;
             }
             else
             {
-                title = title + "/" + ss;
+                title = title + "/" + part;
             }
             index++;
         });
@@ -549,7 +549,7 @@ public class UIController : SingletonMonoBehaviour<UIController>, IPointerEnterH
     /// </summary>
     public void CheckSaveData(bool isDirectExit)
     {
-        bool flag = true;
+        bool allSaved = true;
         if (!SingletonMonoBehaviour<VRController>.Instance.loadFinish)
         {
             closeConfirm = true;
@@ -593,7 +593,7 @@ public class UIController : SingletonMonoBehaviour<UIController>, IPointerEnterH
         {
             if (!SingletonMonoBehaviour<VRController>.Instance.listDevices_scenes[i].flag)
             {
-                flag = false;
+                allSaved = false;
                 SingletonMonoBehaviour<VRController>.Instance.listDevices_scenes[i].flag = true;
                 string data = JsonUtility.ToJson(SingletonMonoBehaviour<VRController>.Instance.listDevices_scenes[i]);
                 SingletonMonoBehaviour<VRController>.Instance.listDevices_scenes[i].flag = false;
@@ -613,19 +613,19 @@ public class UIController : SingletonMonoBehaviour<UIController>, IPointerEnterH
 
         //****************************site***********************************
         VRController.ConnectionsChanged = true;
-        LansDataVo data1 = new LansDataVo();
-        data1.InitData(SingletonMonoBehaviour<VRController>.Instance.listLanData);
-        string dataStr1 = JsonUtility.ToJson(data1);
-        if (dataStr1 != SingletonMonoBehaviour<VRController>.Instance.landataStr)
+        LansDataVo lansData = new LansDataVo();
+        lansData.InitData(SingletonMonoBehaviour<VRController>.Instance.listLanData);
+        string lansJson = JsonUtility.ToJson(lansData);
+        if (lansJson != SingletonMonoBehaviour<VRController>.Instance.landataStr)
         {
-            flag = false;
+            allSaved = false;
             StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.AddOrUpdateConnection(SingletonMonoBehaviour<VRController>.Instance.connectionId, VRController.UserID,
-                SingletonMonoBehaviour<HomeMapViewer>.Instance.ProjectId, dataStr1, (HttpResult result) =>
+                SingletonMonoBehaviour<HomeMapViewer>.Instance.ProjectId, lansJson, (HttpResult result) =>
                 {
                     if (result != null && result.IsOK())
                     {
                         SingletonMonoBehaviour<VRController>.Instance.connectionId = result.Data;
-                        SingletonMonoBehaviour<VRController>.Instance.landataStr = dataStr1;
+                        SingletonMonoBehaviour<VRController>.Instance.landataStr = lansJson;
                     }
                 }));
         }
@@ -633,14 +633,14 @@ public class UIController : SingletonMonoBehaviour<UIController>, IPointerEnterH
         //****************************point***********************************
         if (!SingletonMonoBehaviour<HomeMapViewer>.Instance.isScussces)
         {
-            flag = false;
+            allSaved = false;
             HomeMapViewer.MapDataChanged = true;
             SingletonMonoBehaviour<HomeMapViewer>.Instance.SaveMarks();//点位数据保存
         }
         else {
             SingletonMonoBehaviour<VRController>.Instance.SaveLocalData();
         }
-        if (!flag && !isDirectExit)
+        if (!allSaved && !isDirectExit)
         {
             Application.CancelQuit();
 
