@@ -640,9 +640,9 @@ public class HomeMapViewer : SingletonMonoBehaviour<HomeMapViewer>, IDropHandler
                 LanView2D lan = listLan2DViews.Find((lv) => lv.Contains(c1, c2));
                 if (lan == null)
                 {
-                    GameObject obj = Instantiate(lan2DPrefab);
-                    obj.transform.SetParent(lanParent);
-                    LanView2D comLan = obj.GetComponent<LanView2D>();
+                    GameObject lanGo = Instantiate(lan2DPrefab);
+                    lanGo.transform.SetParent(lanParent);
+                    LanView2D comLan = lanGo.GetComponent<LanView2D>();
                     comLan.SetTargets(c1.transform, c2.transform, ld);
                     listLan2DViews.Add(comLan);
                 }
@@ -680,8 +680,8 @@ public class HomeMapViewer : SingletonMonoBehaviour<HomeMapViewer>, IDropHandler
         _lvd = lvd;
         _lvd.LighterOn();
         isShow = true;
-        LinksPanel linksPanel2 = SingletonMonoBehaviour<LinksPanel>.Instance;
-        linksPanel2.Show(_lvd.LD, () =>
+        LinksPanel linksPanel = SingletonMonoBehaviour<LinksPanel>.Instance;
+        linksPanel.Show(_lvd.LD, () =>
         {
             _lvd.LightOff();
         });
