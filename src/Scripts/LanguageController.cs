@@ -29,10 +29,10 @@ public class LanguageController : SingletonMonoBehaviour<LanguageController>
     {
         if (lanType == Language.Chinese)
         {
-            var a = CtoEDic.FirstOrDefault(x => x.Value == tempValue).Key;
-            if (a != null)
+            var key = CtoEDic.FirstOrDefault(x => x.Value == tempValue).Key;
+            if (key != null)
             {
-                return a;
+                return key;
             }
         }
         else
@@ -79,15 +79,15 @@ public class LanguageController : SingletonMonoBehaviour<LanguageController>
         {
             return;
         }
-        string tempAbPath1 = "C:/Users/Administrator/Desktop/" + tempPath;
-        string toPath = Path.ChangeExtension(tempAbPath1, ".db");  // Desktop/StreamingAssets/10001/1001/1003.txt
+        string fromPath = "C:/Users/Administrator/Desktop/" + tempPath;
+        string toPath = Path.ChangeExtension(fromPath, ".db");  // Desktop/StreamingAssets/10001/1001/1003.txt
         try
         {
-            File.Move(tempAbPath1, toPath);
+            File.Move(fromPath, toPath);
         }
         catch
         {
-            print(tempAbPath1);
+            print(fromPath);
         }
     }
 
@@ -97,8 +97,8 @@ public class LanguageController : SingletonMonoBehaviour<LanguageController>
     [ContextMenu("添加Textplus")]
     public void GetAllText()
     {
-        var obj = Resources.FindObjectsOfTypeAll<GameObject>();
-        foreach (var item in obj)
+        var gameObjects = Resources.FindObjectsOfTypeAll<GameObject>();
+        foreach (var item in gameObjects)
         {
             if (!item.GetComponent<TextPlus>() && item.GetComponent<Text>())
             {
