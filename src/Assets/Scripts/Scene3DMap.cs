@@ -53,12 +53,12 @@ public class Scene3DMap : MonoBehaviour {
             if (uibe1 != null && uibe2 != null) {
                 var lv = listLanViews.Find (v=> v.Contains (uibe1,uibe2));
                 if (lv == null) {
-                    GameObject lv2 = Instantiate (VRController.Instance.curveRendererAtScene3D);
-                    lv2.transform.SetParent (lanViewParent_scene);
-                    lv2.transform.position =Vector3.zero;
-                    LanView_Scene3D temlv = lv2.GetComponent<LanView_Scene3D> ();
-                    temlv.SetTargets (uibe1.topPos.transform, uibe2.topPos.transform, ld);
-                    listLanViews.Add (temlv);
+                    GameObject lanViewGo = Instantiate (VRController.Instance.curveRendererAtScene3D);
+                    lanViewGo.transform.SetParent (lanViewParent_scene);
+                    lanViewGo.transform.position =Vector3.zero;
+                    LanView_Scene3D newLanView = lanViewGo.GetComponent<LanView_Scene3D> ();
+                    newLanView.SetTargets (uibe1.topPos.transform, uibe2.topPos.transform, ld);
+                    listLanViews.Add (newLanView);
                 }
             } else {
                 notFindLans.Add (ld);
