@@ -2001,9 +2001,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		RenderTexture.active = null;
 		Destroy(rt);
 
-		byte[] b = screenShot.EncodeToPNG ();
-
-		return b;
+		return screenShot.EncodeToPNG ();
 
 	}
 
