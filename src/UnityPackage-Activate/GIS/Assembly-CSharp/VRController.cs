@@ -552,17 +552,17 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		if (go == null)
 			return;
 
-		AttachBase ss = go.GetComponent<AttachBase>();
+		AttachBase selected = go.GetComponent<AttachBase>();
 		var currRoom = SingletonMonoBehaviour<DrawHelper>.Instance.CurrRoom;
 
-		if (ss is CabinetView && listCabinet.Contains(ss))
+		if (selected is CabinetView && listCabinet.Contains(selected))
 		{
-			listCabinet.Remove(ss);
-			for (int i = 0; i < ss.transform.childCount; i++)
+			listCabinet.Remove(selected);
+			for (int i = 0; i < selected.transform.childCount; i++)
 			{
-				if (ss.transform.GetChild(i).GetComponent<AttachBase>() && listCabinet.Contains(ss.transform.GetChild(i).GetComponent<AttachBase>()))
+				if (selected.transform.GetChild(i).GetComponent<AttachBase>() && listCabinet.Contains(selected.transform.GetChild(i).GetComponent<AttachBase>()))
 				{
-					listCabinet.Remove(ss.transform.GetChild(i).GetComponent<AttachBase>());
+					listCabinet.Remove(selected.transform.GetChild(i).GetComponent<AttachBase>());
 				}
 			}
 		}
@@ -609,26 +609,26 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		if (go == null)
 			return;
 
-		AttachBase ss = go.GetComponent<AttachBase>();
-		if (ss == null && SingletonMonoBehaviour<DrawHelper>.Instance.currBuildComSelected.GetComponent<DeviceItemView_prefab>().data.type != ComType.ins)
+		AttachBase selected = go.GetComponent<AttachBase>();
+		if (selected == null && SingletonMonoBehaviour<DrawHelper>.Instance.currBuildComSelected.GetComponent<DeviceItemView_prefab>().data.type != ComType.ins)
 			return;
 
 		SingletonMonoBehaviour<AlertPanel>.Instance.Confirm ("确定删除?", delegate(string value) {
 			var currRoom = SingletonMonoBehaviour<DrawHelper>.Instance.CurrRoom;
 
-			if (listCabinet.Contains(ss))
+			if (listCabinet.Contains(selected))
 			{
-				listCabinet.Remove(ss);
-				for (int i = 0; i < ss.transform.childCount; i++)
+				listCabinet.Remove(selected);
+				for (int i = 0; i < selected.transform.childCount; i++)
 				{
-					if (ss.transform.GetChild(i).GetComponent<AttachBase>() && listCabinet.Contains(ss.transform.GetChild(i).GetComponent<AttachBase>()))
+					if (selected.transform.GetChild(i).GetComponent<AttachBase>() && listCabinet.Contains(selected.transform.GetChild(i).GetComponent<AttachBase>()))
 					{
-						listCabinet.Remove(ss.transform.GetChild(i).GetComponent<AttachBase>());
-						for (int j = 0; j < ss.transform.GetChild(i).childCount; j++)
+						listCabinet.Remove(selected.transform.GetChild(i).GetComponent<AttachBase>());
+						for (int j = 0; j < selected.transform.GetChild(i).childCount; j++)
 						{
-							if (ss.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>() && listCabinet.Contains(ss.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>()))
+							if (selected.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>() && listCabinet.Contains(selected.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>()))
 							{
-								listCabinet.Remove(ss.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>());
+								listCabinet.Remove(selected.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>());
 							}
 						}
 					}
@@ -640,7 +640,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 				AttachBase ab = go.transform.parent.GetComponent<AttachBase>();
 				if(ab)
 				{
-					ab.childs.Remove(ss);
+					ab.childs.Remove(selected);
 				}
 			}
 
@@ -1461,42 +1461,42 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		tempCorner.RoomFirstName =  RoomFirstName;
 		tempCorner.RoomSecondName =  RoomSecondName;
 
-		AttachBase seletedGoid = null;
-		seletedGoid = pv.gameObject.GetComponentInParent<CabinetView>();
-		if(seletedGoid)
+		AttachBase owner = null;
+		owner = pv.gameObject.GetComponentInParent<CabinetView>();
+		if(owner)
 		{
-			tempCorner.CabinetName = seletedGoid.title;
-			tempCorner.CabinetSN = seletedGoid.sNumber;
-			if (seletedGoid.title.Contains ("CIR") || seletedGoid.title.Contains ("调度台")) {
-				tempCorner.DeviceName = seletedGoid.title;
-				tempCorner.DeviceSN = (seletedGoid).sNumber;
-				tempCorner.DeviceType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
-			} else if (seletedGoid.title.Contains ("摄像头") || seletedGoid.title.Contains ("视频终端")) {
-				tempCorner.DeviceName = seletedGoid.title;
-				tempCorner.DeviceSN = (seletedGoid).sNumber;
-				tempCorner.DeviceType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			tempCorner.CabinetName = owner.title;
+			tempCorner.CabinetSN = owner.sNumber;
+			if (owner.title.Contains ("CIR") || owner.title.Contains ("调度台")) {
+				tempCorner.DeviceName = owner.title;
+				tempCorner.DeviceSN = (owner).sNumber;
+				tempCorner.DeviceType = owner.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			} else if (owner.title.Contains ("摄像头") || owner.title.Contains ("视频终端")) {
+				tempCorner.DeviceName = owner.title;
+				tempCorner.DeviceSN = (owner).sNumber;
+				tempCorner.DeviceType = owner.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
 			}
 		}
-		seletedGoid = pv.gameObject.GetComponentInParent<DeviceView>();
-		if(seletedGoid)
+		owner = pv.gameObject.GetComponentInParent<DeviceView>();
+		if(owner)
 		{
-			tempCorner.DeviceName = seletedGoid.title;
-			tempCorner.DeviceSN = seletedGoid.sNumber;
-			tempCorner.DeviceType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			tempCorner.DeviceName = owner.title;
+			tempCorner.DeviceSN = owner.sNumber;
+			tempCorner.DeviceType = owner.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
 		}
-		seletedGoid = pv.gameObject.GetComponentInParent<BoardView>();
-		if(seletedGoid)
+		owner = pv.gameObject.GetComponentInParent<BoardView>();
+		if(owner)
 		{
-			tempCorner.BoardSlotNumber = ((BoardView)seletedGoid).slotNumber;
-			tempCorner.BoardSN = seletedGoid.sNumber;
-			tempCorner.BoardType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			tempCorner.BoardSlotNumber = ((BoardView)owner).slotNumber;
+			tempCorner.BoardSN = owner.sNumber;
+			tempCorner.BoardType = owner.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
 		}
-		seletedGoid = pv.gameObject.GetComponentInParent<PowerView>();
-		if(seletedGoid)
+		owner = pv.gameObject.GetComponentInParent<PowerView>();
+		if(owner)
 		{
-			tempCorner.DeviceName = seletedGoid.title;
-			tempCorner.DeviceSN = seletedGoid.sNumber;
-			tempCorner.DeviceType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			tempCorner.DeviceName = owner.title;
+			tempCorner.DeviceSN = owner.sNumber;
+			tempCorner.DeviceType = owner.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
 			
 		}
 		tempCorner.PortName = pv.data.title;
@@ -2132,8 +2132,8 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 	public GameObject FindSender(string sn)
 	{
-		AttachBase [] ss = (AttachBase[])FindObjectsOfType (typeof(AttachBase));
-		foreach (AttachBase item in ss) {
+		AttachBase [] attaches = (AttachBase[])FindObjectsOfType (typeof(AttachBase));
+		foreach (AttachBase item in attaches) {
 			if (item.sNumber == sn) {
 				if(item.name == "0094_Cabine_CIR(Clone)")
 					continue;
