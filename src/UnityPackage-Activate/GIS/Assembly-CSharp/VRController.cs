@@ -1921,7 +1921,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		int lengthForwardSeg = Mathf.CeilToInt(Vector3.Distance(leftPoint, leftForwardPoint) / forwardUnit);
 		Vector3 forwardStep = (leftForwardPoint - leftPoint) / lengthForwardSeg;
 
-		int lengthForwardSeg2 = Mathf.RoundToInt(Vector3.Distance(leftPoint, leftForwardPoint) / boundLineFrame.size.z);
+		int forwardFrameSeg = Mathf.RoundToInt(Vector3.Distance(leftPoint, leftForwardPoint) / boundLineFrame.size.z);
 
 		for (int i = 0; i < lengthForwardSeg; i++)
 		{
@@ -1943,8 +1943,8 @@ public class VRController : SingletonMonoBehaviour<VRController>
 			}
 		}
 
-		forwardStep = (leftForwardPoint - leftPoint) / lengthForwardSeg2;
-		for(int i = 0 ; i <= lengthForwardSeg2; i++)
+		forwardStep = (leftForwardPoint - leftPoint) / forwardFrameSeg;
+		for(int i = 0 ; i <= forwardFrameSeg; i++)
 		{
 			var vLineFrame = Instantiate(lineFrameFaceRenderer);
 			vLineFrame.transform.SetParent(lineFrameParent);
