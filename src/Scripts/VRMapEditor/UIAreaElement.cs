@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class UIAreaElement : PreciseClickMonoBehaviour, IVo, IPointerEnterHandler, IPointerExitHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     public MapScene scene = MapScene.MainScene;
-    private string tTitle = string.Empty;
+    private string baseTitle = string.Empty;
 
     [SerializeField] private AreaMarkData markData;
 
@@ -134,7 +134,7 @@ public class UIAreaElement : PreciseClickMonoBehaviour, IVo, IPointerEnterHandle
 
     public void SetData(SubMenu data)
     {
-        this.tTitle = data.title;
+        this.baseTitle = data.title;
         //这里需要重新赋值
         markData.title = data.title;
         markData.iconType = data.iconType;
@@ -160,7 +160,7 @@ public class UIAreaElement : PreciseClickMonoBehaviour, IVo, IPointerEnterHandle
     }
     private string GetNewTitle(List<UIAreaElement> listMarks)
     {
-        string newTitle = this.tTitle + UnityEngine.Random.Range(1, 1000);
+        string newTitle = this.baseTitle + UnityEngine.Random.Range(1, 1000);
         var newMark = listMarks.Find((ele) =>
         {
             return ele.GetData().title == newTitle;
@@ -202,8 +202,8 @@ public class UIAreaElement : PreciseClickMonoBehaviour, IVo, IPointerEnterHandle
 
     bool HasName(string theName)
     {
-        var name = HomeMapViewer.Instance.listMarks.Find((ele) => { return ele.GetData().title == theName; });
-        return name != null;
+        var mark = HomeMapViewer.Instance.listMarks.Find((ele) => { return ele.GetData().title == theName; });
+        return mark != null;
     }
     public void DoChangeName()
     {
