@@ -113,10 +113,10 @@ public class LanguageController : SingletonMonoBehaviour<LanguageController>
     public void ChangeLanguage()
     {
         lanType = lanType == Language.Chinese ? Language.English : Language.Chinese;
-        var text = FindObjectsOfType<TextPlus>();
-        for (int i = 0; i < text.Length; i++)
+        var texts = FindObjectsOfType<TextPlus>();
+        for (int i = 0; i < texts.Length; i++)
         {
-            text[i].Reflash();
+            texts[i].Reflash();
         }
 
         for (int i = 0; i < textObjects.Count; i++)
@@ -142,10 +142,10 @@ public class LanguageController : SingletonMonoBehaviour<LanguageController>
     public void Awake()
     {
         ReadLanguage();
-        var text = FindObjectsOfType<TextPlus>();
-        for (int i = 0; i < text.Length; i++)
+        var texts = FindObjectsOfType<TextPlus>();
+        for (int i = 0; i < texts.Length; i++)
         {
-            text[i].Reflash();
+            texts[i].Reflash();
         }
 
         for (int i = 0; i < textObjects.Count; i++)
