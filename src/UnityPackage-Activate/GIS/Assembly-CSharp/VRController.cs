@@ -163,9 +163,9 @@ public class VRController : SingletonMonoBehaviour<VRController>
 			udpReceive.init();
 		}
 
-		StartInit StartMessage = new StartInit();
-		string StartMessage3 = JsonUtility.ToJson(StartMessage);
-		udpSend1.sendString(StartMessage3);
+		StartInit startMessage = new StartInit();
+		string startMessageJson = JsonUtility.ToJson(startMessage);
+		udpSend1.sendString(startMessageJson);
 	}
 
 
@@ -552,17 +552,17 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		if (go == null)
 			return;
 
-		AttachBase ss = go.GetComponent<AttachBase>();
+		AttachBase selected = go.GetComponent<AttachBase>();
 		var currRoom = SingletonMonoBehaviour<DrawHelper>.Instance.CurrRoom;
 
-		if (ss is CabinetView && listCabinet.Contains(ss))
+		if (selected is CabinetView && listCabinet.Contains(selected))
 		{
-			listCabinet.Remove(ss);
-			for (int i = 0; i < ss.transform.childCount; i++)
+			listCabinet.Remove(selected);
+			for (int i = 0; i < selected.transform.childCount; i++)
 			{
-				if (ss.transform.GetChild(i).GetComponent<AttachBase>() && listCabinet.Contains(ss.transform.GetChild(i).GetComponent<AttachBase>()))
+				if (selected.transform.GetChild(i).GetComponent<AttachBase>() && listCabinet.Contains(selected.transform.GetChild(i).GetComponent<AttachBase>()))
 				{
-					listCabinet.Remove(ss.transform.GetChild(i).GetComponent<AttachBase>());
+					listCabinet.Remove(selected.transform.GetChild(i).GetComponent<AttachBase>());
 				}
 			}
 		}
@@ -609,26 +609,26 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		if (go == null)
 			return;
 
-		AttachBase ss = go.GetComponent<AttachBase>();
-		if (ss == null && SingletonMonoBehaviour<DrawHelper>.Instance.currBuildComSelected.GetComponent<DeviceItemView_prefab>().data.type != ComType.ins)
+		AttachBase selected = go.GetComponent<AttachBase>();
+		if (selected == null && SingletonMonoBehaviour<DrawHelper>.Instance.currBuildComSelected.GetComponent<DeviceItemView_prefab>().data.type != ComType.ins)
 			return;
 
 		SingletonMonoBehaviour<AlertPanel>.Instance.Confirm ("确定删除?", delegate(string value) {
 			var currRoom = SingletonMonoBehaviour<DrawHelper>.Instance.CurrRoom;
 
-			if (listCabinet.Contains(ss))
+			if (listCabinet.Contains(selected))
 			{
-				listCabinet.Remove(ss);
-				for (int i = 0; i < ss.transform.childCount; i++)
+				listCabinet.Remove(selected);
+				for (int i = 0; i < selected.transform.childCount; i++)
 				{
-					if (ss.transform.GetChild(i).GetComponent<AttachBase>() && listCabinet.Contains(ss.transform.GetChild(i).GetComponent<AttachBase>()))
+					if (selected.transform.GetChild(i).GetComponent<AttachBase>() && listCabinet.Contains(selected.transform.GetChild(i).GetComponent<AttachBase>()))
 					{
-						listCabinet.Remove(ss.transform.GetChild(i).GetComponent<AttachBase>());
-						for (int j = 0; j < ss.transform.GetChild(i).childCount; j++)
+						listCabinet.Remove(selected.transform.GetChild(i).GetComponent<AttachBase>());
+						for (int j = 0; j < selected.transform.GetChild(i).childCount; j++)
 						{
-							if (ss.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>() && listCabinet.Contains(ss.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>()))
+							if (selected.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>() && listCabinet.Contains(selected.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>()))
 							{
-								listCabinet.Remove(ss.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>());
+								listCabinet.Remove(selected.transform.GetChild(i).GetChild(j).GetComponent<AttachBase>());
 							}
 						}
 					}
@@ -640,7 +640,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 				AttachBase ab = go.transform.parent.GetComponent<AttachBase>();
 				if(ab)
 				{
-					ab.childs.Remove(ss);
+					ab.childs.Remove(selected);
 				}
 			}
 
@@ -998,10 +998,10 @@ public class VRController : SingletonMonoBehaviour<VRController>
 				listDevices_scenes.Remove(exist_scene);
 				new_ds.devicesId = exist_scene.devicesId;
 			}
-			string tempData1 = JsonUtility.ToJson(new_ds);
+			string newDataJson = JsonUtility.ToJson(new_ds);
 			new_ds.flag = false;
 			listDevices_scenes.Add(new_ds);
-			StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.AddOrUpdateSceneDevices(new_ds.devicesId, UserID, SingletonMonoBehaviour<HomeMapViewer>.Instance.ProjectId, tempData1, (result) =>
+			StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.AddOrUpdateSceneDevices(new_ds.devicesId, UserID, SingletonMonoBehaviour<HomeMapViewer>.Instance.ProjectId, newDataJson, (result) =>
 			{
 				if (result != null && result.IsOK())
 				{
@@ -1083,22 +1083,22 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		isCompelet = true;
 	}
 
-	public void SendDevInfo(DevicesDataVo data, int num)
+	public void SendDevInfo(DevicesDataVo data, int deviceIndex)
 	{
 		DevicInfo devInfo = new DevicInfo ();
 		devInfo.id = installid;
 		
-		DevicesDataVo data2 = new DevicesDataVo ();
+		DevicesDataVo deviceData = new DevicesDataVo ();
 
-		data2.devices.Add (data.devices[num]);
+		deviceData.devices.Add (data.devices[deviceIndex]);
 		for (int j = 0; j < data.boards.Count; j++) {
 
-			if (data.boards[j].parentSN == data.devices[num].sNumber) {
-				data2.boards.Add (data.boards [j]);
+			if (data.boards[j].parentSN == data.devices[deviceIndex].sNumber) {
+				deviceData.boards.Add (data.boards [j]);
 			for (int k = 0; k < data.plugs.Count; k++) {
 
 				if (data.boards [j].sNumber == data.plugs [k].parentSN) {
-					data2.plugs.Add (data.plugs [k]);
+					deviceData.plugs.Add (data.plugs [k]);
 				}
 			}
 			}
@@ -1106,13 +1106,13 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 		for (int k = 0; k < data.plugs.Count; k++) {
 			
-			if (data.plugs [k].parentSN == data.devices[num].sNumber) {
-				data2.plugs.Add (data.plugs [k]);
+			if (data.plugs [k].parentSN == data.devices[deviceIndex].sNumber) {
+				deviceData.plugs.Add (data.plugs [k]);
 			}
 		}
 
 
-		devInfo.metaData = data2;
+		devInfo.metaData = deviceData;
 
 		string devInfoMessage = JsonUtility.ToJson(devInfo);
 		udpSend1.devInfo.Add(devInfoMessage);
@@ -1147,7 +1147,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 	{
 		CancelInvoke ("sendLinInfo");
 		linkid++;
-		int num = 0;
+		int batchCount = 0;
 
 		if(listLanData.Count == 0)
 		{
@@ -1161,38 +1161,38 @@ public class VRController : SingletonMonoBehaviour<VRController>
 			return;
 		}
 		List<LanData> lds = new List<LanData> ();
-		List<LanData> lds1 = new List<LanData> ();
+		List<LanData> batch = new List<LanData> ();
 		for(int i = 0; i < listLanData.Count; i++) {
 			lds.Add (listLanData[i]);
 		}
 
 		while (lds.Count > 0) {
-			lds1.Add (lds [0]);
+			batch.Add (lds [0]);
 			lds.RemoveAt (0);
-			num++;
-			if (num == 3) {
-				num = 0;
+			batchCount++;
+			if (batchCount == 3) {
+				batchCount = 0;
 				LinkInfo linkInfo = new LinkInfo ();
 				LansDataVo data = new LansDataVo ();
 				linkInfo.id = linkid;
 
-				data.InitData (lds1);
+				data.InitData (batch);
 				linkInfo.metaData = data;
 				string linkInfoMessage = JsonUtility.ToJson(linkInfo);
 				udpSend1.lineInfo.Add(linkInfoMessage);
-				lds1.Clear ();
+				batch.Clear ();
 			}
 		}
-		if (lds1.Count > 0) {
+		if (batch.Count > 0) {
 			LinkInfo linkInfo = new LinkInfo ();
 			LansDataVo data = new LansDataVo ();
 			linkInfo.id = linkid;
 
-			data.InitData (lds1);
+			data.InitData (batch);
 			linkInfo.metaData = data;
 			string linkInfoMessage = JsonUtility.ToJson(linkInfo);
 			udpSend1.lineInfo.Add(linkInfoMessage);
-			lds1.Clear ();
+			batch.Clear ();
 		}
 		
 	}
@@ -1428,12 +1428,12 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 	public void AddLanData(LanData data, string dataId)
 	{
-		LanData listLanId = null;
+		LanData existing = null;
 		if (!string.IsNullOrEmpty(dataId))
 		{
-			listLanId = listLanData.Find(ele => ele.sNumber == dataId);
+			existing = listLanData.Find(ele => ele.sNumber == dataId);
 		}
-		if (listLanId == null)
+		if (existing == null)
 		{ 
 			listLanData.Add(data);
 		}
@@ -1461,42 +1461,42 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		tempCorner.RoomFirstName =  RoomFirstName;
 		tempCorner.RoomSecondName =  RoomSecondName;
 
-		AttachBase seletedGoid = null;
-		seletedGoid = pv.gameObject.GetComponentInParent<CabinetView>();
-		if(seletedGoid)
+		AttachBase owner = null;
+		owner = pv.gameObject.GetComponentInParent<CabinetView>();
+		if(owner)
 		{
-			tempCorner.CabinetName = ((CabinetView)seletedGoid).title;
-			tempCorner.CabinetSN = seletedGoid.sNumber;
-			if (((CabinetView)seletedGoid).title.Contains ("CIR") || ((CabinetView)seletedGoid).title.Contains ("调度台")) {
-				tempCorner.DeviceName = seletedGoid.title;
-				tempCorner.DeviceSN = (seletedGoid).sNumber;
-				tempCorner.DeviceType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
-			} else if (((CabinetView)seletedGoid).title.Contains ("摄像头") || ((CabinetView)seletedGoid).title.Contains ("视频终端")) {
-				tempCorner.DeviceName = seletedGoid.title;
-				tempCorner.DeviceSN = (seletedGoid).sNumber;
-				tempCorner.DeviceType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			tempCorner.CabinetName = owner.title;
+			tempCorner.CabinetSN = owner.sNumber;
+			if (owner.title.Contains ("CIR") || owner.title.Contains ("调度台")) {
+				tempCorner.DeviceName = owner.title;
+				tempCorner.DeviceSN = (owner).sNumber;
+				tempCorner.DeviceType = owner.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			} else if (owner.title.Contains ("摄像头") || owner.title.Contains ("视频终端")) {
+				tempCorner.DeviceName = owner.title;
+				tempCorner.DeviceSN = (owner).sNumber;
+				tempCorner.DeviceType = owner.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
 			}
 		}
-		seletedGoid = pv.gameObject.GetComponentInParent<DeviceView>();
-		if(seletedGoid)
+		owner = pv.gameObject.GetComponentInParent<DeviceView>();
+		if(owner)
 		{
-			tempCorner.DeviceName = seletedGoid.title;
-			tempCorner.DeviceSN = seletedGoid.sNumber;
-			tempCorner.DeviceType = ((DeviceView)seletedGoid).GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			tempCorner.DeviceName = owner.title;
+			tempCorner.DeviceSN = owner.sNumber;
+			tempCorner.DeviceType = owner.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
 		}
-		seletedGoid = pv.gameObject.GetComponentInParent<BoardView>();
-		if(seletedGoid)
+		owner = pv.gameObject.GetComponentInParent<BoardView>();
+		if(owner)
 		{
-			tempCorner.BoardSlotNumber = ((BoardView)seletedGoid).slotNumber;
-			tempCorner.BoardSN = seletedGoid.sNumber;
-			tempCorner.BoardType = ((BoardView)seletedGoid).GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			tempCorner.BoardSlotNumber = ((BoardView)owner).slotNumber;
+			tempCorner.BoardSN = owner.sNumber;
+			tempCorner.BoardType = owner.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
 		}
-		seletedGoid = pv.gameObject.GetComponentInParent<PowerView>();
-		if(seletedGoid)
+		owner = pv.gameObject.GetComponentInParent<PowerView>();
+		if(owner)
 		{
-			tempCorner.DeviceName = seletedGoid.title;
-			tempCorner.DeviceSN = seletedGoid.sNumber;
-			tempCorner.DeviceType = seletedGoid.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
+			tempCorner.DeviceName = owner.title;
+			tempCorner.DeviceSN = owner.sNumber;
+			tempCorner.DeviceType = owner.GetComponent<DeviceItemView_prefab> ().data.DeviceType;
 			
 		}
 		tempCorner.PortName = pv.data.title;
@@ -1921,7 +1921,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		int lengthForwardSeg = Mathf.CeilToInt(Vector3.Distance(leftPoint, leftForwardPoint) / forwardUnit);
 		Vector3 forwardStep = (leftForwardPoint - leftPoint) / lengthForwardSeg;
 
-		int lengthForwardSeg2 = Mathf.RoundToInt(Vector3.Distance(leftPoint, leftForwardPoint) / boundLineFrame.size.z);
+		int forwardFrameSeg = Mathf.RoundToInt(Vector3.Distance(leftPoint, leftForwardPoint) / boundLineFrame.size.z);
 
 		for (int i = 0; i < lengthForwardSeg; i++)
 		{
@@ -1943,8 +1943,8 @@ public class VRController : SingletonMonoBehaviour<VRController>
 			}
 		}
 
-		forwardStep = (leftForwardPoint - leftPoint) / lengthForwardSeg2;
-		for(int i = 0 ; i <= lengthForwardSeg2; i++)
+		forwardStep = (leftForwardPoint - leftPoint) / forwardFrameSeg;
+		for(int i = 0 ; i <= forwardFrameSeg; i++)
 		{
 			var vLineFrame = Instantiate(lineFrameFaceRenderer);
 			vLineFrame.transform.SetParent(lineFrameParent);
@@ -1973,20 +1973,20 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 	public byte[] GetShotData ()
 	{
-		float XX = 0;
-		float wIDTH = 128;
-		float MaxWidth = Screen.width * wIDTH / Screen.height;
-		int difDis = (int)(XX * MaxWidth / Screen.width);
-		difDis += (int)((MaxWidth - difDis - wIDTH) / 2);
+		float offsetX = 0;
+		float shotSize = 128;
+		float maxWidth = Screen.width * shotSize / Screen.height;
+		int difDis = (int)(offsetX * maxWidth / Screen.width);
+		difDis += (int)((maxWidth - difDis - shotSize) / 2);
 		difDis = Mathf.Max (0, difDis);
 
-		float bigWidth = wIDTH;
-		Rect screenShotRect = new Rect(difDis, 0, bigWidth , wIDTH);
+		float bigWidth = shotSize;
+		Rect screenShotRect = new Rect(difDis, 0, bigWidth , shotSize);
 
 
 		Camera cm = camShot;
 		RenderTexture rtOld = cm.targetTexture;
-		RenderTexture rt = new RenderTexture((int)MaxWidth, (int)screenShotRect.height, 0);
+		RenderTexture rt = new RenderTexture((int)maxWidth, (int)screenShotRect.height, 0);
 		cm.targetTexture = rt;
 		cm.Render();
 
@@ -2001,9 +2001,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 		RenderTexture.active = null;
 		Destroy(rt);
 
-		byte[] b = screenShot.EncodeToPNG ();
-
-		return b;
+		return screenShot.EncodeToPNG ();
 
 	}
 
@@ -2134,8 +2132,8 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 	public GameObject FindSender(string sn)
 	{
-		AttachBase [] ss = (AttachBase[])FindObjectsOfType (typeof(AttachBase));
-		foreach (AttachBase item in ss) {
+		AttachBase [] attaches = (AttachBase[])FindObjectsOfType (typeof(AttachBase));
+		foreach (AttachBase item in attaches) {
 			if (item.sNumber == sn) {
 				if(item.name == "0094_Cabine_CIR(Clone)")
 					continue;
@@ -2204,7 +2202,7 @@ public class VRController : SingletonMonoBehaviour<VRController>
 
 	void ChangePilotLightMode(BoardView bd,int state)
 	{
-		var pl =(PilotLightView)bd.GetComponentInChildren<PilotLightView>();
+		var pl =bd.GetComponentInChildren<PilotLightView>();
 		if (pl != null)
 			pl.SetLightMode(state);
 	}
