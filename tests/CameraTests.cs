@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J-CAM: orbit camera, focus helpers, FPS heading, camera speed, follow offset.
+// Orbit camera, focus helpers, FPS heading, camera speed, follow offset.
 public class CameraTests
 {
     static MouseScrollWheel Orbit(out Transform target)

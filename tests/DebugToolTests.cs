@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J-DBG: debug log panel, REST cleanup, test scripts.
+// Debug log panel, REST cleanup, test scripts.
 public class DebugToolTests
 {
     [Fact]

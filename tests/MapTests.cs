@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J-MAP: the home map editor, behind the licence check, loaded from the REST stand-in.
+// The home map editor, behind the licence check, loaded from the REST stand-in.
 public class MapTests
 {
     internal static HomeMapViewer Map { get { return HomeMapViewer.Instance; } }

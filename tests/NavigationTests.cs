@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J-NAV: area, building and room navigation. Additive loads finish with an empty scene here,
+// Area, building and room navigation. Additive loads finish with an empty scene here,
 // so each test builds the area's or room's objects as that scene would hold them.
 public class NavigationTests
 {

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J-PHONE: CIR / dispatcher / PAD phones as a room scene holds them, behind the licence check.
+// CIR / dispatcher / PAD phones as a room scene holds them, behind the licence check.
 public class PhoneTests
 {
     static string T(Transform t) { return t.GetComponent<Text>().text; }

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J-SCN: scenery, animation and small UI helpers as the scenes hold them.
+// Scenery, animation and small UI helpers as the scenes hold them.
 public class SceneryTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Vectrosity;
 using Xunit;
 
-// J-VEC: Vectrosity demo scripts; each line holds the points it was given.
+// Vectrosity demo scripts; each line holds the points it was given.
 public class VectrosityTests
 {
     static VectorLine LineOf(string name)
