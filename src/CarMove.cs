@@ -24,15 +24,15 @@ public class CarMove : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
     {
-        foreach (GameObject obj in Wheels)
+        foreach (GameObject wheel in Wheels)
         {
             if (transform.name == "Bugatti")
             {
-                obj.transform.Rotate(Vector3.right, 1 * Time.deltaTime);
+                wheel.transform.Rotate(Vector3.right, 1 * Time.deltaTime);
             }
             else
             {
-                obj.transform.Rotate(Vector3.down, 1 * Time.deltaTime);
+                wheel.transform.Rotate(Vector3.down, 1 * Time.deltaTime);
             }
         }
     }
