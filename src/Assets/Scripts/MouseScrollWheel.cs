@@ -146,8 +146,8 @@ public class MouseScrollWheel : SingletonMonoBehaviour<MouseScrollWheel>
         {
             //默认2倍最大边框
             var cc = transform.GetComponent<Collider>();
-            var s = cc.bounds.size;
-            maxDistance = Mathf.Max( Mathf.Max( s.x, s.y),s.z)*2;
+            var size = cc.bounds.size;
+            maxDistance = Mathf.Max( Mathf.Max( size.x, size.y),size.z)*2;
         }
         MoveTargetTo(transform.position, maxDistance, callback);
     }
@@ -181,31 +181,31 @@ public class MouseScrollWheel : SingletonMonoBehaviour<MouseScrollWheel>
 
     public static void SetDistances(float max,float min)
     {
-        MouseScrollWheel mm = Current;
-        if(mm != null)
+        MouseScrollWheel wheel = Current;
+        if(wheel != null)
         {
-            mm.maxDistance = max;
-            mm.minDistance = min;
+            wheel.maxDistance = max;
+            wheel.minDistance = min;
         }
     }
 
     public static void LockDistance(float theDistance, float theSpring)
     {
-        MouseScrollWheel mm = Current;
-        if(mm != null)
+        MouseScrollWheel wheel = Current;
+        if(wheel != null)
         {
-            mm.targetDistance = theDistance;
-            mm.lockDistance = true;
-            mm.spring = theSpring;
+            wheel.targetDistance = theDistance;
+            wheel.lockDistance = true;
+            wheel.spring = theSpring;
         }
     }
 
     public static void UnLockDistance()
     {
-        MouseScrollWheel mm = Current;
-        if(mm != null)
+        MouseScrollWheel wheel = Current;
+        if(wheel != null)
         {
-            mm.lockDistance = false;
+            wheel.lockDistance = false;
         }
     }
 
