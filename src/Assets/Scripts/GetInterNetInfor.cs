@@ -26,7 +26,7 @@ public class GetInterNetInfor : MonoBehaviour
     public int num1;
     void Update()
     {
-        if (isTrue)
+        if (isDeleting)
         {
             time += Time.deltaTime;
             if (time > 0.02f)
@@ -58,7 +58,7 @@ public class GetInterNetInfor : MonoBehaviour
                            }
                            else
                            {
-                               isTrue = false;
+                               isDeleting = false;
                            }
 
                        }
@@ -94,7 +94,7 @@ public class GetInterNetInfor : MonoBehaviour
         isInter = true;
         num1 = 0;
     }
-    bool isTrue;
+    bool isDeleting;
     public void Delet()
     {
         StartCoroutine(SingletonMonoBehaviour<HttpHelper>.Instance.GetSceneDeviceList("11110000", "33333", (result) =>
@@ -103,8 +103,8 @@ public class GetInterNetInfor : MonoBehaviour
                        {
                            if (result.Data.Count > 0)
                            {
-                               int ine = result.Data.Count;
-                               print(ine);
+                               int count = result.Data.Count;
+                               print(count);
                                string ids = string.Empty;
                                for (int i = 0; i < result.Data.Count; i++)
                                {
@@ -122,11 +122,11 @@ public class GetInterNetInfor : MonoBehaviour
                                {
                                    print(11111);
                                }));
-                               isTrue = true;
+                               isDeleting = true;
                            }
                            else
                            {
-                               isTrue = false;
+                               isDeleting = false;
                            }
 
                        }
@@ -134,8 +134,8 @@ public class GetInterNetInfor : MonoBehaviour
     }
     public IEnumerator GetInformation()
     {
-        string inf = infor.GetComponent<UnityEngine.UI.Text>().text;
-        using (WWW www = new WWW(inf))
+        string url = infor.GetComponent<UnityEngine.UI.Text>().text;
+        using (WWW www = new WWW(url))
         {
             yield return www;
             print(www.text);
