@@ -61,16 +61,16 @@ public class Save : MonoBehaviour
 
         string result = www.text;
 
-        string[] talkText = StringUtil.Split(result, "!" + System.Environment.NewLine);
+        string[] lines = StringUtil.Split(result, "!" + System.Environment.NewLine);
 
-        for (int i = 0; i < talkText.Length; i++)
+        for (int i = 0; i < lines.Length; i++)
         {
-            string[] s = StringUtil.Split(talkText[i], ",");
+            string[] xy = StringUtil.Split(lines[i], ",");
 
 
 
-            Vector2 vector2 = new Vector2(float.Parse(s[0]) + Random.Range(-1f, 1f), float.Parse(s[1]) + Random.Range(-1f, 1f));
-            v2.Add(vector2);
+            Vector2 point = new Vector2(float.Parse(xy[0]) + Random.Range(-1f, 1f), float.Parse(xy[1]) + Random.Range(-1f, 1f));
+            v2.Add(point);
         }
 
 
