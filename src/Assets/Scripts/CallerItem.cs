@@ -22,12 +22,12 @@ public class CallerItem : MonoBehaviour
       if(objName.Contains("DD"))
         {
             GameObject cameraInstance =Resources.Load("OtherCamera") as GameObject;
-            var cameraObj = (GameObject)Instantiate(cameraInstance);
+            var cameraObj = Instantiate(cameraInstance);
             cameraObj.transform.position = new Vector3(1000f, 1000f, 1000f);
             cameraObj.GetComponent<Camera>().depth = 100;
             cameraObj.GetComponent<Camera>().rect=new Rect(0.55f,0.55f,0.45f,0.45f);
             GameObject instance = Resources.Load("0091_Cabine_DD_Copy") as GameObject;
-            GameObject newDD = (GameObject)Instantiate(instance);
+            GameObject newDD = Instantiate(instance);
             newDD.transform.parent = cameraObj.transform;
             newDD.transform.localPosition = new Vector3(0f, -0.495f, 1.02f);
             newDD.transform.localRotation = Quaternion.Euler(60f, 180f, 0f);
@@ -39,12 +39,12 @@ public class CallerItem : MonoBehaviour
       else  if (objName.Contains("CIR"))
         {
             GameObject cameraInstance = Resources.Load("OtherCamera") as GameObject;
-            var cameraObj = (GameObject)Instantiate(cameraInstance);
+            var cameraObj = Instantiate(cameraInstance);
             cameraObj.transform.position = new Vector3(1000f,1000f, 1000f);
             cameraObj.GetComponent<Camera>().depth = 100;
             cameraObj.GetComponent<Camera>().rect = new Rect(0.65f,0.35f, 0.35f,0.65f);
             GameObject instance = Resources.Load("0092_Cabine_MMI_Copy") as GameObject;
-            GameObject newDD = (GameObject)Instantiate(instance);
+            GameObject newDD = Instantiate(instance);
             newDD.transform.parent = cameraObj.transform;
             newDD.transform.localPosition = new Vector3(0f, 0.01f, 0.28f);
             newDD.transform.localRotation = Quaternion.Euler(90f, 180f, 0f);
@@ -57,12 +57,12 @@ public class CallerItem : MonoBehaviour
         else if(objName.Contains("PAD"))
         {
             GameObject cameraInstance = Resources.Load("OtherCamera") as GameObject;
-            var cameraObj = (GameObject)Instantiate(cameraInstance);
+            var cameraObj = Instantiate(cameraInstance);
             cameraObj.transform.position = new Vector3(1000f, 1000f, 1000f);
             cameraObj.GetComponent<Camera>().depth = 100;
             cameraObj.GetComponent<Camera>().rect = new Rect(0.55f, 0.55f, 0.45f, 0.45f);
             GameObject instance = Resources.Load("Copy_terminal_09_PAD") as GameObject;
-            GameObject newPad = (GameObject)Instantiate(instance);
+            GameObject newPad = Instantiate(instance);
             newPad.transform.parent = cameraObj.transform;
             newPad.transform.localPosition = new Vector3(0.018f, 0f, 0.123f);
             newPad.transform.localRotation = Quaternion.Euler(45f, 180f, 0f);
