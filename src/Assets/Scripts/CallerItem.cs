@@ -21,13 +21,13 @@ public class CallerItem : MonoBehaviour
         string objName = gameObject.name;
       if(objName.Contains("DD"))
         {
-            GameObject cameraInstance =Resources.Load("OtherCamera") as GameObject;
-            var cameraObj = Instantiate(cameraInstance);
+            GameObject cameraPrefab =Resources.Load("OtherCamera") as GameObject;
+            var cameraObj = Instantiate(cameraPrefab);
             cameraObj.transform.position = new Vector3(1000f, 1000f, 1000f);
             cameraObj.GetComponent<Camera>().depth = 100;
             cameraObj.GetComponent<Camera>().rect=new Rect(0.55f,0.55f,0.45f,0.45f);
-            GameObject instance = Resources.Load("0091_Cabine_DD_Copy") as GameObject;
-            GameObject newDD = Instantiate(instance);
+            GameObject ddPrefab = Resources.Load("0091_Cabine_DD_Copy") as GameObject;
+            GameObject newDD = Instantiate(ddPrefab);
             newDD.transform.parent = cameraObj.transform;
             newDD.transform.localPosition = new Vector3(0f, -0.495f, 1.02f);
             newDD.transform.localRotation = Quaternion.Euler(60f, 180f, 0f);
@@ -38,31 +38,31 @@ public class CallerItem : MonoBehaviour
         }
       else  if (objName.Contains("CIR"))
         {
-            GameObject cameraInstance = Resources.Load("OtherCamera") as GameObject;
-            var cameraObj = Instantiate(cameraInstance);
+            GameObject cameraPrefab = Resources.Load("OtherCamera") as GameObject;
+            var cameraObj = Instantiate(cameraPrefab);
             cameraObj.transform.position = new Vector3(1000f,1000f, 1000f);
             cameraObj.GetComponent<Camera>().depth = 100;
             cameraObj.GetComponent<Camera>().rect = new Rect(0.65f,0.35f, 0.35f,0.65f);
-            GameObject instance = Resources.Load("0092_Cabine_MMI_Copy") as GameObject;
-            GameObject newDD = Instantiate(instance);
-            newDD.transform.parent = cameraObj.transform;
-            newDD.transform.localPosition = new Vector3(0f, 0.01f, 0.28f);
-            newDD.transform.localRotation = Quaternion.Euler(90f, 180f, 0f);
-            newDD.GetComponent<CallOfCIR>().numberText.GetComponent<Text>().text = "会议中...";
-            newDD.GetComponent<CallOfCIR>().showText.GetComponent<Text>().text = string.Empty;
-            newDD.GetComponent<CallOfCIR>().meetingNumberText.GetComponent<Text>().text = GetComponentsInChildren<Text>()[1].text;
-            newDD.GetComponent<CallOfCIR>().meetingPointText.GetComponent<Text>().text = GetComponentsInChildren<Text>()[0].text;
+            GameObject cirPrefab = Resources.Load("0092_Cabine_MMI_Copy") as GameObject;
+            GameObject newCir = Instantiate(cirPrefab);
+            newCir.transform.parent = cameraObj.transform;
+            newCir.transform.localPosition = new Vector3(0f, 0.01f, 0.28f);
+            newCir.transform.localRotation = Quaternion.Euler(90f, 180f, 0f);
+            newCir.GetComponent<CallOfCIR>().numberText.GetComponent<Text>().text = "会议中...";
+            newCir.GetComponent<CallOfCIR>().showText.GetComponent<Text>().text = string.Empty;
+            newCir.GetComponent<CallOfCIR>().meetingNumberText.GetComponent<Text>().text = GetComponentsInChildren<Text>()[1].text;
+            newCir.GetComponent<CallOfCIR>().meetingPointText.GetComponent<Text>().text = GetComponentsInChildren<Text>()[0].text;
 
         }
         else if(objName.Contains("PAD"))
         {
-            GameObject cameraInstance = Resources.Load("OtherCamera") as GameObject;
-            var cameraObj = Instantiate(cameraInstance);
+            GameObject cameraPrefab = Resources.Load("OtherCamera") as GameObject;
+            var cameraObj = Instantiate(cameraPrefab);
             cameraObj.transform.position = new Vector3(1000f, 1000f, 1000f);
             cameraObj.GetComponent<Camera>().depth = 100;
             cameraObj.GetComponent<Camera>().rect = new Rect(0.55f, 0.55f, 0.45f, 0.45f);
-            GameObject instance = Resources.Load("Copy_terminal_09_PAD") as GameObject;
-            GameObject newPad = Instantiate(instance);
+            GameObject padPrefab = Resources.Load("Copy_terminal_09_PAD") as GameObject;
+            GameObject newPad = Instantiate(padPrefab);
             newPad.transform.parent = cameraObj.transform;
             newPad.transform.localPosition = new Vector3(0.018f, 0f, 0.123f);
             newPad.transform.localRotation = Quaternion.Euler(45f, 180f, 0f);
