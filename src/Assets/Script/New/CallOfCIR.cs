@@ -246,9 +246,9 @@ public class CallOfCIR : MonoBehaviour
 	  if (isCalling)
 		  return;
 
-	  string number1 = FindNumber(GetComponent<AttachBase>().sNumber);
-	  string number2 = numberText.GetComponent<Text>().text;
-	  if (number1 == null && !VRController.Linking)
+	  string ownNumber = FindNumber(GetComponent<AttachBase>().sNumber);
+	  string dialledNumber = numberText.GetComponent<Text>().text;
+	  if (ownNumber == null && !VRController.Linking)
 	  {
 		  CallFail("没有设置自身号码");
 		  return;
@@ -261,27 +261,27 @@ public class CallOfCIR : MonoBehaviour
 	  StartCoroutine(WaitCommond());
 	  if (VRController.Linking)
 	  {
-		  string _SN1 = GetComponent<AttachBase>().sNumber;
-		  string _SN2 = FindSN(numberText.GetComponent<Text>().text);
-		  string url = DataHelper.ReadDoc("cmd/cmdCall.txt");
-		  JsonData devicesData = JsonMapper.ToObject(url);
-		  devicesData["connection_type"] = "call:mob";
-		  devicesData["start_SN"] = _SN1;
-		  devicesData["end_param"] = number2;
-		  devicesData["bak_up"] = string.Empty;
-		  string strJson = JsonMapper.ToJson(devicesData);
+		  string ownSn = GetComponent<AttachBase>().sNumber;
+		  string dialledSn = FindSN(numberText.GetComponent<Text>().text);
+		  string cmd = DataHelper.ReadDoc("cmd/cmdCall.txt");
+		  JsonData jsonData = JsonMapper.ToObject(cmd);
+		  jsonData["connection_type"] = "call:mob";
+		  jsonData["start_SN"] = ownSn;
+		  jsonData["end_param"] = dialledNumber;
+		  jsonData["bak_up"] = string.Empty;
+		  string strJson = JsonMapper.ToJson(jsonData);
 		  VRController.Instance.udpSend1.sendString(strJson);
 	  }
 	  else
 	  {
-		  string sn2 = FindSN(numberText.GetComponent<Text>().text);
-		  if (sn2 == null)
+		  string calleeSn = FindSN(numberText.GetComponent<Text>().text);
+		  if (calleeSn == null)
 		  {
 			  CallFail("对方是空号");
 			  pointName = null;
 		  }
 		  else
-			  ExecuteCommond(sn2, number1, true);
+			  ExecuteCommond(calleeSn, ownNumber, true);
 	  }
   }
 
@@ -302,31 +302,31 @@ public class CallOfCIR : MonoBehaviour
 	  CallFail("指令超时");
   }
 
-  public void ExecuteCommond(string sn2, string number1, bool isLink)
+  public void ExecuteCommond(string calleeSn, string ownNumber, bool isLink)
   {
-	  if (number1 == null)
+	  if (ownNumber == null)
 	  {
 		  CallFail("没有设置自身号码");
 		  return;
 	  }
 
 	  isWaitingForCMD = false;
-	  AttachBase[] DevicesInfo = FindObjectsOfType<AttachBase>();
-	  GameObject caller = null;
+	  AttachBase[] devices = FindObjectsOfType<AttachBase>();
+	  GameObject callee = null;
 
-	  string number2 = numberText.GetComponent<Text>().text;
+	  string dialledNumber = numberText.GetComponent<Text>().text;
 	  //查找被叫方
-	  foreach (AttachBase a in DevicesInfo)
+	  foreach (AttachBase device in devices)
 	  {
-		  if (a.sNumber == sn2)
+		  if (device.sNumber == calleeSn)
 		  {
-			  caller = a.gameObject;
-			  ConnectCaller(caller, number1, isLink);
+			  callee = device.gameObject;
+			  ConnectCaller(callee, ownNumber, isLink);
 			  return;
 		  }
 	  }
 
-	  string type = FindDeviceType(sn2);
+	  string type = FindDeviceType(calleeSn);
 	  if (string.IsNullOrEmpty(type))
 	  {
 		  return;
@@ -345,8 +345,8 @@ public class CallOfCIR : MonoBehaviour
 		  dd.transform.localPosition = new Vector3(0, -0.495f, 1.02f);
 		  dd.transform.localRotation = Quaternion.Euler(60, 180, 0);
 		  dd.transform.GetChild(0).GetComponentInChildren<Canvas>().worldCamera = cameraOut.GetComponent<Camera>();
-		  caller = dd.gameObject;
-		  ConnectCaller(caller, number1, isLink);
+		  callee = dd.gameObject;
+		  ConnectCaller(callee, ownNumber, isLink);
 		  return;
 	  }
 	  else if (type == "terminal_01_cir")
@@ -362,8 +362,8 @@ public class CallOfCIR : MonoBehaviour
 		  cir.transform.localPosition = new Vector3(0, 0.01f, 0.28f);
 		  cir.transform.localRotation = Quaternion.Euler(90, 180, 0);
 		  cir.transform.GetChild(0).GetComponentInChildren<Canvas>().worldCamera = cameraOut.GetComponent<Camera>();
-		  caller = cir.gameObject;
-		  ConnectCaller(caller, number1, isLink);
+		  callee = cir.gameObject;
+		  ConnectCaller(callee, ownNumber, isLink);
 		  return;
 	  }
   }
@@ -495,13 +495,13 @@ public class CallOfCIR : MonoBehaviour
 	  return name;
   }
 
-  public void ConnectCaller(GameObject g, string number1, bool isLink)
+  public void ConnectCaller(GameObject callee, string ownNumber, bool isLink)
   {
 	  if (isLink)
 	  {
-		  pointName = FindPointName(number1);
+		  pointName = FindPointName(ownNumber);
 		  GiveValueToPoint(FindPointName(numberText.GetComponent<Text>().text));
-		  caller = g.gameObject;
+		  caller = callee.gameObject;
 		  if (caller.GetComponent<CallOfDD>() != null)
 		  {
 			  if (!caller.GetComponent<CallOfDD>().isCalling) caller.GetComponent<CallOfDD>().caller = gameObject;
@@ -510,7 +510,7 @@ public class CallOfCIR : MonoBehaviour
 			  else
 			  {
 				  MySoundManager.Instance.PlaySoundLoop(MySoundManager.Instance.callClip);
-				  caller.GetComponent<CallOfDD>().BeCalled(number1);
+				  caller.GetComponent<CallOfDD>().BeCalled(ownNumber);
 				  caller.GetComponent<CallOfDD>().meetingNumberText.GetComponent<Text>().text = numberText.GetComponent<Text>().text;
 				  caller.GetComponent<CallOfDD>().meetingPointText.GetComponent<Text>().text = FindPointName(numberText.GetComponent<Text>().text);
 			  }
@@ -523,7 +523,7 @@ public class CallOfCIR : MonoBehaviour
 			  else
 			  {
 				  MySoundManager.Instance.PlaySoundLoop(MySoundManager.Instance.callClip);
-				  caller.GetComponent<CallOfCIR>().BeCalled(number1);
+				  caller.GetComponent<CallOfCIR>().BeCalled(ownNumber);
 				  caller.GetComponent<CallOfCIR>().meetingNumberText.GetComponent<Text>().text = numberText.GetComponent<Text>().text;
 				  caller.GetComponent<CallOfCIR>().meetingPointText.GetComponent<Text>().text = FindPointName(numberText.GetComponent<Text>().text);
 			  }
@@ -737,10 +737,10 @@ public class CallOfCIR : MonoBehaviour
 			  if (ele.sNumber == GetComponent<AttachBase>().sNumber)
 			  {
 				  ele.callNumber = number;
-				  GameObject text = GameObject.Find("Controllers/UIRoot/MapTitle/Text");
-				  string s = text.GetComponentInChildren<Text>().text;
-				  if (s != null)
-					  ele.pointName = s;
+				  GameObject mapTitle = GameObject.Find("Controllers/UIRoot/MapTitle/Text");
+				  string title = mapTitle.GetComponentInChildren<Text>().text;
+				  if (title != null)
+					  ele.pointName = title;
 			  }
 		  });
 	  }
@@ -1023,9 +1023,9 @@ public class CallOfCIR : MonoBehaviour
 	  FindAllNumber();
 	  for (int i = 0; i < Snumbers.Count; i++)
 	  {
-		  string pointName = FindName(Snumbers[i]);
+		  string name = FindName(Snumbers[i]);
 		  string sn = Snumbers[i];
-		  CreateSelectItem(pointName, sn);
+		  CreateSelectItem(name, sn);
 	  }
 	  OpenBeCalledPanel();
   }
@@ -1109,7 +1109,7 @@ public class CallOfCIR : MonoBehaviour
 	  string start = string.Empty;
 	  string content = string.Empty;
 
-	  int index1 = 0;
+	  int selectIndex = 0;
 	  int childCount = this.content.childCount;
 	  if (childCount == 0)
 		  return;
@@ -1118,15 +1118,15 @@ public class CallOfCIR : MonoBehaviour
 	  {
 		  if (this.content.GetChild(i).GetComponent<Image>().enabled)
 		  {
-			  index1 = i;
+			  selectIndex = i;
 			  break;
 		  }
 	  }
-	  index = this.content.GetChild(index1).GetComponentsInChildren<Text>()[0].text;
-	  point = this.content.GetChild(index1).GetComponentsInChildren<Text>()[1].text;
-	  level = this.content.GetChild(index1).GetComponentsInChildren<Text>()[2].text;
-	  start = this.content.GetChild(index1).GetComponentsInChildren<Text>()[3].text;
-	  content = this.content.GetChild(index1).GetComponentsInChildren<Text>()[4].text;
+	  index = this.content.GetChild(selectIndex).GetComponentsInChildren<Text>()[0].text;
+	  point = this.content.GetChild(selectIndex).GetComponentsInChildren<Text>()[1].text;
+	  level = this.content.GetChild(selectIndex).GetComponentsInChildren<Text>()[2].text;
+	  start = this.content.GetChild(selectIndex).GetComponentsInChildren<Text>()[3].text;
+	  content = this.content.GetChild(selectIndex).GetComponentsInChildren<Text>()[4].text;
 
 	  string text = "序号：" + index + "\n" + "名称：" + point + "\n" + "级别：" + level + "\n" + "时间：" + start + "\n" + "内容：" + content;
 	  DeletePaper();
