@@ -250,9 +250,9 @@ public class CallOfDD : MonoBehaviour
         {
             return;
         }
-        string number1 = FindNumber(GetComponent<AttachBase>().sNumber);
-        string number2 = numberText.GetComponent<Text>().text;
-        if (number1 == null && !VRController.Linking)
+        string ownNumber = FindNumber(GetComponent<AttachBase>().sNumber);
+        string dialledNumber = numberText.GetComponent<Text>().text;
+        if (ownNumber == null && !VRController.Linking)
         {
             CallFail("没有设置自身号码");
             return;
@@ -268,26 +268,26 @@ public class CallOfDD : MonoBehaviour
         StartCoroutine(WaitCommond());
         if (VRController.Linking)
         {
-            string sn1 = GetComponent<AttachBase>().sNumber;
-            string sn2 = FindSN(numberText.GetComponent<Text>().text);
+            string ownSn = GetComponent<AttachBase>().sNumber;
+            string dialledSn = FindSN(numberText.GetComponent<Text>().text);
             string cmd = DataHelper.ReadDoc("cmd/cmdCall.txt");
             JsonData jsonData = JsonMapper.ToObject(cmd);
             jsonData["connection_type"] = "call:tel";
-            jsonData["start_SN"] = sn1;
-            jsonData["end_param"] = number2;
+            jsonData["start_SN"] = ownSn;
+            jsonData["end_param"] = dialledNumber;
             jsonData["bak_up"] = string.Empty;
             string json = JsonMapper.ToJson(jsonData);
             SingletonMonoBehaviour<VRController>.Instance.udpSend1.sendString(json);
             return;
         }
-        string sn3 = FindSN(numberText.GetComponent<Text>().text);
-        if (sn3 == null)
+        string calleeSn = FindSN(numberText.GetComponent<Text>().text);
+        if (calleeSn == null)
         {
             CallFail("对方是空号");
             pointName = null;
             return;
         }
-        ExecuteCommond(sn3, number1, true);
+        ExecuteCommond(calleeSn, ownNumber, true);
     }
 
     /// <summary>
@@ -315,66 +315,66 @@ public class CallOfDD : MonoBehaviour
     /// <summary>
     /// 执行命令
     /// </summary>
-    public void ExecuteCommond(string sn2, string number1, bool isLink)
+    public void ExecuteCommond(string calleeSn, string ownNumber, bool isLink)
     {
-        if (number1 == null)
+        if (ownNumber == null)
         {
             CallFail("没有设置自身号码");
             return;
         }
         isWaitingForCMD = false;
-        AttachBase[] aBases = FindObjectsOfType<AttachBase>();
-        GameObject callGO = null;
-        string number2 = numberText.GetComponent<Text>().text;
-        foreach (AttachBase a in aBases)
+        AttachBase[] devices = FindObjectsOfType<AttachBase>();
+        GameObject callee = null;
+        string dialledNumber = numberText.GetComponent<Text>().text;
+        foreach (AttachBase attach in devices)
         {
-            if (a.sNumber == sn2)
+            if (attach.sNumber == calleeSn)
             {
-                callGO = a.gameObject;
-                ConnectCaller(callGO, number1, isLink);
+                callee = attach.gameObject;
+                ConnectCaller(callee, ownNumber, isLink);
 
                 return;
             }
         }
 
-        string type = FindDeviceType(sn2);
+        string type = FindDeviceType(calleeSn);
         if (string.IsNullOrEmpty(type))
         {
             return;
         }
         if (type == "terminal_02_dd")
         {
-            GameObject camera = Resources.Load("OtherCamera") as GameObject;
-            GameObject camera1 = Instantiate(camera);
-            camera1.transform.position = new Vector3(1000, 1000, 1000);
-            camera1.GetComponent<Camera>().depth = 100;
-            camera1.GetComponent<Camera>().rect = new Rect(0.55f, 0.55f, 0.45f, 0.45f);
+            GameObject cameraPrefab = Resources.Load("OtherCamera") as GameObject;
+            GameObject cameraOut = Instantiate(cameraPrefab);
+            cameraOut.transform.position = new Vector3(1000, 1000, 1000);
+            cameraOut.GetComponent<Camera>().depth = 100;
+            cameraOut.GetComponent<Camera>().rect = new Rect(0.55f, 0.55f, 0.45f, 0.45f);
             GameObject resource = Resources.Load("0091_Cabine_DD_Copy") as GameObject;
             GameObject device = Instantiate(resource);
-            device.transform.parent = camera1.transform;
+            device.transform.parent = cameraOut.transform;
             device.transform.localPosition = new Vector3(0, -0.495f, 1.02f);
             device.transform.localRotation = Quaternion.Euler(60, 180, 0);
-            device.transform.GetChild(0).GetComponentInChildren<Canvas>().worldCamera = camera1.GetComponent<Camera>();
-            callGO = device.gameObject;
-            ConnectCaller(callGO, number1, isLink);
+            device.transform.GetChild(0).GetComponentInChildren<Canvas>().worldCamera = cameraOut.GetComponent<Camera>();
+            callee = device.gameObject;
+            ConnectCaller(callee, ownNumber, isLink);
             return;
         }
         if (type == "terminal_01_cir")
         {
-            GameObject camera = Resources.Load("OtherCamera") as GameObject;
-            GameObject camera1 = Instantiate(camera);
-            camera1.transform.position = new Vector3(1000, 1000, 1000);
-            camera1.GetComponent<Camera>().depth = 100;
-            camera1.GetComponent<Camera>().rect = new Rect(0.65f, 0.35f, 0.35f, 0.65f);
+            GameObject cameraPrefab = Resources.Load("OtherCamera") as GameObject;
+            GameObject cameraOut = Instantiate(cameraPrefab);
+            cameraOut.transform.position = new Vector3(1000, 1000, 1000);
+            cameraOut.GetComponent<Camera>().depth = 100;
+            cameraOut.GetComponent<Camera>().rect = new Rect(0.65f, 0.35f, 0.35f, 0.65f);
 
             GameObject resource = Resources.Load("0092_Cabine_MMI_Copy") as GameObject;
             GameObject device = Instantiate(resource);
-            device.transform.parent = camera1.transform;
+            device.transform.parent = cameraOut.transform;
             device.transform.localPosition = new Vector3(0, 0.01f, 0.28f);
             device.transform.localRotation = Quaternion.Euler(90, 180, 0);
-            device.transform.GetChild(0).GetComponentInChildren<Canvas>().worldCamera = camera1.GetComponent<Camera>();
-            callGO = device.gameObject;
-            ConnectCaller(callGO, number1, isLink);
+            device.transform.GetChild(0).GetComponentInChildren<Canvas>().worldCamera = cameraOut.GetComponent<Camera>();
+            callee = device.gameObject;
+            ConnectCaller(callee, ownNumber, isLink);
         }
     }
 
@@ -530,16 +530,16 @@ public class CallOfDD : MonoBehaviour
     /// <summary>
     /// 连接到通话对象
     /// </summary>
-    /// <param name="g"></param>
-    public void ConnectCaller(GameObject g, string number1, bool isLink)
+    /// <param name="callee"></param>
+    public void ConnectCaller(GameObject callee, string ownNumber, bool isLink)
     {
         if (isLink)
         {
             //接通后开始算通话时间
-            pointName = FindPointName(number1);
+            pointName = FindPointName(ownNumber);
 
             GiveValueToPoint(FindPointName(numberText.GetComponent<Text>().text));
-            caller = g.gameObject;
+            caller = callee.gameObject;
             if (caller.GetComponent<CallOfDD>() != null)
             {
                 if (!caller.GetComponent<CallOfDD>().isCalling) caller.GetComponent<CallOfDD>().caller = gameObject;
@@ -552,7 +552,7 @@ public class CallOfDD : MonoBehaviour
                     //播放拨号声和铃声
                     SingletonMonoBehaviour<MySoundManager>.Instance.PlaySoundLoop(SingletonMonoBehaviour<MySoundManager>.Instance.callClip);
                     ///把谁拨打给谁传过去
-                    caller.GetComponent<CallOfDD>().BeCalled(number1);
+                    caller.GetComponent<CallOfDD>().BeCalled(ownNumber);
                     caller.GetComponent<CallOfDD>().meetingNumberText.GetComponent<Text>().text = numberText.GetComponent<Text>().text;
                     caller.GetComponent<CallOfDD>().meetingPointText.GetComponent<Text>().text = FindPointName(numberText.GetComponent<Text>().text);
                 }
@@ -569,7 +569,7 @@ public class CallOfDD : MonoBehaviour
                     //播放拨号声和铃声
                     SingletonMonoBehaviour<MySoundManager>.Instance.PlaySoundLoop(SingletonMonoBehaviour<MySoundManager>.Instance.callClip);
                     ///把谁拨打给谁传过去
-                    caller.GetComponent<CallOfCIR>().BeCalled(number1);
+                    caller.GetComponent<CallOfCIR>().BeCalled(ownNumber);
                     caller.GetComponent<CallOfCIR>().meetingNumberText.GetComponent<Text>().text = numberText.GetComponent<Text>().text;
                     caller.GetComponent<CallOfCIR>().meetingPointText.GetComponent<Text>().text = FindPointName(numberText.GetComponent<Text>().text);
                 }
@@ -610,12 +610,12 @@ public class CallOfDD : MonoBehaviour
         {
             return;
         }
-        string s = numberText.GetComponent<Text>().text;
-        if (s.Length == 0)
+        string number = numberText.GetComponent<Text>().text;
+        if (number.Length == 0)
         {
             return;
         }
-        numberText.GetComponent<Text>().text = s.Remove(s.Length - 1);
+        numberText.GetComponent<Text>().text = number.Remove(number.Length - 1);
     }
     /// <summary>
     /// 清空
@@ -846,11 +846,11 @@ public class CallOfDD : MonoBehaviour
                 if (ele.sNumber == GetComponent<AttachBase>().sNumber)
                 {
                     ele.callNumber = number;
-                    GameObject RoomName = GameObject.Find("Controllers/UIRoot/MapTitle/Text");
-                    string pointName = RoomName.GetComponentInChildren<Text>().text;
-                    if (pointName != null)
+                    GameObject mapTitle = GameObject.Find("Controllers/UIRoot/MapTitle/Text");
+                    string title = mapTitle.GetComponentInChildren<Text>().text;
+                    if (title != null)
                     {
-                        ele.pointName = pointName;
+                        ele.pointName = title;
                     }
                 }
             });
@@ -1064,8 +1064,8 @@ public class CallOfDD : MonoBehaviour
     /// </summary>
     public void CreateItem()
     {
-        GameObject g = Resources.Load("CallMessageItem") as GameObject;
-        GameObject callMessageItem = Instantiate(g, content);
+        GameObject itemPrefab = Resources.Load("CallMessageItem") as GameObject;
+        GameObject callMessageItem = Instantiate(itemPrefab, content);
         callMessageItem.transform.localPosition = Vector3.zero;
         callMessageItem.transform.localRotation = Quaternion.identity;
         callMessageItem.transform.localScale = Vector3.one;
@@ -1164,16 +1164,16 @@ public class CallOfDD : MonoBehaviour
         FindAllNumber();
         for (int i = 0; i < Snumbers.Count; i++)
         {
-            string _pointName = FindName(Snumbers[i]);
-            string _number = Snumbers[i];
-            CreateSelectItem(_pointName, _number);
+            string name = FindName(Snumbers[i]);
+            string sn = Snumbers[i];
+            CreateSelectItem(name, sn);
         }
         OpenBeCalledPanel();
     }
     public void CreateSelectItem(string _pointName, string _number)
     {
-        GameObject g = Resources.Load("SelectNumberItem") as GameObject;
-        GameObject selectNumberItem = Instantiate(g, selectContent);
+        GameObject itemPrefab = Resources.Load("SelectNumberItem") as GameObject;
+        GameObject selectNumberItem = Instantiate(itemPrefab, selectContent);
         selectNumberItem.transform.localPosition = Vector3.zero;
         selectNumberItem.transform.localRotation = Quaternion.identity;
         selectNumberItem.transform.localScale = Vector3.one;
@@ -1219,10 +1219,10 @@ public class CallOfDD : MonoBehaviour
 
         numberItems.ForEach(ele =>
         {
-            string _pointName = ele.GetComponentsInChildren<Text>()[0].text;
-            string _number = ele.GetComponentsInChildren<Text>()[1].text;
-            string type = FindDeviceType(_number);
-            SingletonMonoBehaviour<UIController>.Instance.CreateCallNumberList(type, _pointName, _number);
+            string name = ele.GetComponentsInChildren<Text>()[0].text;
+            string sn = ele.GetComponentsInChildren<Text>()[1].text;
+            string type = FindDeviceType(sn);
+            SingletonMonoBehaviour<UIController>.Instance.CreateCallNumberList(type, name, sn);
         });
         SingletonMonoBehaviour<UIController>.Instance.OpenPanelCallNumber();
     }
