@@ -361,37 +361,37 @@ public class CallofMeeting : MonoBehaviour
         }
         string selfIP = FindIP(gameObject.GetComponent<AttachBase>().sNumber);
 
-        string selfNumber = numberText.GetComponent<Text>().text;
+        string dialledNumber = numberText.GetComponent<Text>().text;
         GiveValueToNumber(numberText.GetComponent<Text>().text);
         GiveValueToStart(timeText.GetComponent<Text>().text);
         OpenWaitCallingPanel();
         StartCoroutine(WaitCommond());
         if (VRController.Linking)
         {
-            string selfIP_PC = gameObject.GetComponent<AttachBase>().sNumber;
-            string selfSNumber_PC = FindSN(numberText.GetComponent<Text>().text);
-            string str0 = DataHelper.ReadDoc("cmd/cmdCall.txt");
-            JsonData jd = JsonMapper.ToObject(str0);
-            jd["connection_type"] = "ping:pc-pc";
-            jd["start_SN"] = selfIP_PC;
-            jd["end_param"] = selfNumber;
-            jd["bak_up"] = "meet";
-            string result = JsonMapper.ToJson(jd);
+            string ownSn = gameObject.GetComponent<AttachBase>().sNumber;
+            string dialledSn = FindSN(numberText.GetComponent<Text>().text);
+            string cmd = DataHelper.ReadDoc("cmd/cmdCall.txt");
+            JsonData jsonData = JsonMapper.ToObject(cmd);
+            jsonData["connection_type"] = "ping:pc-pc";
+            jsonData["start_SN"] = ownSn;
+            jsonData["end_param"] = dialledNumber;
+            jsonData["bak_up"] = "meet";
+            string result = JsonMapper.ToJson(jsonData);
             SingletonMonoBehaviour<VRController>.Instance.udpSend1.sendString(result);
 
             return;
         }
         else
         {
-            string selfSNumber =FindSN(numberText.GetComponent<Text>().text);
-            if (selfSNumber == null)
+            string calleeSn =FindSN(numberText.GetComponent<Text>().text);
+            if (calleeSn == null)
             {
                 CallFail("对方是空号");
                 pointName = null;
             }
             else
             {
-                ExecuteCommond(selfSNumber, selfIP, true);
+                ExecuteCommond(calleeSn, selfIP, true);
             }
         }
 
@@ -419,41 +419,41 @@ public class CallofMeeting : MonoBehaviour
         isWaitingForCMD = false;
         CallFail("指令超时");
     }
-    public void ExecuteCommond(string sn2, string IP, bool isLink)
+    public void ExecuteCommond(string calleeSn, string IP, bool isLink)
     {
         isWaitingForCMD = false;
-        AttachBase[] ATArray = GameObject.FindObjectsOfType<AttachBase>();
-        GameObject gOBJ = null;
-        string number1 = numberText.GetComponent<Text>().text;
-        for (int i = 0; i < ATArray.Length; i++)
+        AttachBase[] devices = GameObject.FindObjectsOfType<AttachBase>();
+        GameObject callee = null;
+        string dialledNumber = numberText.GetComponent<Text>().text;
+        for (int i = 0; i < devices.Length; i++)
         {
-            if (ATArray[i].sNumber == sn2 && ATArray[i].transform.GetComponent<DeviceItemView_prefab>().data.DeviceType == "terminal_05_pad")
+            if (devices[i].sNumber == calleeSn && devices[i].transform.GetComponent<DeviceItemView_prefab>().data.DeviceType == "terminal_05_pad")
             {
-                gOBJ = ATArray[i].gameObject;
-                ConnectCaller(gOBJ, IP, isLink);
+                callee = devices[i].gameObject;
+                ConnectCaller(callee, IP, isLink);
                 return;
             }
         }
-        string deviceType = FindDeviceType(sn2);
+        string deviceType = FindDeviceType(calleeSn);
         if (string.IsNullOrEmpty(deviceType))
         {
             return;
         }
         if (deviceType == "terminal_05_pad")
         {
-            GameObject padcamera = Resources.Load("OtherCamera") as GameObject;
-            GameObject pad = GameObject.Instantiate(padcamera);
-            pad.transform.position = new Vector3(1000, 1000, 1000);
-            pad.GetComponent<Camera>().depth = 100;
-            pad.GetComponent<Camera>().rect = new Rect(0.55f, 0.55f, 0.45f, 0.45f);
-            GameObject newCall = Resources.Load("Copy_terminal_09_PAD") as GameObject;
-            GameObject PAD = GameObject.Instantiate(newCall);
-            PAD.transform.parent = pad.transform;
-            PAD.transform.localPosition = new Vector3(0.018f, 0f, 0.123f);
-            PAD.transform.localRotation = Quaternion.Euler(45, 180, 0);
-            PAD.transform.GetChild(0).GetComponentInChildren<Canvas>().worldCamera = pad.GetComponent<Camera>();
-            gOBJ = PAD.gameObject;
-            ConnectCaller(gOBJ, IP, isLink);
+            GameObject cameraPrefab = Resources.Load("OtherCamera") as GameObject;
+            GameObject cameraOut = GameObject.Instantiate(cameraPrefab);
+            cameraOut.transform.position = new Vector3(1000, 1000, 1000);
+            cameraOut.GetComponent<Camera>().depth = 100;
+            cameraOut.GetComponent<Camera>().rect = new Rect(0.55f, 0.55f, 0.45f, 0.45f);
+            GameObject padPrefab = Resources.Load("Copy_terminal_09_PAD") as GameObject;
+            GameObject pad = GameObject.Instantiate(padPrefab);
+            pad.transform.parent = cameraOut.transform;
+            pad.transform.localPosition = new Vector3(0.018f, 0f, 0.123f);
+            pad.transform.localRotation = Quaternion.Euler(45, 180, 0);
+            pad.transform.GetChild(0).GetComponentInChildren<Canvas>().worldCamera = cameraOut.GetComponent<Camera>();
+            callee = pad.gameObject;
+            ConnectCaller(callee, IP, isLink);
             return;
         }
         return;
@@ -592,12 +592,12 @@ public class CallofMeeting : MonoBehaviour
         });
         return name;
     }
-    public void ConnectCaller(GameObject g, string number1, bool isLink)
+    public void ConnectCaller(GameObject callee, string ownNumber, bool isLink)
     {
         if (isLink)
         {
             GiveValueToPoint(FindPointName(numberText.GetComponent<Text>().text));
-            caller = g.gameObject;
+            caller = callee.gameObject;
             if (caller.GetComponent<CallofMeeting>() != null)
             {
                 if (!caller.GetComponent<CallofMeeting>().isCalling) caller.GetComponent<CallofMeeting>().caller = gameObject;
@@ -609,7 +609,7 @@ public class CallofMeeting : MonoBehaviour
                 else
                 {
                     SingletonMonoBehaviour<MySoundManager>.Instance.PlaySoundLoop(SingletonMonoBehaviour<MySoundManager>.Instance.callClip);
-                    caller.GetComponent<CallofMeeting>().BeCalled(number1);
+                    caller.GetComponent<CallofMeeting>().BeCalled(ownNumber);
                 }
 
             }
@@ -841,8 +841,8 @@ public class CallofMeeting : MonoBehaviour
                 if (ele.sNumber == this.GetComponent<AttachBase>().sNumber)
                 {
                     ele.ip = number;
-                    GameObject map_Name =  GameObject.Find("Controllers/UIRoot/MapTitle/Text");
-                    string text = map_Name.GetComponentInChildren<Text>().text;
+                    GameObject mapTitle =  GameObject.Find("Controllers/UIRoot/MapTitle/Text");
+                    string text = mapTitle.GetComponentInChildren<Text>().text;
                     if (text != null) 
                     { 
                         ele.pointName = text; 
@@ -1168,9 +1168,9 @@ public class CallofMeeting : MonoBehaviour
         }
         FindAllNumber();
         for(int i=0;i<Snumbers.Count; i++) {
-            string pN = FindName(Snumbers[i]);
-            string n = Snumbers[i];
-            CreateSelectItem(pN, n);
+            string name = FindName(Snumbers[i]);
+            string sn = Snumbers[i];
+            CreateSelectItem(name, sn);
         }
         OpenSelectCallPanel();
     }
@@ -1225,11 +1225,11 @@ public class CallofMeeting : MonoBehaviour
         }
         objs.ForEach(ele =>
         {
-            string pN = ele.GetComponentsInChildren<Text>()[0].text;
-            string n = ele.GetComponentsInChildren<Text>()[1].text;
-            string dT = FindDeviceType(n);
+            string name = ele.GetComponentsInChildren<Text>()[0].text;
+            string sn = ele.GetComponentsInChildren<Text>()[1].text;
+            string deviceType = FindDeviceType(sn);
 
-            SingletonMonoBehaviour<UIController>.Instance.CreateCallNumberList(dT, pN, n);
+            SingletonMonoBehaviour<UIController>.Instance.CreateCallNumberList(deviceType, name, sn);
         });
 
         SingletonMonoBehaviour<UIController>.Instance.OpenPanelCallNumber();
@@ -1277,7 +1277,7 @@ public class CallofMeeting : MonoBehaviour
         string level = string.Empty;
         string startTime = string.Empty;
         string contentText = string.Empty;
-        string temp = string.Empty;
+        string text = string.Empty;
         int selectIndex = 0;
         int childCount = content.childCount;
         if (childCount == 0)
@@ -1303,17 +1303,17 @@ public class CallofMeeting : MonoBehaviour
         level = content.GetChild(selectIndex).GetComponentsInChildren<Text>()[2].text;
         startTime = content.GetChild(selectIndex).GetComponentsInChildren<Text>()[3].text;
         contentText = content.GetChild(selectIndex).GetComponentsInChildren<Text>()[4].text;
-        temp = "序号：" + index + "\n" + "名称：" + pointName + "\n" + "级别：" + level + "\n" + "时间：" + startTime + "\n" + "内容：" + contentText;
-        print(temp);
+        text = "序号：" + index + "\n" + "名称：" + pointName + "\n" + "级别：" + level + "\n" + "时间：" + startTime + "\n" + "内容：" + contentText;
+        print(text);
         DeletePaper();
         //加载预制体
-        GameObject uiTransform = GameObject.Find("CIR_Box02");
+        GameObject paperParent = GameObject.Find("CIR_Box02");
         GameObject PaperPrefab = Resources.Load("Paper") as GameObject;
-        GameObject paper = GameObject.Instantiate(PaperPrefab, uiTransform.transform);
+        GameObject paper = GameObject.Instantiate(PaperPrefab, paperParent.transform);
         paper.transform.localPosition = new Vector3(0, 0.055f, 0.026f);
         paper.transform.localRotation = Quaternion.Euler(90, 0, 0);
         paper.transform.localScale = new Vector3(0.0075f, 0.0075f, 0.0075f);
-        paper.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetComponent<Text>().text = temp;
+        paper.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetComponent<Text>().text = text;
 
     }
 
