@@ -24,7 +24,7 @@ public class WindowCMD : MonoBehaviour
     public bool islink = true;
     public bool isWait;//是不是可以ping了
 
-    int num;
+    int pingCount;
 
     float time;
 
@@ -51,13 +51,13 @@ public class WindowCMD : MonoBehaviour
     /// </summary>
     public void SendAndWait()
     {
-        string wait = cmdInput.GetComponentsInChildren<Text>()[1].text;
-        if (wait.Contains("exit"))
+        string command = cmdInput.GetComponentsInChildren<Text>()[1].text;
+        if (command.Contains("exit"))
         {
             CloseCmd();
             isWait = false;
         }
-        else if (wait.Contains("cls"))
+        else if (command.Contains("cls"))
         {
             isWait = false;
             for (int i = 3; i < cmdText.childCount; i++)
@@ -67,24 +67,24 @@ public class WindowCMD : MonoBehaviour
                 cmdInput = startInput;
             }
         }
-        else if (!wait.Contains("ping "))
+        else if (!command.Contains("ping "))
         {
             isWait = false;
             if (cmdFail != null)
             {
-                var a = Instantiate(cmdFail, cmdText);
-                a.gameObject.SetActive(true);
-                a.transform.localScale = new Vector3(1, 1, 1);
-                var b = a.GetChild(0).GetComponent<Text>();
-                b.text = wait + " 不是内部或外部命令，也不是可运行的程序 \n或批处理文件。";
-                var c = a.GetChild(0).GetChild(0).GetComponent<Text>();
-                c.text = @"C:/Users/Administrator>";
-                cmdInput = a.GetChild(0).GetChild(0).GetChild(0);
+                var fail = Instantiate(cmdFail, cmdText);
+                fail.gameObject.SetActive(true);
+                fail.transform.localScale = new Vector3(1, 1, 1);
+                var failText = fail.GetChild(0).GetComponent<Text>();
+                failText.text = command + " 不是内部或外部命令，也不是可运行的程序 \n或批处理文件。";
+                var promptText = fail.GetChild(0).GetChild(0).GetComponent<Text>();
+                promptText.text = @"C:/Users/Administrator>";
+                cmdInput = fail.GetChild(0).GetChild(0).GetChild(0);
             }
         }
         else
         {
-            splitip = StringUtil.Split(wait, " ");
+            splitip = StringUtil.Split(command, " ");
             string endip = splitip[1];
             var sn = FindSN(endip);//输入的ip对应的sn地址
             isWait = true;
@@ -102,10 +102,10 @@ public class WindowCMD : MonoBehaviour
                 jsonData["end_param"] = endip;
                 jsonData["bak_up"] = "net";
                 string json = JsonMapper.ToJson(jsonData);
-                num++;
+                pingCount++;
                 VRController.Instance.udpSend1.sendString(json);
                 islink = false;
-                StartCoroutine(WaitForCommond(endip, num));
+                StartCoroutine(WaitForCommond(endip, pingCount));
             }
             else if (sn == null)
             {
@@ -124,15 +124,15 @@ public class WindowCMD : MonoBehaviour
     /// 执行命令后回复文字展板
     /// 是否可以ping sn(ip对应的sn)  ip
     /// </summary>
-    public void ExcuteCommond(string sn, string startIP, bool isLink)
+    public void ExcuteCommond(string sn, string endIp, bool isLink)
     {
         isWaitingForCmd = true;
-        var b = cmdInput.GetComponentsInChildren<Text>()[1].text;
-        splitip = StringUtil.Split(b, " ");
+        var typed = cmdInput.GetComponentsInChildren<Text>()[1].text;
+        splitip = StringUtil.Split(typed, " ");
         cmdInputField.GetChild(0).GetComponent<Text>().text = null;
         cmdInputField.GetChild(0).GetChild(0).GetComponent<Text>().text = null;
         cmdInput.GetComponentsInChildren<Text>()[1].text = null;
-        string startWait = splitip[1];
+        string targetIp = splitip[1];
         if (isLink)
         {
             Transform inputField = Instantiate(cmdInputField, cmdText);
@@ -140,11 +140,11 @@ public class WindowCMD : MonoBehaviour
             inputField.transform.localScale = new Vector3(1, 1, 1);
             inputField.localRotation = Quaternion.Euler(0, 0, 0);
             inputField.parent = cmdText;
-            inputField.GetChild(0).GetComponent<Text>().text = "正在Ping" + startWait + "具有32字节的数据：\n"
-                                                + "来自" + startWait + "的回复：字节=32 时间=3ms TTL=128" + "\n来自" + startWait + "的回复：字节=32 时间=1ms TTL=128\n"
-                                                + "来自" + startWait + "的回复：字节=32 时间=1ms TTL=128\n"
-                                                + "来自" + startWait + "的回复：字节=32 时间=1ms TTL=128\n"
-                                                    + startWait + "的ping统计信息:\n"
+            inputField.GetChild(0).GetComponent<Text>().text = "正在Ping" + targetIp + "具有32字节的数据：\n"
+                                                + "来自" + targetIp + "的回复：字节=32 时间=3ms TTL=128" + "\n来自" + targetIp + "的回复：字节=32 时间=1ms TTL=128\n"
+                                                + "来自" + targetIp + "的回复：字节=32 时间=1ms TTL=128\n"
+                                                + "来自" + targetIp + "的回复：字节=32 时间=1ms TTL=128\n"
+                                                    + targetIp + "的ping统计信息:\n"
                                                 + "数据包: 已发送=4，已接收=4，丢失=0 <0% 丢失>,\n"
                                                     + "往返行程的估计时间<以毫秒为单位>：\n"
                                                 + "最短=1ms, 最长=3ms， 平均=1ms \n";
@@ -157,11 +157,11 @@ public class WindowCMD : MonoBehaviour
             Transform cmdfail = Instantiate(cmdFailure, cmdText);
             cmdfail.gameObject.SetActive(true);
             cmdfail.transform.localScale = new Vector3(1, 1, 1);
-            cmdfail.GetChild(0).GetComponent<Text>().text = "来自" + startWait + "的回复：无法访问目标主机\n"
-                                                    + "来自" + startWait + "的回复：无法访问目标主机\n"
-                                                    + "来自" + startWait + "的回复：无法访问目标主机\n"
-                                                    + "来自" + startWait + "的回复：无法访问目标主机\n"
-                                                        + startWait + "的ping统计信息:\n"
+            cmdfail.GetChild(0).GetComponent<Text>().text = "来自" + targetIp + "的回复：无法访问目标主机\n"
+                                                    + "来自" + targetIp + "的回复：无法访问目标主机\n"
+                                                    + "来自" + targetIp + "的回复：无法访问目标主机\n"
+                                                    + "来自" + targetIp + "的回复：无法访问目标主机\n"
+                                                        + targetIp + "的ping统计信息:\n"
                                                     + "数据包: 已发送=4，已接收=0，丢失=4 <100% 丢失>,";
             cmdfail.GetChild(0).GetChild(0).GetComponent<Text>().text = @"C:/Users/Administrator>";
             cmdInput = cmdfail.GetChild(0).GetChild(0).GetChild(0);
@@ -209,11 +209,11 @@ public class WindowCMD : MonoBehaviour
 
     public void CameraOff()
     {
-        WindowCMD[] a = FindObjectsOfType<WindowCMD>();
-        for (int x = 0; x < a.Length; x++)
+        WindowCMD[] windows = FindObjectsOfType<WindowCMD>();
+        for (int x = 0; x < windows.Length; x++)
         {
-            Camera cmrCamera = a[x].transform.parent.parent.parent.parent.GetChild(4).GetComponent<Camera>();
-            a[x].transform.parent.parent.GetComponent<Canvas>().worldCamera = null;
+            Camera cmrCamera = windows[x].transform.parent.parent.parent.parent.GetChild(4).GetComponent<Camera>();
+            windows[x].transform.parent.parent.GetComponent<Canvas>().worldCamera = null;
             cmrCamera.gameObject.SetActive(false);
         }
 
@@ -248,7 +248,7 @@ public class WindowCMD : MonoBehaviour
     public IEnumerator WaitForCommond(string ip, int count)
     {
         yield return new WaitForSeconds(120);
-        if (num == count)
+        if (pingCount == count)
         {
             isWaitingForCmd = true;
             if (!islink)
@@ -259,16 +259,16 @@ public class WindowCMD : MonoBehaviour
 
     }
 
-    public void PingFail(string ip1)
+    public void PingFail(string ip)
     {
         Transform cmdfail = Instantiate(cmdFailure, cmdText);
         cmdfail.gameObject.SetActive(true);
         cmdfail.transform.localScale = new Vector3(1, 1, 1);
-        cmdfail.GetChild(0).GetComponent<Text>().text = "正在 Ping" + ip1 + "具有  32 字节的数据: \n"
+        cmdfail.GetChild(0).GetComponent<Text>().text = "正在 Ping" + ip + "具有  32 字节的数据: \n"
                                                 + "PING:传输失败。General failure. \n"
                                                 + "PING:传输失败。General failure. \n"
                                                 + "PING:传输失败。General failure. \n"
-                                                    + ip1 + "的ping统计信息:\n"
+                                                    + ip + "的ping统计信息:\n"
                                                 + "数据包: 已发送=4，已接收=0，丢失=4 <100% 丢失>,";
         cmdfail.GetChild(0).GetChild(0).GetComponent<Text>().text = @"C:/Users/Administrator>";
         cmdInput = cmdfail.GetChild(0).GetChild(0).GetChild(0);
