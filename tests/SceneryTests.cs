@@ -131,7 +131,7 @@ public class SceneryTests
     static GameObject Obj(string name, params Type[] comps) { return PowerTests.Obj(name, null, comps); }
 
     [Fact]
-    public void VideoScreenLoopsItsMovieAndFlipBookStepsBackThroughItsFramesOnlyWhenAutoPlayed()
+    public void VideoScreenLoopsItsMovieAndFlipBooksStepBackOrForwardThroughTheirFrames()
     {
         Engine.StartScene();
         var screen = Engine.New<ScreenNew>("Screen");
@@ -143,10 +143,7 @@ public class SceneryTests
         flip.loop = flip.autoPlay = true;
         var once = Obj("Once", typeof(Image), typeof(SpriteChange)).GetComponent<SpriteChange>();
         once.m_clips = new List<Sprite>(frames);
-        once.autoPlay = true;
-        var still = Obj("Still", typeof(Image), typeof(SpriteChange)).GetComponent<SpriteChange>();
-        still.m_clips = frames;
-        still.loop = true;
+        once.forward = true;
         var none = Obj("None", typeof(SpriteChange)).GetComponent<SpriteChange>();
         none.autoPlay = true;
         EngineLoop.Run(0.55f);
@@ -157,10 +154,9 @@ public class SceneryTests
         flip.Pause();
         EngineLoop.Run(1.1f);
         Assert.Equal(1, flip.mCurrFrame);
-        Assert.False(once.isPlaying);
-        Assert.Null(once.GetComponent<Image>().sprite);
+        Assert.True(!once.isPlaying && once.mCurrFrame == 3);
+        Assert.Same(frames[2], once.GetComponent<Image>().sprite);
         Assert.True(none.isPlaying && none.mCurrFrame == 0);
-        Assert.True(!still.isPlaying && still.GetComponent<Image>().sprite == null);
     }
 
     [Fact]

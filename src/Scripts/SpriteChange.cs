@@ -38,7 +38,7 @@ public class SpriteChange : MonoBehaviour
         }
         else
         {
-            isPlaying = false;
+            isPlaying = true;
         }
     }
 
