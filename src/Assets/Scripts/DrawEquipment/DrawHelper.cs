@@ -301,8 +301,7 @@ public class DrawHelper : SingletonMonoBehaviour<DrawHelper>
                 }
             }
 
-            GameObject except = null;
-            except = col.gameObject;
+            GameObject except = col.gameObject;
             canMove = !IsIntersectsOtherDevices(tran, col.bounds, CurrComType, except, category);
             if (canMove)
             {
